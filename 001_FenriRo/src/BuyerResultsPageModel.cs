@@ -1,0 +1,12 @@
+namespace FenriRo
+{
+    /// <summary>
+    /// Page model with no state of its own; everything comes from the base class.
+    /// </summary>
+    public class BuyerResultsPageModel : BasePageModel
+    {
+        public BuyerResultsPageModel()
+        {
+        }
+    }
+}

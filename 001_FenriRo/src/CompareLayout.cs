@@ -1,0 +1,409 @@
+using Xamarin.Forms;
+using FenriRo.CustomControls;
+using FenriRo.Models;
+
+namespace FenriRo
+{
+    /// <summary>
+    /// Card for one vendor: fee subtotals for the side chosen in App.searchModel.SearchNeeds,
+    /// rating, virtual status, a hidden fee breakdown and action buttons.
+    /// </summary>
+    public class CompareLayout : StackLayout
+    {
+        public Label NameLabel { get; set; }
+        public Label PriceLabel { get; set; }
+        public Label VirtualLabel { get; set; }
+        public RatingLayout Rating { get; set; }
+        public TCButton DetailsButton { get; set; }
+        public TCButton PlaceOrderButton { get; set; }
+        public TCButton MoreInformationButton { get; set; }
+        public StackLayout HudLayout { get; set; }
+
+        public string VirtualBranch
+        {
+            get
+            {
+                if (_virtualBranch)
+                {
+                    return "Yes";
+                }
+                else
+                {
+                    return "No";
+                }
+            }
+        }
+
+        bool _virtualBranch;
+
+        public CompareLayout(FenriRoVendorFeeDetail model)
+        {
+
+            // A vendor with no address is shown as offering virtual service.
+            _virtualBranch = model.Vendor.Address == null;
+
+            HorizontalOptions = LayoutOptions.FillAndExpand;
+            Padding = 5;
+            BackgroundColor = Color.White;
+
+            NameLabel = new Label
+            {
+                Text = model.Vendor.Name,
+                TextColor = Color.Black,
+                HorizontalTextAlignment = TextAlignment.Center,
+                FontSize = 18
+            };
+
+            // other is declared but never added to; the fourth row shows total instead.
+            decimal owner = 0;
+            decimal lender = 0;
+            decimal recording = 0;
+            decimal other = 0;
+            decimal total = 0;
+
+            // Subtotals by FeeTypeId: 1 and 5 go to the "Total Settlement" row, 2 to "Total Gov
+            // Fee" and 3 to "Other Charges". Any other type counts only toward the grand total.
+            foreach (var fee in model.Fees)
+            {
+                if (fee.FeeTypeId == 1)
+                {
+                    foreach (var fd in fee.Details)
+                    {
+                        if (fd.IncludeInFeeEstimate)
+                        {
+                            // SearchNeeds 1-2 take buyer amounts, 3-4 take seller amounts, and 5-6
+                            // also take buyer amounts. Any other value adds nothing, so every
+                            // figure stays 0.
+                            if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
+                            {
+                                owner += fd.BuyerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
+                            {
+                                owner += fd.SellerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
+                            {
+                                owner += fd.BuyerAmount;
+                            }
+                        }
+                    }
+                }
+                else if (fee.FeeTypeId == 5)
+                {
+                    foreach (var fd in fee.Details)
+                    {
+                        if (fd.IncludeInFeeEstimate)
+                        {
+                            if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
+                            {
+                                owner += fd.BuyerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
+                            {
+                                owner += fd.SellerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
+                            {
+                                owner += fd.BuyerAmount;
+                            }
+                        }
+                    }
+                }
+                else if (fee.FeeTypeId == 2)
+                {
+                    foreach (var fd in fee.Details)
+                    {
+                        if (fd.IncludeInFeeEstimate)
+                        {
+                            if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
+                            {
+                                lender += fd.BuyerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
+                            {
+                                lender += fd.SellerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
+                            {
+                                lender += fd.BuyerAmount;
+                            }
+                        }
+                    }
+                }
+                else if (fee.FeeTypeId == 3)
+                {
+                    foreach (var fd in fee.Details)
+                    {
+                        if (fd.IncludeInFeeEstimate)
+                        {
+                            if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
+                            {
+                                recording += fd.BuyerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
+                            {
+                                recording += fd.SellerAmount;
+                            }
+                            else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
+                            {
+                                recording += fd.BuyerAmount;
+                            }
+                        }
+                    }
+                }
+            }
+
+            // The grand total is a second pass over all fees of every type, with the same
+            // IncludeInFeeEstimate and side rules. Example: type 1 = 100, type 2 = 50, type 4 = 25
+            // gives subtotals 100 / 50 / 0 and a total of 175.
+            foreach (var fee in model.Fees)
+            {
+                foreach (var fd in fee.Details)
+                {
+                    if (fd.IncludeInFeeEstimate)
+                    {
+                        if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
+                        {
+                            total += fd.BuyerAmount;
+                        }
+                        else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
+                        {
+                            total += fd.SellerAmount;
+                        }
+                        else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
+                        {
+                            total += fd.BuyerAmount;
+                        }
+                    }
+                }
+            }
+
+
+            var ownerLabel = new Label
+            {
+                Text = "Total Settlement: ",
+                TextColor = Color.Black,
+               
+                FontAttributes = FontAttributes.Bold,
+                HorizontalTextAlignment = TextAlignment.Start,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.StartAndExpand
+            };
+
+            var lenderLabel = new Label
+            {
+                Text = "Total Gov Fee: ",
+                TextColor = Color.Black,
+               
+                FontAttributes = FontAttributes.Bold,
+                HorizontalTextAlignment = TextAlignment.Start,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.StartAndExpand
+            };
+
+            var recordingLabel = new Label
+            {
+                Text = "Other Charges: ",
+                TextColor = Color.Black,
+               
+                FontAttributes = FontAttributes.Bold,
+                HorizontalTextAlignment = TextAlignment.Start,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.StartAndExpand
+            };
+
+            var otherLabel = new Label
+            {
+                Text = "Grand Total: ",
+                TextColor = Color.Black,
+                
+                FontAttributes = FontAttributes.Bold,
+                HorizontalTextAlignment = TextAlignment.Start,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.StartAndExpand
+            };
+
+            // The "C" format follows the current culture, so the currency symbol and separators
+            // depend on the device locale.
+            var ownerLabel1 = new Label
+            {
+                Text = string.Format("{0:C}", owner),
+                TextColor = Color.Black,
+                
+                FontAttributes = FontAttributes.None,
+                HorizontalTextAlignment = TextAlignment.End,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.End
+            };
+
+            var lenderLabel1 = new Label
+            {
+                Text = string.Format("{0:C}", lender),
+                TextColor = Color.Black,
+                
+                FontAttributes = FontAttributes.None,
+                HorizontalTextAlignment = TextAlignment.End,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.End
+            };
+
+            var recordingLabel1 = new Label
+            {
+                Text = string.Format("{0:C}", recording),
+                TextColor = Color.Black,
+                
+                FontAttributes = FontAttributes.None,
+                HorizontalTextAlignment = TextAlignment.End,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.End
+            };
+
+            var otherLabel1 = new Label
+            {
+                Text = string.Format("{0:C}", total),
+                TextColor = Color.Black,
+                
+                FontAttributes = FontAttributes.None,
+                HorizontalTextAlignment = TextAlignment.End,
+                FontSize = App.LabelFontSize,
+                HorizontalOptions = LayoutOptions.End
+            };
+
+            var ownerLayout = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                Children =
+                {
+                    ownerLabel,
+                    ownerLabel1
+
+                }
+            };
+
+            var lenderLayout = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                Children =
+                {
+                    lenderLabel,
+                    lenderLabel1
+
+                }
+            };
+
+            var recordingLayout = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                Children =
+                {
+                    recordingLabel,
+                    recordingLabel1
+
+                }
+            };
+
+            var otherLayout = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                Children =
+                {
+                    otherLabel,
+                    otherLabel1
+
+                }
+            };
+
+            // The headline price repeats the grand total, not a subtotal.
+            PriceLabel = new Label
+            {
+                Text = string.Format("{0:C}", total),
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                HorizontalTextAlignment = TextAlignment.Center,
+                FontSize = 20,
+
+            };
+
+            VirtualLabel = new Label
+            {
+                Text = $"Virtual Service: {VirtualBranch}",
+                TextColor = Color.Black,
+                HorizontalTextAlignment = TextAlignment.Center,
+                FontSize = 16
+            };
+
+            Rating = new RatingLayout(25);
+            int stars = 0;
+            if (model.Vendor.RatingAverage != 0.00M)
+            {
+                // The cast binds tighter than the division, so the average is truncated first and
+                // then halved by integer division. Example: 7.9 becomes 7, then 3 stars. Averages
+                // below 2 give 0 stars.
+                stars = (int)model.Vendor.RatingAverage / 2;
+            }
+            Rating.SetStars(stars);
+            Rating.BackgroundColor = Color.White;
+
+            DetailsButton = new TCButton("Fees Detail", UIConstants.PrimaryColor);
+
+            // The breakdown holds all fees, shown for the same side as the totals. If SearchNeeds
+            // is outside 1-6, SwitchMode is never called.
+            HUDContainer hud = new HUDContainer();
+            hud.ShowToggles = true;
+            hud.PopulateFees(model);
+
+            if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
+            {
+                hud.SwitchMode(HUDMode.Buyer);
+            }
+            else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
+            {
+                hud.SwitchMode(HUDMode.Seller);
+            }
+            else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
+            {
+                hud.SwitchMode(HUDMode.Borrower);
+            }
+
+            // Hidden at first; other code is expected to toggle its visibility, for example from
+            // DetailsButton.
+            HudLayout = new StackLayout
+            {
+                BackgroundColor = Color.White,
+                IsVisible = false,
+                Children =
+                {
+                    hud
+                }
+            };
+
+            PlaceOrderButton = new TCButton("Place Order", UIConstants.ThirdColor);
+            // The vendor token rides on BindingContext so click handlers can tell which vendor the
+            // button belongs to.
+            PlaceOrderButton.BindingContext = model.Vendor.Token;
+
+            MoreInformationButton = new TCButton("Company Details", UIConstants.PrimaryColor);
+            MoreInformationButton.BindingContext = model.Vendor.Token;
+
+            // This order sets the on-screen order, with the hidden breakdown placed right under
+            // its Details button.
+            Children.Add(NameLabel);
+            Children.Add(ownerLayout);
+            Children.Add(lenderLayout);
+            Children.Add(recordingLayout);
+            Children.Add(otherLayout);
+            Children.Add(PriceLabel);
+            Children.Add(VirtualLabel);
+            Children.Add(Rating);
+            Children.Add(DetailsButton);
+            Children.Add(HudLayout);
+            Children.Add(MoreInformationButton);
+            Children.Add(PlaceOrderButton);
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+
+using Xamarin.Forms;
+
+using Microcharts;
+
+using FenriRo.Cells.SearchResultCellHelper;
+using FenriRo.Models;
+using FenriRo.PCL;
+using FenriRo.Pages.Base;
+
+namespace FenriRo
+{
+    public class ComparePage : BaseContentPage, ICompareHelper
+    {
+        private readonly TCButton closeButton = new TCButton("Close", UIConstants.PrimaryColor, false);
+
+        public ComparePage(List<FenriRo.Models.FenriRoVendor> _Tokens) : base(true, false, false)
+        {
+            NavigationBarView.Title = "compare";
+
+            // Registers this page in a static slot so other pages can call back into it;
+            // PlaceOrderFromGetMoreDetails clears that slot when it closes the page.
+            CompareHelper.Helper = this;
+
+            Icon = ImageSource.FromFile("logo.png") as FileImageSource;
+            BackgroundColor = Color.White;
+
+            closeButton.Clicked += closeButton_Clicked;
+
+            Content = MasterLayout;
+
+            LoadData(_Tokens);
+        }
+
+        void closeButton_Clicked(object sender, EventArgs e)
+        {
+            Navigation.PopModalAsync();
+        }
+
+        /// <summary>
+        /// Awaited without a caller, so an exception thrown here is not returned to the
+        /// constructor. Vendors are fetched one after another, and a vendor whose fee details come
+        /// back null is left out of the comparison, so the list shown can be shorter than Tokens.
+        /// </summary>
+        public async void LoadData (List<FenriRoVendor> Tokens)
+        {
+            await StartLoadingPage();
+
+            var mainLayout = new ScrollView();
+
+            var vendors = new List<FenriRoVendorFeeDetail>();
+
+            foreach (var vendor in Tokens)
+            {
+                var vendorInfo = await CompanyControl.GetFeeDetailsV1(vendor.Token);
+
+                if (vendorInfo != null)
+                {
+                    var vendorDetail = vendorInfo.Payload;
+                    // The rating is copied from the passed-in vendor onto the fetched detail, so
+                    // the compare cards show the same average the caller had.
+                    vendorDetail.Vendor.RatingAverage = vendor.RatingAverage;
+
+                    vendors.Add(vendorDetail);
+                }
+            }
+
+
+
+            var detailsLayout2 = new StackLayout
+            {
+                Spacing = 20
+            };
+
+            var NavBarLayout =new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                Spacing = 0,
+                BackgroundColor = UIConstants.LightPurple
+            };
+
+            foreach (var vendor in vendors)
+            {
+                var layout = new CompareLayout(vendor);
+
+                // Captured per vendor so each Details button toggles only its own card's panel.
+                var detailsVisibility = layout.HudLayout;
+
+                layout.DetailsButton.Clicked += (sender, e) =>
+                {
+                    detailsVisibility.IsVisible = !detailsVisibility.IsVisible;
+                };
+
+                layout.MoreInformationButton.Clicked += MoreInformationButton_Clicked;
+                
+                layout.PlaceOrderButton.Clicked += PlaceOrderButton_Clicked;                
+
+                detailsLayout2.Children.Add(layout);
+            }
+
+            detailsLayout2.Padding = 10;
+
+            mainLayout.Content = detailsLayout2;
+
+            NavBarLayout.Children.Add(mainLayout);
+
+            NavBarLayout.Children.Add(closeButton);
+
+            // The outer layout is pinned to the parent's full width and height, with the
+            // scrollable cards above the Close button.
+            MainLayout.Children.Add(NavBarLayout, Constraint.Constant(0), Constraint.Constant(0), Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
+
+            Content = MasterLayout;
+
+            await StopLoadingPage();
+        }
+
+        private void PlaceOrderButton_Clicked(object sender, EventArgs e)
+        {
+
+            // The button's BindingContext must be the vendor's Guid token; any other value makes
+            // this cast throw.
+            var vendorToken = (Guid)((TCButton)sender).BindingContext;
+
+            CellFunctions.PlaceOrder(vendorToken);
+
+            Navigation.PopModalAsync();
+        }
+
+        private void MoreInformationButton_Clicked(object sender, EventArgs e)
+        {
+            var vendorToken = (Guid)((TCButton)sender).BindingContext;
+
+            Navigation.PushModalAsync(new GetMoreDetailsPage (vendorToken, false));
+        }
+
+        public void PlaceOrderFromGetMoreDetails ()
+        {
+            Navigation.PopModalAsync();
+
+            CompareHelper.Helper = null;
+        }
+    }
+
+    /// <summary>
+    /// Holds one page at a time; each new ComparePage replaces the previous one.
+    /// </summary>
+    public class CompareHelper
+    {
+        public static ICompareHelper Helper
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenriRo.Enums
+{
+    public enum MortgageType
+    {
+        ConvARM = 1,
+        FHA,
+        VA,
+        USDA
+    }
+}

@@ -1,0 +1,11 @@
+namespace FenriRo
+{
+    public interface IApp
+    {
+        void DetermineLender();
+
+        void SetMainPage();
+
+        void Logout();
+    }
+}

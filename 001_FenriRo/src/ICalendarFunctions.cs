@@ -1,0 +1,9 @@
+using System;
+
+namespace FenriRo
+{
+    public interface ICalendarFunctions
+    {
+        void SetDate(DateTime date);
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenriRo
+{
+    public interface ICompareHelper
+    {
+        void PlaceOrderFromGetMoreDetails();
+    }
+}

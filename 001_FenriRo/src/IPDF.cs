@@ -1,0 +1,9 @@
+namespace FenriRo
+{
+    public interface IPDF
+    {
+        string SavePDF(byte[] bytes);
+
+        void OpenPDF();
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenriRo
+{
+    public interface IRootPage
+    {
+        void ResetPage(int index);
+
+        void Present();
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace FenriRo
+{
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}

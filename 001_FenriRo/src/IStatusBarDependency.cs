@@ -1,0 +1,7 @@
+namespace FenriRo
+{
+    public interface IStatusBarDependency
+    {
+        void Set(bool statusBarHidden);
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenriRo
+{
+    public interface ITCEntryFunctions
+    {
+        void CloseKeyboard();
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenriRo.Interfaces
+{
+    public interface IAppLinkService
+    {
+        void OpenStoreLink(string storeLinkPath, string httpStoreLinkPath, string appleId);
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenriRo.Interfaces
+{
+    public interface ILogger
+    {
+        void Log(string message);
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Threading.Tasks;
+using FenriRo.Models;
+using FenriRo.PCL;
+using System.Net.Http;
+using RestSharp;
+using RestSharp.Authenticators;
+using Newtonsoft.Json;
+
+namespace FenriRo
+{
+    public class OrderControl
+    {
+        public OrderControl()
+        {
+
+        }
+
+        public static async Task<JsonPayload<CompanyUserModel>> StartOrder(Guid SearchId, int CompanyId, int FeeScheduleId)
+        {
+            // The format arguments follow the URL template, not the parameter order: FeeScheduleId
+            // fills {1} and CompanyId fills {2}.
+            return await WebControl.GetAsync<CompanyUserModel>(string.Format(WebConstants.StartOrder, SearchId, FeeScheduleId, CompanyId), null);
+        }
+
+
+        public static async Task<JsonPayload<int>> CompleteOrder(ConsumerOrderModel model)
+        {
+            return await WebControl.PostAsync<int>(string.Format(WebConstants.CompleteOrderV1), model, true, null);
+        }
+
+
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate(Guid SearchId, FenriRoVendorFeeDetail feeDetail)
+        {
+            return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV1), feeDetail, true, null);
+        }
+
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate1(Guid SearchId, FenriRoVendorFeeDetail feeDetail)
+        {
+            // Unlike SaveFeeEstimate, this endpoint puts SearchId in the URL and is sent to
+            // RealAPI.
+            return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV2, SearchId), feeDetail, true, WebConstants.RealAPI);
+        }
+
+        public static async Task<AddressJsonPayLoad> ValidateAddress(string street, string city, string state, string zip)
+        {
+            var client = new HttpClient();
+            AddressJsonPayLoad model = new AddressJsonPayLoad();
+            var url = string.Format(WebConstants.ValidateAddress, street, city, state, zip);
+
+            // Any failure, such as a network error, a non-success HTTP status or unparsable JSON,
+            // is not thrown. It comes back as an errored model marked "Invalid address".
+            try
+            {
+                var returnResult = await client.GetStringAsync(url);
+                model = JsonConvert.DeserializeObject<AddressJsonPayLoad>(returnResult);
+
+            } catch
+            {
+                model.Errored = true;
+                model.Exception = "Invalid address";
+            }
+
+
+     
+
+            return model;
+        }
+    }
+}

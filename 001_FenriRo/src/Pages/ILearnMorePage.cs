@@ -1,0 +1,7 @@
+namespace FenriRo.Pages
+{
+    public interface ILearnMorePage
+    {
+        void OrientationChanged(string orientation);
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenriRo.Pages
+{
+    public interface ILoginFunctions
+    {
+        void ShowResetPasswordConfirmationPage();
+    }
+}

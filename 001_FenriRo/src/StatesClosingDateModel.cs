@@ -1,0 +1,23 @@
+namespace FenriRo
+{
+    /// <summary>
+    /// Whether the closing date should show; it stays hidden unless set.
+    /// </summary>
+    public class StatesClosingDateModel
+    {
+        #region [ -- Constuctor(s) -- ]
+
+        public StatesClosingDateModel()
+        {
+            ShouldDisplay = false;
+        }
+
+        #endregion [ -- Constuctor(s) -- ]
+
+        #region [ -- Properties -- ]
+
+        public bool ShouldDisplay { get; set; }
+
+        #endregion [ -- Properties -- ]
+    }
+}

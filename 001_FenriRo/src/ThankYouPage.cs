@@ -1,0 +1,109 @@
+using System;
+using FenriRo.Constants;
+using FenriRo.Entities;
+using FenriRo.Pages.Base;
+using Xamarin.Forms;
+
+namespace FenriRo
+{
+	public class ThankYouPage : BaseContentPage
+    {
+		/// <summary>
+		/// Static, so these hold for every page instance; once an agent's details are written
+		/// below, later pages keep showing them even if no agent is selected.
+		/// </summary>
+		private static string OrderEmail = App.Settings.OrderEmail;
+		private static string OrderPhone = App.Settings.OrderPhone;
+
+		private long OrderId { get; set; }
+
+        public ThankYouPage(long orderId) : base(hasMenu: false, showLogo: true, showMessage: false)
+        {
+            OrderId = orderId;
+            BackgroundColor = Color.FromRgb(245, 245, 245);
+            // The page has no navigation bar, so the button below is the only way forward.
+            NavigationPage.SetHasNavigationBar(this, false);
+            var titleLayout1 = new TitleLayout2("", false, false, true) { Title = "thank you" };
+            if (App.SelectedAgent != null)
+            {
+                // Overwrites the shared static defaults rather than a per-page value, so the
+                // agent's contact replaces the settings contact for the rest of the app's
+                // lifetime.
+                OrderEmail = App.SelectedAgent.Email;
+                OrderPhone = App.SelectedAgent.Phone;
+            }
+
+            // Despite the name this runs synchronously; it must come after the agent check so the
+            // contact label reads the chosen values.
+            var detailForm = CreateDetailFormAsync();
+            StackLayout content = new StackLayout()
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                WidthRequest = 600,
+                Children =
+                {
+                    detailForm,
+                }
+            };
+
+            this.Content = new StackLayout()
+            {
+               Orientation = StackOrientation.Vertical,
+               Spacing = 0,
+               Children =
+               {
+                    titleLayout1,
+                    content,
+               },
+            };
+        }
+
+
+        public StackLayout CreateDetailFormAsync()
+        {
+            StackLayout stackLayout = new StackLayout()
+            {
+                Orientation = StackOrientation.Vertical
+            };
+
+            Label txtPrompt = new Label() { Text = "THANK YOU FOR YOUR SUBMISSION!", FontSize = 18, TextColor = Color.Black };
+            Label orderId = new Label() { Text = "You're Order ID is: " + OrderId, FontSize = 14, TextColor = Color.Black };
+            Label message = new Label() { Text = "You will receive an email shortly with the information provided and your title fee estimate. Additionally, the closing service provider will contact you.", FontSize = 12, TextColor = Color.Black };
+			Label contact = new Label() { Text = "Email : " + OrderEmail + Environment.NewLine + "Phone : " + OrderPhone, FontSize = 12, TextColor = Color.Black };
+
+			TCButton btnSubmit = new TCButton("Get Started on Another Search", UIConstants.PrimaryButtonColor, false)
+            {
+                TextColor = UIConstants.PrimaryButtonColorText,
+				HorizontalOptions = LayoutOptions.FillAndExpand
+			};
+            btnSubmit.Clicked += (sender, e) =>
+            {
+                // Resets the main page instead of popping, so the thank-you page can't be returned
+                // to with back navigation.
+                AppHelper.App.SetMainPage();
+            };
+
+
+            stackLayout.Children.Add(new StackLayout()
+            {
+                Orientation = StackOrientation.Vertical,
+                Padding = new Thickness(8, 10, 8, 8),
+                BackgroundColor = Color.White,
+                Children =
+                {
+                    txtPrompt,
+                    orderId,
+                    message,
+					contact
+                }
+            });
+            stackLayout.Children.Add(btnSubmit);
+
+            // Extra top padding on iOS only, keeping content clear of the status bar since the
+            // navigation bar is hidden.
+            stackLayout.Padding = Device.RuntimePlatform == Device.iOS ? new Thickness(10, 25, 10, 10) : new Thickness(10);
+            return stackLayout;
+        }
+
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using FenriRo.Services;
+
+namespace FenriRo.Utility
+{
+    public static class EnumHelper
+    {
+        /// <summary>
+        /// Gives one entry per value in Enum.GetValues order, which is sorted by value. The (int)
+        /// unbox throws InvalidCastException for enums not backed by int. Aliased members give
+        /// duplicate values.
+        /// </summary>
+        public static List<PickerModel> EnumToPickerModelList<t>() 
+        {
+            var type = typeof(t);
+            if (type.IsEnum)
+            {
+                List<PickerModel> values = new List<PickerModel>();
+                foreach (var val in Enum.GetValues(type))
+                    values.Add(new PickerModel { Value = (int)val, Text = Enum.GetName(type, (int)val) });
+
+                return values;
+            }
+            else throw new InvalidOperationException("Type of " + typeof(t).Name + " is not an enum.");
+        }
+    }
+}
