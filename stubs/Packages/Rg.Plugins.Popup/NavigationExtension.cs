@@ -1,0 +1,17 @@
+// Stand-in for Rg.Plugins.Popup's NavigationExtension (Rg.Plugins.Popup.Extensions): opening a
+// popup from a page's INavigation.
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Extensions
+{
+    public static class NavigationExtension
+    {
+        public static Task PushPopupAsync(this INavigation sender, PopupPage page, bool animate = true)
+        {
+            return PopupNavigation.Instance.PushAsync(page, animate);
+        }
+    }
+}
