@@ -110,7 +110,7 @@ namespace FenriRo
             IsManualShowPremium = Convert.ToBoolean(Configuration.GetValue("IsManualShowPremium"));
             IsManualHideGuestLogin = Convert.ToBoolean(Configuration.GetValue("IsManualHideGuestLogin"));
             // Shown until DetermineLender replaces it with the login or root page.
-            MainPage = new LoadingPage();
+            MainPage = new Pages.LoadingPage();
             CheckIfTitleAgentSettingsInCache();
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using FenriRo.CustomControls;
-using FenriRo.Helpers;
 using FenriRo.Pages.Base;
 
 namespace FenriRo
@@ -11,7 +10,7 @@ namespace FenriRo
     /// Shows the average fees for one search as striped rows, fetched from the server when the page
     /// is constructed.
     /// </summary>
-    public class AverageFeesPage : BaseContentPage
+    public class AverageFeesPage : Pages.Base.BaseContentPage
     {
         private readonly Color keyFontColor = Color.Black;
         private readonly double keyFontSize = 14;

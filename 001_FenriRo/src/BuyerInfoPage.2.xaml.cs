@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Dynamic;
-using FenriRo.DataAccessLayer;
 using FenriRo.Models;
 using Xamarin.Essentials;
 
@@ -12,6 +11,9 @@ namespace FenriRo
 {
     public partial class BuyerInfoPage : ContentPage, FenriRo.Pages.ISearchPageFunctions
     {
+        private Label SalesAmountValidLabel, ZipCodeValidLabel;
+        private Button ArmButton, FhaButton, VaButton, USDAButton;
+        private Picker PropertyTypePicker, OwnerOccupiedPicker;
         /// <summary>
         /// Throws InvalidCastException if the key holds a non-Style, and a missing key fails at
         /// lookup, so every style key used on this page must exist in the application resources

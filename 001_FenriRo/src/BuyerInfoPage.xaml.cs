@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using FenriRo.CustomControls;
-using FenriRo.CustomControls.Buttons;
 using FenriRo.Enums;
 using FenriRo.Models;
 using FenriRo.Pages;

@@ -5,14 +5,14 @@ using Xamarin.Forms;
 
 using Microcharts;
 
-using FenriRo.Cells.SearchResultCellHelper;
+using static FenriRo.Cells.SearchResultCellHelper;
 using FenriRo.Models;
 using FenriRo.PCL;
 using FenriRo.Pages.Base;
 
 namespace FenriRo
 {
-    public class ComparePage : BaseContentPage, ICompareHelper
+    public class ComparePage : Pages.Base.BaseContentPage, ICompareHelper
     {
         private readonly TCButton closeButton = new TCButton("Close", UIConstants.PrimaryColor, false);
 

@@ -8,7 +8,7 @@ using ImageFromXamarinUI;
 
 namespace FenriRo
 {
-    public class ContactUsPage : BaseContentPage
+    public class ContactUsPage : Pages.Base.BaseContentPage
     {
 		/// <summary>
 		/// Static, so the address is read from App.Settings once, when the class is first used, and

@@ -8,7 +8,6 @@ using FenriRo.Pages.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using FenriRo.Helpers;
 
 namespace FenriRo
 {
@@ -17,7 +16,7 @@ namespace FenriRo
     /// is answered, then fetches tax and recording results and hands them to
     /// SearchPageHelper.Helper.
     /// </summary>
-    public class ErnstQuestionsPage2 : BaseContentPage
+    public class ErnstQuestionsPage2 : Pages.Base.BaseContentPage
     {
         private readonly bool _isPreviousPageRefinanceInfoPage;
         private readonly bool _needClosingDate;

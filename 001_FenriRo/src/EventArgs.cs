@@ -7,7 +7,6 @@ using ImageFromXamarinUI;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using MoreLinq;
 
 using System.Reactive;
 using System.Reactive.Linq;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 
 using FenriRo.ViewModels;
-using FenriRo.Services;
 
 namespace FenriRo
 {

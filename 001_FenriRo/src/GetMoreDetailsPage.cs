@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using FenriRo.CustomControls;
-using FenriRo.Cells.SearchResultCellHelper;
+using static FenriRo.Cells.SearchResultCellHelper;
 using FenriRo.Pages.Base;
 
 namespace FenriRo

@@ -6,13 +6,11 @@ using Xamarin.Essentials;
 
 using Rg.Plugins.Popup.Extensions;
 
-using MoreLinq;
 
 using Newtonsoft.Json;
 
 namespace FenriRo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeEquityInfoPage : ContentPage, FenriRo.Pages.ISearchPageFunctions
     {
         private Label ZipCodeValidLabel;
@@ -24,11 +22,6 @@ namespace FenriRo
         private Button USDAButton;
         private Picker PropertyTypePicker;
         private Picker OwnerOccupiedPicker;
-
-        public HomeEquityInfoPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole form in code; the private fields are assigned here because later

@@ -244,10 +244,10 @@ namespace FenriRo
 				if (agentList.Vendors == null || agentList.Vendors.Count == 0) // not found
 				{
 					// The retry result goes to LoadSearchResults even when it is also empty.
-					if (App.searchModel.LoanType != (int)MortgageType.Conventional)
+					if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
 					{
 						// trying search again with Conv loan type
-						App.searchModel.LoanType = (int)MortgageType.Conventional;
+						App.searchModel.LoanType = (int)MortgageType.ConvARM;
 						searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
 						agentList = new SearchResultBase();
 						if (!searchResultsPayload.Errored)
@@ -282,10 +282,10 @@ namespace FenriRo
 
 			if (searchResults.Vendors == null || searchResults.Vendors.Count == 0) // not found
 			{
-				if (App.searchModel.LoanType != (int)MortgageType.Conventional)
+				if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
 				{
 				// trying search again with Conv loan type
-				App.searchModel.LoanType = (int)MortgageType.Conventional;
+				App.searchModel.LoanType = (int)MortgageType.ConvARM;
 				   var searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
 				   if (!searchResultsPayload.Errored)
 				   {
@@ -340,7 +340,7 @@ namespace FenriRo
 
 
 			// The totals go into out variables that are never read afterwards.
-			Helper.CalcTotals(App.vendor, out decimal costsTotal, out decimal taxTotal, out decimal charityTotal);
+			PCL.Helper.CalcTotals(App.vendor, out decimal costsTotal, out decimal taxTotal, out decimal charityTotal);
 			Device.BeginInvokeOnMainThread(() =>
 			{
 				Navigation.PushAsync(new HomeEquityResultsPage(agentList, _propertyInfoPageModel));

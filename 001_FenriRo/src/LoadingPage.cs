@@ -4,14 +4,14 @@ namespace FenriRo
 	/// <summary>
 	/// Placeholder page with a centred spinner and the nav bar shown without any back button.
 	/// </summary>
-	public class LoadingPage : BaseContentPage
+	public class LoadingPage : Pages.Base.BaseContentPage
 	{
 		/// <summary>
 		/// Kept in a field so code in this assembly can stop or hide the spinner later.
 		/// </summary>
 		internal ActivityIndicator indicator; 
 
-		public LoadingPage () : base (showBack : false, showNavBar: true, showCustomBack:false)
+		public LoadingPage () : base (false, false, false)
 		{
 			var indicatorobj = new ActivityIndicator {
 				IsRunning =  true,

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FenriRo.Models;
+using FenriRo.ViewModels;
 
 namespace FenriRo
 {
@@ -185,17 +186,17 @@ namespace FenriRo
         /// <summary>
         /// Filter options whose Id is the list position, starting at 0; all start unselected.
         /// </summary>
-        public static List<FilterModel> GetOwnerShipTypes()
+        public static List<FilterCellViewModel> GetOwnerShipTypes()
         {
-            return new List<FilterModel>
+            return new List<FilterCellViewModel>
             {
-                new FilterModel
+                new FilterCellViewModel
                 {
                     Id = 0,
                     IsSelected = false,
                     Text = "Woman owned"
                 },
-                new FilterModel
+                new FilterCellViewModel
                 {
                     Id = 1,
                     IsSelected = false,
@@ -207,17 +208,17 @@ namespace FenriRo
         /// <summary>
         /// Same layout as the ownership filters: Id 0 and 1, both unselected.
         /// </summary>
-        public static List<FilterModel> GetLocationTypes()
+        public static List<FilterCellViewModel> GetLocationTypes()
         {
-            return new List<FilterModel>
+            return new List<FilterCellViewModel>
             {
-                new FilterModel
+                new FilterCellViewModel
                 {
                     Id = 0,
                     IsSelected = false,
                     Text = "Physical location"
                 },
-                new FilterModel
+                new FilterCellViewModel
                 {
                     Id = 1,
                     IsSelected = false,

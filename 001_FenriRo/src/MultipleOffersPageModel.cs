@@ -1,6 +1,6 @@
 namespace FenriRo
 {
-    public class MultipleOffersPageModel : BasePageModel
+    public class MultipleOffersPageModel : BaseViewModel
     {
         #region [ -- Observable Collections -- ]
 

@@ -10,7 +10,7 @@ namespace FenriRo
     /// Page that downloads a PDF for a vendor token and shows it in a web view sized to fill the
     /// page.
     /// </summary>
-    public class PDFView : BaseContentPage
+    public class PDFView : Pages.Base.BaseContentPage
     {
         public PDFView(string documentType, Guid VenderToken) : base(false, true, false)
         {

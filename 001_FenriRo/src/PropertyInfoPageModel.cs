@@ -7,7 +7,7 @@ namespace FenriRo
     /// Holds the inputs for one sale or refinance estimate; setters raise change notifications so
     /// bound views refresh, and some setters also recompute visibility flags from other fields.
     /// </summary>
-    public class PropertyInfoPageModel : BasePageModel
+    public class PropertyInfoPageModel : BaseViewModel
     {
         private decimal _salesPriceAmount, _mortgagePayoffAmount, _annualTaxAmount, _commissionPercent, _commissionFlatAmount,
             _downPaymentAmount, _interestRate, _homeInsuranceRate, _privateMortgageInsuranceRate, _loanAmount, _originalLoanAmount,

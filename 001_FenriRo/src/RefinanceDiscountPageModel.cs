@@ -4,7 +4,7 @@ namespace FenriRo
     /// Prior title-policy inputs for a refinance discount, with up to three prior policies held in
     /// the unsuffixed, 2 and 3 property sets.
     /// </summary>
-    public class RefinanceDiscountPageModel : BasePageModel
+    public class RefinanceDiscountPageModel : BaseViewModel
     {
         /// <summary>
         /// Nullable so that an empty entry can be told apart from a zero amount or age.

@@ -230,7 +230,7 @@ namespace FenriRo
                     await _baseLoadingPage.StopLoadingPage();
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Navigation.PushModalAsync(new ErnstQuestionsPage2(ernstModel, showOMP:true,hideLocationQuestions:false));
+                        Navigation.PushModalAsync(new ErnstQuestionsPage2(ernstModel, true, false));
                     });
                 }
                 else
@@ -264,9 +264,9 @@ namespace FenriRo
                         // With no vendors for a non-conventional loan, the search is retried once
                         // as Conventional through GetSearchResults. The retry's result goes to
                         // LoadSearchResults even if it is empty too.
-                        if (App.searchModel.LoanType != (int)MortgageType.Conventional)
+                        if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                         {
-                            App.searchModel.LoanType = (int)MortgageType.Conventional;
+                            App.searchModel.LoanType = (int)MortgageType.ConvARM;
                             jsonPayload1 = await SearchControl.GetSearchResults(App.searchModel);
 
                             searchResults = new SearchResultBase();
@@ -325,9 +325,9 @@ namespace FenriRo
 
                 if (results.Vendors == null || results.Vendors.Count == 0)
                 {
-                    if (App.searchModel.LoanType != (int)MortgageType.Conventional)
+                    if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                     {
-                        App.searchModel.LoanType = (int)MortgageType.Conventional;
+                        App.searchModel.LoanType = (int)MortgageType.ConvARM;
                         jsonPayload = await SearchControl.GetSearchResults(App.searchModel);
 
                         if (!jsonPayload.Errored)

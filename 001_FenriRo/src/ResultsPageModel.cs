@@ -6,7 +6,7 @@ namespace FenriRo
     /// Display model for the results screen; every money figure is held as a string that has
     /// already been formatted, so no arithmetic is done here.
     /// </summary>
-    public class ResultsPageModel : BasePageModel
+    public class ResultsPageModel : BaseViewModel
     {
         private string _salesPriceAmount, _sellerNetProceeds, _buyerCashNeededToClose, _buyerMonthlyMortgagePayments,
             _agentName, _agentAddressLine1, _agentAddressLine2, _agentPhone, _agentEmail, _propertyAddress,

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
-using FenriRo.Interfaces.AppLinkService;
+using static FenriRo.Interfaces.AppLinkService;
 
 namespace FenriRo
 {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using FenriRo.CustomControls;
-using FenriRo.Data;
-using FenriRo.Data.Models;
 using FenriRo.Models;
 using FenriRo.PCL;
 using FenriRo.Pages;
@@ -410,7 +408,7 @@ namespace FenriRo
 
             // Totals are worked out only after every user-entered amount has been written into the
             // fee detail.
-            Helper.CalcTotals(fenriRoVendorFeeDetail, out var buyerTotal, out var sellerTotal, out var buyerSellerTotal);
+            PCL.Helper.CalcTotals(fenriRoVendorFeeDetail, out var buyerTotal, out var sellerTotal, out var buyerSellerTotal);
 
             fenriRoVendorFeeDetail.SearchModel = App.searchModel;
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fenriRoVendorFeeDetail;

@@ -1,5 +1,4 @@
 using System;
-using FenriRo.ControllerModel;
 using FenriRo.Models;
 using FenriRo.Pages;
 using FenriRo.Pages.Base;
@@ -69,7 +68,7 @@ namespace FenriRo
 
             // Totals are recalculated before saving, so the stored estimate and the refreshed
             // chart use current amounts.
-            Helper.CalcTotals(App.vendor, out _, out _, out _);
+            PCL.Helper.CalcTotals(App.vendor, out _, out _, out _);
             await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
             _refreshGraph?.Invoke();
 

@@ -1,12 +1,10 @@
 using System;
-using FenriRo.Constants;
-using FenriRo.Entities;
 using FenriRo.Pages.Base;
 using Xamarin.Forms;
 
 namespace FenriRo
 {
-	public class ThankYouPage : BaseContentPage
+	public class ThankYouPage : Pages.Base.BaseContentPage
     {
 		/// <summary>
 		/// Static, so these hold for every page instance; once an agent's details are written
@@ -17,7 +15,7 @@ namespace FenriRo
 
 		private long OrderId { get; set; }
 
-        public ThankYouPage(long orderId) : base(hasMenu: false, showLogo: true, showMessage: false)
+        public ThankYouPage(long orderId) : base(false, false, true)
         {
             OrderId = orderId;
             BackgroundColor = Color.FromRgb(245, 245, 245);

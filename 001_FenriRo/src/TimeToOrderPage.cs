@@ -7,11 +7,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using FenriRo.CustomControls;
 using FenriRo.Models;
-using FenriRo.Utilities;
 
 namespace FenriRo
 {
-    public class TimeToOrderPage : BaseContentPage, ICalendarFunctions
+    public class TimeToOrderPage : Pages.Base.BaseContentPage, ICalendarFunctions
     {
         /// <summary>
         /// Set on the first failed address check and never cleared, so from then on a failed check

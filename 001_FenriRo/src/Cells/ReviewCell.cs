@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using FenriRo.Utilities;
 using FenriRo.Models;
 using FenriRo.Pages;
 namespace FenriRo.Cells

@@ -7,7 +7,6 @@ using FenriRo.Models;
 using System.Reactive.Linq;
 using FenriRo.ViewModels;
 using FenriRo.Pages;
-using FenriRo.SearchFilterHelper;
 using FenriRo.CustomControls;
 
 namespace FenriRo.Cells

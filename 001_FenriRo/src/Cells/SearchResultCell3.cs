@@ -1,13 +1,11 @@
 using System;
 using Xamarin.Forms;
-using FenriRo.Services;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using FenriRo.PCL;
 using FenriRo.Models;
 using FenriRo.Pages;
 using Plugin.Messaging;
-using FenriRo.Messages;
 
 namespace FenriRo.Cells
 {
@@ -361,10 +359,10 @@ namespace FenriRo.Cells
             };
             // Every listed need has the same condition, so the fee banner only appears when
             // App.IncludeOP is false and the need is one of these four values.
-            if ((App.searchModel.SearchNeeds == (int)SearchNeeds.OwnerPolicy && !App.IncludeOP)
-               || (App.searchModel.SearchNeeds == (int)SearchNeeds.LenderPolicy && !App.IncludeOP)
-               || (App.searchModel.SearchNeeds == (int)SearchNeeds.BothPolicy && !App.IncludeOP)
-               || (App.searchModel.SearchNeeds == (int)SearchNeeds.Refi && !App.IncludeOP))
+            if ((App.searchModel.SearchNeeds == 1 && !App.IncludeOP)
+               || (App.searchModel.SearchNeeds == 2 && !App.IncludeOP)
+               || (App.searchModel.SearchNeeds == 3 && !App.IncludeOP)
+               || (App.searchModel.SearchNeeds == 4 && !App.IncludeOP))
             {
                 viewStackLayout.Children.Add(feeLayout);
             }

@@ -15,10 +15,10 @@ namespace FenriRo.Cells
 
         void SetBindings()
         {
-            SetBinding(TextProperty,"Text");
-            SetBinding(TextColorProperty,"TextColor");
-            SetBinding(DetailProperty, "Detail");
-            SetBinding(DetailColorProperty, "DetailColor");
+            this.SetBinding(TextProperty,"Text");
+            this.SetBinding(TextColorProperty,"TextColor");
+            this.SetBinding(DetailProperty, "Detail");
+            this.SetBinding(DetailColorProperty, "DetailColor");
         }
     }
 }

@@ -41,5 +41,6 @@ namespace FenriRo.Models
         public const int Optional = 4;
         public const int Endorsements = 5;
         public const int Questions = 100;
+        public const int Closing = 1, Title = 2, Misc = 3, Preparatory = 4, Transfer = 5;
     }
 }

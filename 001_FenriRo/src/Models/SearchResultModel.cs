@@ -91,7 +91,7 @@ namespace FenriRo.Models
         {
             get
             {
-                return Helper.FormatShortDescription(this);
+                return PCL.Helper.FormatShortDescription(this);
             }
         }
 

@@ -53,7 +53,7 @@ namespace FenriRo.PCL
         public static string GetFeeDetails                  = "/api/Company/GetCompanyDetailsV2?Token={0}";
         public static string StartOrder                     = "/api/Order/StartOrder/" + AppVersion + "?SearchId={0}&FeeScheduleId={1}&CompanyId={2}";
         public static string GetSearchResults               = "/api/Search/Execute/" + AppVersion + "?ZipCode={0}&LoanAmount={1}&SalesAmount={2}&ProductType={3}&TitleInsurance={4}&SortOption={5}&PhysicalLocation={6}&VirtualLocation={7}&WomanOwned={8}&VeteranOwned={9}&{10}";
-        public static string ValidateAddress                = "http://app.fenriro.example/USPS/ValidateAddress?street={0}&city={1}&state={2}&zip={3}";
+        public static string ValidateAddress                = CleanUrl(App.Configuration.GetValue("AddressAPI")) + "/USPS/ValidateAddress?street={0}&city={1}&state={2}&zip={3}";
         public static string GetAllLanguages                = "/api/Search/GetAllLanguages/" + AppVersion;
         public static string SubmitHelpRequest              = "/api/Help/Submit/" + AppVersion;
         public static string CompleteOrder                  = "/api/Order/Complete/" + AppVersion;

@@ -16,7 +16,7 @@ namespace FenriRo.Pages
     /// the order and moves on to the thank-you page. All data is read from static state on App when
     /// the page is constructed.
     /// </summary>
-    public class DoubleCheckPage : BaseContentPage
+    public class DoubleCheckPage : Pages.Base.BaseContentPage
     {
         /// <summary>
         /// OrderId holds the id of the order placed from this page. It stays 0 until an order
@@ -305,10 +305,10 @@ namespace FenriRo.Pages
             order.ConsumerStreetAddress = App.searchModel.ConsumerStreetAddress;
             // With no signed-in user, the id is sent as the all-zero Guid string rather than null.
             order.UserId = App.User == null ? Guid.Empty.ToString() : App.User.UserId;
-            // City and state ids are cast to long for the order model. Any fractional part is
+            // City and state ids are cast to int for the order model. Any fractional part is
             // dropped by the cast.
-            order.CityId = (long)App.searchModel.CityID;
-            order.StateId = (long)App.searchModel.StateID;
+            order.CityId = (int)App.searchModel.CityID;
+            order.StateId = (int)App.searchModel.StateID;
             order.ZipCode = App.searchModel.ZipCode;
             // The whole vendor selection, including its fees, is sent as the fee detail, which is
             // the same object the estimate on this page is built from.

@@ -1,22 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenriRo.Constants;
 using FenriRo.CustomControls;
 using FenriRo.Enums;
 using FenriRo.Pages.Base;
 using FenriRo.PCL;
 using FenriRo.ViewModels;
-using FenriRo.Fonts;
 using FenriRo.Subviews.FeeEdit;
 using Xamarin.Forms;
 using FenriRo.Models;
 using Xamarin.Essentials;
-using static FenriRo.Constants.Enumerations;
 
 namespace FenriRo.Pages
 {
-	public class FeeDetailEditPage : BaseContentPage
+	public class FeeDetailEditPage : Pages.Base.BaseContentPage
 	{
 		readonly FenriRoVendorFeeDetail Model;
 		StackLayout feeDetailLayout;
@@ -28,7 +25,7 @@ namespace FenriRo.Pages
 		readonly HUDMode HUDMode;
 		readonly Action RefreshAction;
 
-		public FeeDetailEditPage(FenriRoVendorFeeDetail model, HUDMode hudMode, Action refreshAction = null) : base(showBackButton: false, showNavBar: true, static_bottom_toolbar: false)
+		public FeeDetailEditPage(FenriRoVendorFeeDetail model, HUDMode hudMode, Action refreshAction = null) : base(false, false, false)
 		{
 			NavigationBarView.Title = "fee detail edit";
 
@@ -208,7 +205,7 @@ namespace FenriRo.Pages
                 decimal buyerFeePercent;
                 // Totals are worked out on App.vendor, not on Model, before the save, so the
                 // server gets the recalculated figures.
-                Helper.CalcTotals(App.vendor, out totalAmount, out sellerFeePercent, out buyerFeePercent);
+                PCL.Helper.CalcTotals(App.vendor, out totalAmount, out sellerFeePercent, out buyerFeePercent);
 
                 //Save the fee estimate result
                 var result = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);

@@ -10,7 +10,7 @@ namespace FenriRo.Pages
     /// server call the main button makes, and isAnimating blocks a second toggle while one is still
     /// running.
     /// </summary>
-    public class LoginPage : BaseContentPage, ILoginFunctions
+    public class LoginPage : Pages.Base.BaseContentPage, ILoginFunctions
     {
         bool isRegistering = false;
         bool isAnimating = false;
@@ -55,7 +55,7 @@ namespace FenriRo.Pages
                 IsVisible = false,
                 FontSize = labelFontSize
             };
-            resetPasswordButton = new TCButton(useDarkText: false)
+            resetPasswordButton = new TCButton()
             {
                 Text = "Forgot Password?",
                 BackgroundColor = Color.Transparent,

@@ -9,7 +9,7 @@ namespace FenriRo.Pages
     /// Shows the owner's title policy from an HTML file embedded in the assembly, with a Close
     /// button that pops the modal.
     /// </summary>
-    public class OwnersTitlePolicyPage : BaseContentPage
+    public class OwnersTitlePolicyPage : Pages.Base.BaseContentPage
     {
         public OwnersTitlePolicyPage() : base(false, true, false)
         {
@@ -39,7 +39,7 @@ namespace FenriRo.Pages
                 VerticalOptions = LayoutOptions.FillAndExpand,
 
             };
-            var closeButton = new TCButton(text: "Close", backgroundColor: UIConstants.PrimaryColor, useDarkText: false)
+            var closeButton = new TCButton(text: "Close", backgroundColor: UIConstants.PrimaryColor)
             {
                 HorizontalOptions = LayoutOptions.End,
             };

@@ -2,10 +2,8 @@ using Newtonsoft.Json;
 using System;
 using Rg.Plugins.Popup.Services;
 using FenriRo.CustomControls;
-using FenriRo.Fakes;
 using FenriRo.Models;
 using FenriRo.Pages.Base;
-using FenriRo.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -17,7 +15,7 @@ namespace FenriRo.Pages
     /// section mandatory: 2 means realtor, 3 means lender and 4 means other. The buyer must pick an
     /// agreement option before Continue is enabled.
     /// </summary>
-    public class PeopleHelpingPage : BaseContentPage
+    public class PeopleHelpingPage : Pages.Base.BaseContentPage
     {
         const int fontSize = 14;
 
@@ -35,20 +33,20 @@ namespace FenriRo.Pages
         TCEntry lenderFirstNameEntry;
         TCEntry lenderLastNameEntry;
         TCEntry lenderEmailEntry;
-        MaskedEntry.MaskedEntry lenderPhoneEntry;
+        Xamarin.Forms.MaskedEntry.MaskedEntry lenderPhoneEntry;
 
         TCEntry realtorCompanyNameEntry;
         TCEntry realtorFirstNameEntry;
         TCEntry realtorLastNameEntry;
         TCEntry realtorEmailEntry;
-        MaskedEntry.MaskedEntry realtorPhoneEntry;
+        Xamarin.Forms.MaskedEntry.MaskedEntry realtorPhoneEntry;
 
 
         TCEntry otherCompanyNameEntry;
         TCEntry otherFirstNameEntry;
         TCEntry otherLastNameEntry;
         TCEntry otherEmailEntry;
-        MaskedEntry.MaskedEntry otherPhoneEntry;
+        Xamarin.Forms.MaskedEntry.MaskedEntry otherPhoneEntry;
 
         /// <summary>
         /// Each "LabelLayout" is a hidden red error box wrapping the matching "LabelValid" message.
@@ -111,7 +109,7 @@ namespace FenriRo.Pages
         /// the page. The other-section entries are created either way, so ContinueButton_Clicked
         /// can always read them.
         /// </summary>
-        public PeopleHelpingPage(bool IsOther) : base(hideNavBar : false, navBarHasBorder:true, navBarHasShadow:false)
+        public PeopleHelpingPage(bool IsOther) : base(false, true, false)
         {
             textColor = Color.Black;
             entryBackground = Color.White;
@@ -971,7 +969,7 @@ namespace FenriRo.Pages
 
             // The mask "XXX-XXX-XXXX" gives 12 characters, such as 555-123-4567, within the
             // MaxLength of 16.
-            lenderPhoneEntry = new MaskedEntry.MaskedEntry
+            lenderPhoneEntry = new Xamarin.Forms.MaskedEntry.MaskedEntry
 			{
 				BackgroundColor = entryBackground,
 				TextColor = textColor,
@@ -1128,7 +1126,7 @@ namespace FenriRo.Pages
 
             var realtorEmailFrame = new Frame { HeightRequest = 25, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = realtorEmailEntry };
 
-            realtorPhoneEntry = new MaskedEntry.MaskedEntry
+            realtorPhoneEntry = new Xamarin.Forms.MaskedEntry.MaskedEntry
 			{
 				BackgroundColor = entryBackground,
 				TextColor = textColor,
@@ -1279,7 +1277,7 @@ namespace FenriRo.Pages
 
             var otherEmailFrame = new Frame { HeightRequest = 25, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = otherEmailEntry };
 
-            otherPhoneEntry = new MaskedEntry.MaskedEntry
+            otherPhoneEntry = new Xamarin.Forms.MaskedEntry.MaskedEntry
 			{
 				BackgroundColor = entryBackground,
 				TextColor = textColor,

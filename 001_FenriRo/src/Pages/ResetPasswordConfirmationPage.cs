@@ -8,7 +8,7 @@ namespace FenriRo.Pages
     /// Confirmation shown after a reset request. It only tells the user to check their email and
     /// offers a way to close.
     /// </summary>
-    public class ResetPasswordConfirmationPage : BaseContentPage
+    public class ResetPasswordConfirmationPage : Pages.Base.BaseContentPage
     {
         private readonly StackLayout stack;
         private readonly Label registrationLabel;
@@ -19,7 +19,7 @@ namespace FenriRo.Pages
         /// Base options: navigation bar shown, no email login link. The close button is requested
         /// here but hidden further down.
         /// </summary>
-        public ResetPasswordConfirmationPage() : base(showNavigationBar: true, showEmailLoginLink: false, showNavigationCloseButton: true)
+        public ResetPasswordConfirmationPage() : base(true, false, false)
         {
             stack = new StackLayout
             {

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace FenriRo.Pages
 {
-    public class ResetPasswordPage : BaseContentPage
+    public class ResetPasswordPage : Pages.Base.BaseContentPage
     {
         private readonly Entry emailEntry;
         private readonly Label ValidationLabelEmail;
@@ -15,7 +15,7 @@ namespace FenriRo.Pages
         /// emailAddress prefills the entry. Null is accepted, because validation treats null, empty
         /// and whitespace-only text alike.
         /// </summary>
-        public ResetPasswordPage(string emailAddress) : base(showNavigationBar: true, showEmailLoginLink: false, showNavigationCloseButton: false)
+        public ResetPasswordPage(string emailAddress) : base(false, true, false)
         {
             emailEntry = new Entry()
             {
@@ -26,7 +26,7 @@ namespace FenriRo.Pages
 
 
             // Starts with empty text, so it shows nothing until validation writes a message.
-            ValidationLabelEmail = new Label() { Text = String.Empty, HorizontalTextAlignment = TextAlignment.Center, FontSize = FontSize(minSize: 20) };
+            ValidationLabelEmail = new Label() { Text = String.Empty, HorizontalTextAlignment = TextAlignment.Center, FontSize = FontSize(20, 20, 20) };
 
             var stack = new StackLayout
             {

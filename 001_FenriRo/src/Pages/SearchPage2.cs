@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using FenriRo.Web;
 using SkiaSharp;
 using FenriRo.Enums;
 using FenriRo.Models;
@@ -14,7 +13,7 @@ using Xamarin.Forms;
 
 namespace FenriRo.Pages
 {
-    public class SearchPage2 : BaseContentPage, ISearchPageFunctions
+    public class SearchPage2 : Pages.Base.BaseContentPage, ISearchPageFunctions
     {
         private List<int> availableCities;
         private bool DontTextChange;

@@ -17,7 +17,7 @@ using Xamarin.Forms.Internals;
 
 namespace FenriRo.Pages
 {
-    public class SearchResultsPage : BaseContentPage, ISearchResultCellFunctions
+    public class SearchResultsPage : Pages.Base.BaseContentPage, ISearchResultCellFunctions
     {
         private bool IsPreviousPageShop { get; set; }
 

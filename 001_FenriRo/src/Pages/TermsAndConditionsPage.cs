@@ -11,7 +11,7 @@ namespace FenriRo.Pages
     /// Modal page that shows the bundled terms and conditions HTML in a web view, with a bottom bar
     /// that only offers Back.
     /// </summary>
-    public class TermsAndConditionsPage : BaseContentPage
+    public class TermsAndConditionsPage : Pages.Base.BaseContentPage
     {
         /// <summary>
         /// Arguments are modal, no title-bar back button and no logo, so the page is closed through

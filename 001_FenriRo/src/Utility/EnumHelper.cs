@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenriRo.Services;
 
 namespace FenriRo.Utility
 {

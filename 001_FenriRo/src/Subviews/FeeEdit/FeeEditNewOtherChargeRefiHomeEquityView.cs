@@ -1,5 +1,3 @@
-using FenriRo.Controllers;
-using FenriRo.Helpers;
 using FenriRo.ViewModels;
 using Xamarin.Forms;
 

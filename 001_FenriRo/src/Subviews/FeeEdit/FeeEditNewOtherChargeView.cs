@@ -1,5 +1,4 @@
 using FenriRo.CustomControls;
-using FenriRo.Helpers;
 using FenriRo.ViewModels;
 using Xamarin.Forms;
 
