@@ -12,7 +12,7 @@ namespace FenriRo.Pages
     /// page saves and the order pages read. Ordering in a consumer app first asks the user to sign
     /// in or go on as a guest; the login page answers through FeeDetailPageHelper.
     /// </summary>
-    public class FeeDetailPage : BaseContentPage, IFeeDetailPage
+    public class FeeDetailPage : Pages.Base.BaseContentPage, IFeeDetailPage
     {
         private readonly Guid _token;
         private readonly bool _isSellerMode;
