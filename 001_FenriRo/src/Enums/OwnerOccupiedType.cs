@@ -6,7 +6,7 @@ namespace FenriRo.Enums
     /// </summary>
     public enum OwnerOccupiedType
     {
-        HostedByFamilyNoPay = 3,
-        HostedByFamilyPayRent = 4
+        HostedByFamilyNoPay = 4,
+        HostedByFamilyPayRent = 5
     }
 }
