@@ -22,7 +22,7 @@ namespace FenriRo.Droid.Core
             // before the overlay appears.
             Device.BeginInvokeOnMainThread(() =>
             {
-                AndHUD.Shared.Show(CrossCurrentActivity.Current.Activity, message, progress, maskType);
+                AndHUD.Shared.Show(CrossCurrentActivity.Current.Activity, message, progress, (AndroidHUD.MaskType)maskType);
             });
         }
 
@@ -38,12 +38,12 @@ namespace FenriRo.Droid.Core
         {
             // Milliseconds become a TimeSpan, so the default 1000 gives one second. Unlike Show,
             // this runs on the caller's thread.
-            AndHUD.Shared.ShowToast(CrossCurrentActivity.Current.Activity, message, MaskType.Black, TimeSpan.FromSeconds(timeoutMs / 1000.0), showToastCentered);
+            AndHUD.Shared.ShowToast(CrossCurrentActivity.Current.Activity, message, AndroidHUD.MaskType.Black, TimeSpan.FromSeconds(timeoutMs / 1000.0), showToastCentered);
         }
 
         public void ShowToast(string message, MaskType maskType, bool showToastCentered = true, double timeoutMs = 1000)
         {
-            AndHUD.Shared.ShowToast(CrossCurrentActivity.Current.Activity, message, maskType, TimeSpan.FromSeconds(timeoutMs / 1000.0), showToastCentered);
+            AndHUD.Shared.ShowToast(CrossCurrentActivity.Current.Activity, message, (AndroidHUD.MaskType)maskType, TimeSpan.FromSeconds(timeoutMs / 1000.0), showToastCentered);
         }
     }
 }

@@ -37,6 +37,19 @@ namespace Android.Content
         /// <summary>Raised for every intent the app starts; the phone prints it.</summary>
         public static event EventHandler<Intent> ActivityStarted;
 
+        /// <summary>The app's private storage folder; the phone sets it before it starts the app.</summary>
+        public static string AppStorage { get; set; }
+
+        /// <summary>The app's files folder (on the phone: the app storage folder itself).</summary>
+        public Java.IO.File FilesDir
+        {
+            get
+            {
+                System.IO.Directory.CreateDirectory(AppStorage);
+                return new Java.IO.File(AppStorage);
+            }
+        }
+
         public virtual void StartActivity(Intent intent) => ActivityStarted?.Invoke(this, intent);
     }
 }

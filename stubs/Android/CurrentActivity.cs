@@ -1,11 +1,14 @@
 // Stand-in for Plugin.CurrentActivity: holds the activity the phone runs.
 using Android.App;
+using Android.OS;
 
 namespace Plugin.CurrentActivity
 {
     public interface ICurrentActivity
     {
         Activity Activity { get; set; }
+
+        void Init(Activity activity, Bundle bundle);
     }
 
     public class CrossCurrentActivity : ICurrentActivity
@@ -13,5 +16,10 @@ namespace Plugin.CurrentActivity
         public static ICurrentActivity Current { get; } = new CrossCurrentActivity();
 
         public Activity Activity { get; set; }
+
+        public void Init(Activity activity, Bundle bundle)
+        {
+            Activity = activity;
+        }
     }
 }
