@@ -1445,8 +1445,9 @@ namespace FenriRo.Pages
                         return;
 					}
                 }
-                await Navigation.PushAsync(new SearchResultsPage(results));
+                // Stopped first: the results page's own loading popup closes every popup.
                 await StopLoadingPage();
+                await Navigation.PushAsync(new SearchResultsPage(results));
             }
             catch (Exception)
             {
