@@ -622,6 +622,11 @@ namespace Stubs.Server
                     return Fail("Unknown fee estimate " + token + "; run the search again.");
                 if (body == null || !(body["Fees"] is JsonArray))
                     return Fail("The fee estimate has no fees.");
+                // Lines the app flagged as deleted are dropped from the saved estimate.
+                foreach (var group in ((JsonArray)body["Fees"]).OfType<JsonObject>())
+                    if (group["Details"] is JsonArray details)
+                        foreach (var line in details.OfType<JsonObject>().Where(l => Read.Bool(l, "IsDeleted")).ToList())
+                            details.Remove(line);
                 var vendor = body["Vendor"] as JsonObject ?? new JsonObject();
                 vendor["Token"] = quote.Token.ToString();
                 body["Vendor"] = vendor;

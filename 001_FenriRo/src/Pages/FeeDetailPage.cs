@@ -22,6 +22,7 @@ namespace FenriRo.Pages
 
         private HUDContainer _hudContainer;
         private readonly StackLayout _hudHolder = new StackLayout { Spacing = 0 };
+        private readonly StackLayout _totalsHolder = new StackLayout { Spacing = 0, BackgroundColor = UIConstants.HUDRowPurple, Padding = 10 };
         private readonly Label _vendorNameLabel = new Label { FontSize = 16, FontAttributes = FontAttributes.Bold, TextColor = Color.Black };
         private readonly TCButton _editButton = new TCButton("Edit Fees", UIConstants.PrimaryColor, false) { IsEnabled = false };
         private readonly TCButton _orderButton = new TCButton("Order", UIConstants.PrimaryColor, false) { IsEnabled = false, HorizontalOptions = LayoutOptions.EndAndExpand };
@@ -67,6 +68,7 @@ namespace FenriRo.Pages
                 {
                     new StackLayout { Padding = 10, Children = { _vendorNameLabel } },
                     new ScrollView { Content = _hudHolder, VerticalOptions = LayoutOptions.FillAndExpand },
+                    _totalsHolder,
                     buttonLayout
                 }
             };
@@ -106,11 +108,25 @@ namespace FenriRo.Pages
         }
 
         /// <summary>
-        /// A HUDContainer adds rows on every PopulateFees, so a new one replaces the old.
+        /// A HUDContainer adds rows on every PopulateFees, so a new one replaces the old. The
+        /// totals are worked out first, as the results pages do, and shown below the fees: the
+        /// borrower's for refinance and home equity, otherwise the buyer's and the seller's.
         /// </summary>
         public void RefreshHUD(FenriRoVendorFeeDetail feeSheet)
         {
             _vendorNameLabel.Text = feeSheet.Vendor?.Name;
+
+            PCL.Helper.CalcTotals(feeSheet, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
+            _totalsHolder.Children.Clear();
+            if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6)
+            {
+                _totalsHolder.Children.Add(CreateTotalRow("Total", borrowerTotal));
+            }
+            else
+            {
+                _totalsHolder.Children.Add(CreateTotalRow("Buyer Total", buyerTotal));
+                _totalsHolder.Children.Add(CreateTotalRow("Seller Total", sellerTotal));
+            }
 
             _hudContainer = new HUDContainer { ShowToggles = true };
             _hudContainer.PopulateFees(feeSheet);
@@ -125,6 +141,19 @@ namespace FenriRo.Pages
 
             _hudHolder.Children.Clear();
             _hudHolder.Children.Add(_hudContainer);
+        }
+
+        private static StackLayout CreateTotalRow(string text, decimal total)
+        {
+            return new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Children =
+                {
+                    new Label { Text = text, TextColor = Color.Black, FontAttributes = FontAttributes.Bold },
+                    new Label { Text = total.ToString("C2"), TextColor = Color.Black, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.EndAndExpand }
+                }
+            };
         }
 
         private HUDMode GetMode(int searchNeeds)
@@ -149,10 +178,18 @@ namespace FenriRo.Pages
         }
 
         /// <summary>
-        /// Runs after the edit page has saved App.vendor.
+        /// Runs after the edit page has saved App.vendor. As the estimate pages do after a save,
+        /// the saved estimate is fetched again, so the lines the server deleted are gone from
+        /// App.vendor before this page and the results page total it.
         /// </summary>
-        private void FeesEdited()
+        private async void FeesEdited()
         {
+            var json = await CompanyControl.GetFeeDetailsV1(_token);
+            if (!json.Errored)
+            {
+                json.Payload.SearchModel = App.searchModel;
+                App.vendor = json.Payload;
+            }
             RefreshHUD(App.vendor);
             _refresh?.Invoke();
         }
