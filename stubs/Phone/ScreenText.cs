@@ -231,7 +231,7 @@ namespace Stubs.Phone
             switch (element)
             {
                 case Button button:
-                    return $"button: {Transform(button.Text, button.TextTransform)}{ButtonStyle(button)}{disabled}";
+                    return $"button: {Transform(button.Text, button.TextTransform)}{(button.ImageSource == null ? "" : " image " + Source(button.ImageSource))}{ButtonStyle(button)}{disabled}";
                 case Entry entry:
                     return $"entry{Placeholder(entry.Placeholder)} = \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"{disabled}";
                 case InputView input:

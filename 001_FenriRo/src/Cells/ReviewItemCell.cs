@@ -31,7 +31,8 @@ namespace FenriRo
             dateLabel.SetBinding(Label.TextProperty, "DateText");
 
             // RatingLayout only redraws its stars from SetStars, so the rating is set when the
-            // row gets its review rather than through a binding.
+            // row gets its review rather than through a binding. Reviews are rated out of 10 (the
+            // review page sends twice the stars), so the stars are half the rating.
             _ratingLayout = new RatingLayout(15)
             {
                 HorizontalOptions = LayoutOptions.Start
@@ -68,7 +69,7 @@ namespace FenriRo
         {
             base.OnBindingContextChanged();
             var review = BindingContext as ReviewModel;
-            _ratingLayout.SetStars(review != null ? review.Rating : 0);
+            _ratingLayout.SetStars(review != null ? review.Rating / 2m : 0);
         }
     }
 }
