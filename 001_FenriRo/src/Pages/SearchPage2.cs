@@ -1445,7 +1445,6 @@ namespace FenriRo.Pages
                         return;
 					}
                 }
-                // Stopped first: the results page's own loading popup closes every popup.
                 await StopLoadingPage();
                 await Navigation.PushAsync(new SearchResultsPage(results));
             }
