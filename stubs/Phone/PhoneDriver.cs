@@ -101,6 +101,7 @@ namespace Stubs.Phone
 
             LaunchScreen = OnMain(() =>
             {
+                AppHost.InstallSettings(_options.AppSettings);
                 _activity = AppHost.CreateMainActivity();
                 _activity.Finished += OnActivityFinished;
                 _activity.PerformCreate(null);

@@ -24,7 +24,13 @@ namespace Stubs.Phone
         /// <summary>How long the phone waits for the app to become idle before it shows the screen anyway.</summary>
         public int TimeoutMilliseconds { get; set; } = 30000;
 
-        /// <summary>Passed to the server stand-in: --profile consumer|agent|lender, --customization on|off, --urls URL.</summary>
+        /// <summary>
+        /// --setting KEY=VALUE: the app as built with that value in its settings file (e.g.
+        /// CompanyID=0 for the app of no company).
+        /// </summary>
+        public Dictionary<string, string> AppSettings { get; } = new Dictionary<string, string>();
+
+        /// <summary>Passed to the server stand-in: --profile consumer|agent|agent-nologin|lender, --customization on|off, --urls URL.</summary>
         public List<string> ServerArgs { get; } = new List<string>();
 
         /// <summary>The server's address (its --urls), where the app's S3 requests go too.</summary>
@@ -49,6 +55,12 @@ namespace Stubs.Phone
                     case "--storage": options.Storage = Path.GetFullPath(Value(args, ref i)); break;
                     case "--quiet-ms": options.QuietMilliseconds = int.Parse(Value(args, ref i)); break;
                     case "--timeout-ms": options.TimeoutMilliseconds = int.Parse(Value(args, ref i)); break;
+                    case "--setting":
+                        var setting = Value(args, ref i).Split(new[] { '=' }, 2);
+                        if (setting.Length != 2)
+                            throw new ArgumentException("--setting needs KEY=VALUE");
+                        options.AppSettings[setting[0]] = setting[1];
+                        break;
                     default:
                         options.ServerArgs.Add(args[i]);
                         if (args[i].StartsWith("--") && i + 1 < args.Length && !args[i + 1].StartsWith("--"))

@@ -16,7 +16,7 @@ namespace Stubs.Phone
             catch (Exception e) when (e is ArgumentException || e is FormatException)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: Phone [--profile consumer|agent|lender] [--customization on|off] [--urls URL] [--fresh] [--no-server] [--storage DIR] [--quiet-ms MS] [--timeout-ms MS]");
+                Console.Error.WriteLine("usage: Phone [--profile consumer|agent|agent-nologin|lender] [--customization on|off] [--urls URL] [--setting KEY=VALUE] [--fresh] [--no-server] [--storage DIR] [--quiet-ms MS] [--timeout-ms MS]");
                 return 2;
             }
 

@@ -2,7 +2,7 @@
 // check the app reaches through AddressAPI) and the S3 bucket that holds the app's customization
 // file and home-screen logo. It answers from Seed.json and the request, keeps searches, quotes,
 // saved estimates, reviews, users and orders in memory while it runs, and listens on 127.0.0.1.
-//   dotnet run --project stubs/Server -- [--urls http://127.0.0.1:5080] [--profile consumer|agent|lender] [--customization on|off]
+//   dotnet run --project stubs/Server -- [--urls http://127.0.0.1:5080] [--profile consumer|agent|agent-nologin|lender] [--customization on|off]
 using System.Globalization;
 using System.IO.Compression;
 using System.Security.Cryptography;
