@@ -247,7 +247,7 @@ namespace Stubs.Phone
                 case Image image:
                     return $"image: {Source(image.Source)}";
                 case View view when CheckedProperty(view) != null:
-                    var text = view.GetType().GetProperty("Text")?.GetValue(view) as string;
+                    var text = view.GetType().GetProperty("Text")?.GetValue(view) as string ?? ((view as ContentView)?.Content as Label)?.Text;
                     return $"check{(text == null ? "" : $" \"{text}\"")} = {((bool)CheckedProperty(view).GetValue(view) ? "on" : "off")}{disabled}";
                 default:
                     return element.GetType().Name;
