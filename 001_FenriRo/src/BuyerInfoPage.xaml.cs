@@ -45,6 +45,9 @@ namespace FenriRo
 
             PropertyTypePicker.SelectedIndex = _propertyInfoPageModel.PropertyTypeSelectedIndex;
             OwnerOccupiedPicker.SelectedIndex = _propertyInfoPageModel.OwnerTypeSelectedIndex;
+            if (_propertyInfoPageModel.MortgageType == MortgageType.FHA) FHA_Clicked(this, EventArgs.Empty);
+            if (_propertyInfoPageModel.MortgageType == MortgageType.VA) VA_Clicked(this, EventArgs.Empty);
+            if (_propertyInfoPageModel.MortgageType == MortgageType.USDA) USDA_Clicked(this, EventArgs.Empty);
         }
 
         #region UI Buttons
@@ -149,6 +152,8 @@ namespace FenriRo
                 // picker needs a selection before Calculate; both constructors set one.
                 App.searchModel.ResidenceType = ((PickerModel)PropertyTypePicker.SelectedItem).Value;
                 App.searchModel.OwnerOccupiedType = ((PickerModel)OwnerOccupiedPicker.SelectedItem).Value;
+                _propertyInfoPageModel.PropertyTypeSelectedIndex = PropertyTypePicker.SelectedIndex;
+                _propertyInfoPageModel.OwnerTypeSelectedIndex = OwnerOccupiedPicker.SelectedIndex;
                 App.searchModel.OriginalAmount = Convert.ToDecimal(0);
                 App.searchModel.UnpaidBalance = Convert.ToDecimal(0);
                 App.searchModel.IsDeedRequired = false;

@@ -44,6 +44,8 @@ namespace FenriRo
             PropertyTypePicker.SelectedIndex = _propertyInfoPageModel.PropertyTypeSelectedIndex;
             OwnerOccupiedPicker.SelectedIndex = _propertyInfoPageModel.OwnerTypeSelectedIndex;
             GettingLoanPicker.SelectedIndex = _propertyInfoPageModel.OptionLoanSelectedIndex;
+            if (!_propertyInfoPageModel.IsCommissionPercent)
+                Fixed_Clicked(this, EventArgs.Empty);
 
         }
 
@@ -116,6 +118,7 @@ namespace FenriRo
                 App.searchModel.SalesAmount = _propertyInfoPageModel.SalePriceAmount;
                 // A loan-picker value of 1 maps to SearchNeeds 3. Any other value maps to 4.
                 App.searchModel.SearchNeeds = ((PickerModel)GettingLoanPicker.SelectedItem).Value == 1 ? 3 : 4;
+                _propertyInfoPageModel.OptionLoanSelectedIndex = GettingLoanPicker.SelectedIndex;
                 App.searchModel.OwnersTitleInsurance = true;
                 App.searchModel.ResidenceType = ((PickerModel)PropertyTypePicker.SelectedItem).Value;
                 _propertyInfoPageModel.PropertyTypeSelectedIndex = PropertyTypePicker.SelectedIndex;

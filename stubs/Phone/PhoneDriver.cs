@@ -78,6 +78,8 @@ namespace Stubs.Phone
             Directory.CreateDirectory(_options.Storage);
             Context.AppStorage = _options.Storage;
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", _options.ServerUrl);
+            // The phone's locale, as on a US phone: the app's StringFormat '{0:c0}' labels show dollars.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
 
             if (!_options.NoServer)
                 _server = AppHost.StartServer(_options.ServerArgs.ToArray());

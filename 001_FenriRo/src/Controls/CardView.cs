@@ -8,7 +8,12 @@ namespace FenriRo.Controls
     /// </summary>
     public class CardView : ContentView
     {
-        readonly Frame _card;
+        // Made before the base constructors run: they apply App.xaml's implicit style, whose setters reach the card.
+        readonly Frame _card = new Frame
+        {
+            Padding = 0,
+            HasShadow = false
+        };
 
         public static readonly BindableProperty CardContentProperty =
             BindableProperty.Create(nameof(CardContent), typeof(View), typeof(CardView), null,
@@ -24,11 +29,6 @@ namespace FenriRo.Controls
 
         public CardView()
         {
-            _card = new Frame
-            {
-                Padding = 0,
-                HasShadow = false
-            };
             Padding = new Thickness(0, 5);
             Content = _card;
         }
