@@ -338,18 +338,17 @@ namespace FenriRo
                 var closing = _propertyInfoPageModel.ClosingDate.DayOfYear;
                 var paidThrough = _propertyInfoPageModel.TaxesPaidThroughDate.DayOfYear;
 
-                // Years are counted from today's year, not from the closing year, so the shift is
-                // only right when closing falls in the current year. Each year counts as 365 days.
-                // Example: paid through Dec 31 of last year (day 365) becomes 365 - 365 = 0 on
-                // this year's scale.
-                if (_propertyInfoPageModel.TaxesPaidThroughDate.Year <= DateTime.Today.Year)
+                // Years are counted from the closing year. Each year counts as 365 days.
+                // Example: paid through Dec 31 of the year before closing (day 365) becomes
+                // 365 - 365 = 0 on the closing year's scale.
+                if (_propertyInfoPageModel.TaxesPaidThroughDate.Year <= _propertyInfoPageModel.ClosingDate.Year)
                 {
-                    var addDays = DateTime.Today.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
+                    var addDays = _propertyInfoPageModel.ClosingDate.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
                     paidThrough -= 365 * addDays;
                 }
                 else
                 {
-                    var minDays = _propertyInfoPageModel.TaxesPaidThroughDate.Year - DateTime.Today.Year;
+                    var minDays = _propertyInfoPageModel.TaxesPaidThroughDate.Year - _propertyInfoPageModel.ClosingDate.Year;
                     paidThrough += 365 * minDays;
                 }
 

@@ -85,6 +85,23 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void SellerTaxProrationCountsDaysAcrossTheYearEnd()
+        {
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                phone.Screen();
+                var s = Seller(phone, "300000", "22201");
+                phone.Type(After(s, "Annual Tax Amount"), "3650");
+                int year = DateTime.Today.Year;
+                phone.Date(After(s, "Taxes Paid Through"), new DateTime(year, 12, 1));
+                phone.Date(After(s, "Closing Date"), new DateTime(year + 1, 1, 10));
+                s = phone.Tap(phone.Find("button: Calculate"));
+                Assert.Contains("== SellerResultsPage", s);
+                Assert.Equal(400m, Amount(s, "Property Tax Proration"));
+            }
+        }
+
+        [Fact]
         public void SellerValidationZipAndNoResultsMessages()
         {
             using (var phone = Phones.Start("--profile", "consumer"))
