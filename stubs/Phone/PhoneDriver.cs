@@ -78,6 +78,8 @@ namespace Stubs.Phone
             Directory.CreateDirectory(_options.Storage);
             Context.AppStorage = _options.Storage;
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", _options.ServerUrl);
+            // A US phone: the app's "c" formats and StringFormat bindings use the device culture.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
 
             if (!_options.NoServer)
                 _server = AppHost.StartServer(_options.ServerArgs.ToArray());

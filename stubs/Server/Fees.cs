@@ -132,13 +132,14 @@ namespace Stubs.Server
                 premium = premium - part + Round(part * state.ReissueFactor);
             }
 
+            // Ages are the app's picker values (Texas: 8 = 0-4 years, 9 = 4-8, 10 = over 8, 0 = none chosen).
             if (state.PriorLoanCredits != null && state.PriorLoanCredits.Count > 0 && request["Refinance"] is JsonArray loans)
             {
                 decimal credit = 0;
                 foreach (var priorLoan in loans.OfType<JsonObject>())
                 {
                     var age = Read.Int(priorLoan, "AgeOfPreviousLoan");
-                    var row = age == null ? null : state.PriorLoanCredits.OrderBy(c => c.MaxAge).FirstOrDefault(c => age <= c.MaxAge);
+                    var row = age == null || age <= 0 ? null : state.PriorLoanCredits.OrderBy(c => c.MaxAge).FirstOrDefault(c => age <= c.MaxAge);
                     if (row == null)
                         continue;
                     var balance = ParseAmount(Read.Str(priorLoan, "UnpaidBalance"));
