@@ -38,7 +38,8 @@ namespace FenriRo.CustomControls
             };
             var tap = new TapGestureRecognizer();
             tap.Tapped += (sender, e) => Checked = true;
-            _label.GestureRecognizers.Add(tap);
+            // On the whole button, so a touch anywhere on it (not only on the text) checks it.
+            GestureRecognizers.Add(tap);
 
             Content = _label;
             UpdateLabel();
