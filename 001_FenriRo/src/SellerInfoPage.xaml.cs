@@ -44,6 +44,8 @@ namespace FenriRo
             PropertyTypePicker.SelectedIndex = _propertyInfoPageModel.PropertyTypeSelectedIndex;
             OwnerOccupiedPicker.SelectedIndex = _propertyInfoPageModel.OwnerTypeSelectedIndex;
             GettingLoanPicker.SelectedIndex = _propertyInfoPageModel.OptionLoanSelectedIndex;
+            if (!_propertyInfoPageModel.IsCommissionPercent)
+                Fixed_Clicked(this, EventArgs.Empty);
 
         }
 
@@ -116,6 +118,7 @@ namespace FenriRo
                 App.searchModel.SalesAmount = _propertyInfoPageModel.SalePriceAmount;
                 // A loan-picker value of 1 maps to SearchNeeds 3. Any other value maps to 4.
                 App.searchModel.SearchNeeds = ((PickerModel)GettingLoanPicker.SelectedItem).Value == 1 ? 3 : 4;
+                _propertyInfoPageModel.OptionLoanSelectedIndex = GettingLoanPicker.SelectedIndex;
                 App.searchModel.OwnersTitleInsurance = true;
                 App.searchModel.ResidenceType = ((PickerModel)PropertyTypePicker.SelectedItem).Value;
                 _propertyInfoPageModel.PropertyTypeSelectedIndex = PropertyTypePicker.SelectedIndex;
@@ -335,18 +338,17 @@ namespace FenriRo
                 var closing = _propertyInfoPageModel.ClosingDate.DayOfYear;
                 var paidThrough = _propertyInfoPageModel.TaxesPaidThroughDate.DayOfYear;
 
-                // Years are counted from today's year, not from the closing year, so the shift is
-                // only right when closing falls in the current year. Each year counts as 365 days.
-                // Example: paid through Dec 31 of last year (day 365) becomes 365 - 365 = 0 on
-                // this year's scale.
-                if (_propertyInfoPageModel.TaxesPaidThroughDate.Year <= DateTime.Today.Year)
+                // Years are counted from the closing year. Each year counts as 365 days.
+                // Example: paid through Dec 31 of the year before closing (day 365) becomes
+                // 365 - 365 = 0 on the closing year's scale.
+                if (_propertyInfoPageModel.TaxesPaidThroughDate.Year <= _propertyInfoPageModel.ClosingDate.Year)
                 {
-                    var addDays = DateTime.Today.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
+                    var addDays = _propertyInfoPageModel.ClosingDate.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
                     paidThrough -= 365 * addDays;
                 }
                 else
                 {
-                    var minDays = _propertyInfoPageModel.TaxesPaidThroughDate.Year - DateTime.Today.Year;
+                    var minDays = _propertyInfoPageModel.TaxesPaidThroughDate.Year - _propertyInfoPageModel.ClosingDate.Year;
                     paidThrough += 365 * minDays;
                 }
 
