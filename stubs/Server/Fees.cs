@@ -253,8 +253,9 @@ namespace Stubs.Server
             if (schedule.Courier > 0)
                 Line(settlement, 1, side, "COUR", "Courier / Overnight Delivery", schedule.Courier, purchaseBuyerPct,
                     "Delivery of loan and payoff documents.");
-            if (hasSale && schedule.DeedPrep > 0)
-                Line(settlement, 1, side, "DEED-PREP", "Deed Preparation", schedule.DeedPrep, 0,
+            var deedPrep = quote.Location.DeedPrep ?? schedule.DeedPrep;
+            if (hasSale && deedPrep > 0)
+                Line(settlement, 1, side, "DEED-PREP", "Deed Preparation", deedPrep, 0,
                     "Drafting the deed that conveys the property.");
 
             var answers = request["ErnstQuestions"] as JsonArray;

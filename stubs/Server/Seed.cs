@@ -198,6 +198,8 @@ namespace Stubs.Server
         public string ZipCode { get; set; }
         public string Phone { get; set; }
         public string Email { get; set; }
+        // The office's own deed preparation charge, where it differs from the company's schedule.
+        public decimal? DeedPrep { get; set; }
     }
 
     public class ReviewRow
