@@ -143,49 +143,41 @@ namespace FenriRo
         #endregion
 
         /// <summary>
-        /// Rebuilds FilteredResults from the original vendors: office text, location, then
-        /// language and ownership (which only the server knows, so it is asked about those), then
-        /// the chosen sort. Compare mode gives every row an empty tick box; leaving it removes the
-        /// boxes. A new collection is set each time, so the list makes new cells for the rows.
+        /// Rebuilds FilteredResults: the server is asked for the search's vendors that match the
+        /// location, language and ownership choices, priced as the search now stands (with or
+        /// without the owner's coverage); if it cannot answer, the vendors given to the constructor
+        /// are used. Then the office text and location are applied and the chosen sort. Compare
+        /// mode gives every row an empty tick box; leaving it removes the boxes. A new collection
+        /// is set each time, so the list makes new cells for the rows.
         /// </summary>
         public async Task ApplyFilters(bool shouldToggleCompareFilter)
         {
-            IEnumerable<SearchResultModelV2> results = _originalVendors;
+            bool physical = LocationOptions.Any(o => o.Id == PhysicalLocationId && o.IsSelected);
+            bool isVirtual = LocationOptions.Any(o => o.Id == VirtualLocationId && o.IsSelected);
+            var json = await SearchControl.FilterAndSortSearchResults(new SearchFilterModel
+            {
+                SearchID = App.searchModel.SearchID,
+                LanguageIDs = _languageOptions.Where(o => o.IsSelected).Select(o => o.Id).ToList(),
+                WomenMinorityOwned = OwnershipTypeOptions.Any(o => o.Id == WomanOwnedId && o.IsSelected),
+                VeteranOwned = OwnershipTypeOptions.Any(o => o.Id == VeteranOwnedId && o.IsSelected),
+                PhysicalBranch = physical,
+                MobileServices = isVirtual,
+                SortType = _sortOptionId
+            });
+            IEnumerable<SearchResultModelV2> results = !json.Errored && json.Payload != null && json.Payload.Vendors != null
+                ? json.Payload.Vendors
+                : _originalVendors;
 
             if (!string.IsNullOrWhiteSpace(CompanyFilterText))
             {
                 results = results.Where(v => v.Name != null && v.Name.IndexOf(CompanyFilterText.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
             }
 
-            bool physical = LocationOptions.Any(o => o.Id == PhysicalLocationId && o.IsSelected);
-            bool isVirtual = LocationOptions.Any(o => o.Id == VirtualLocationId && o.IsSelected);
             // A vendor without an address serves virtually. Choosing both kinds, or neither, keeps
             // all of them.
             if (physical != isVirtual)
             {
                 results = results.Where(v => (v.Address != null) == physical);
-            }
-
-            List<int> languageIds = _languageOptions.Where(o => o.IsSelected).Select(o => o.Id).ToList();
-            bool womanOwned = OwnershipTypeOptions.Any(o => o.Id == WomanOwnedId && o.IsSelected);
-            bool veteranOwned = OwnershipTypeOptions.Any(o => o.Id == VeteranOwnedId && o.IsSelected);
-            if (languageIds.Count > 0 || womanOwned || veteranOwned)
-            {
-                var json = await SearchControl.FilterAndSortSearchResults(new SearchFilterModel
-                {
-                    SearchID = App.searchModel.SearchID,
-                    LanguageIDs = languageIds,
-                    WomenMinorityOwned = womanOwned,
-                    VeteranOwned = veteranOwned,
-                    PhysicalBranch = physical,
-                    MobileServices = isVirtual,
-                    SortType = _sortOptionId
-                });
-                if (!json.Errored && json.Payload != null && json.Payload.Vendors != null)
-                {
-                    var matching = new HashSet<int>(json.Payload.Vendors.Select(v => v.CompanyID));
-                    results = results.Where(v => matching.Contains(v.CompanyID)).ToList();
-                }
             }
 
             switch (_sortOptionId)

@@ -12,8 +12,8 @@ namespace FenriRo.Droid.Core
 {
     /// <summary>
     /// The app's database, FenriRo.db3 in the app's files folder. When the file is first created
-    /// the location tables that CityAccess reads are filled from the seed shipped in this assembly;
-    /// App creates its own cache tables.
+    /// the location tables that CityAccess reads and the Language table of the results filter are
+    /// filled from the seed shipped in this assembly; App creates its own cache tables.
     /// </summary>
     public class SQLiteDroid : ISQLite
     {
@@ -42,6 +42,7 @@ namespace FenriRo.Droid.Core
             Fill<CityModel>(connection, seed);
             Fill<CityCountyModel>(connection, seed);
             Fill<MasterLocationModel>(connection, seed);
+            Fill<LanguageModel>(connection, seed);
         }
 
         /// <summary>

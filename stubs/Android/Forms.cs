@@ -94,8 +94,8 @@ namespace Xamarin.Forms
                 return await response.Content.ReadAsStreamAsync().ConfigureAwait(false);
             }
 
-            public IIsolatedStorageFile GetUserStoreForApplication() =>
-                throw new NotSupportedException("The phone keeps no isolated storage; nothing here caches downloaded images.");
+            /// <summary>The app's storage folder, where Xamarin.Forms caches downloaded images.</summary>
+            public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorageFile();
 
             /// <summary>As on Android: a VIEW intent for the URI; the phone prints it.</summary>
             public void OpenUriAction(Uri uri) => _context.StartActivity(new Intent(Intent.ActionView, uri.AbsoluteUri));
@@ -124,6 +124,25 @@ namespace Xamarin.Forms
                 int lines = double.IsInfinity(widthConstraint) || widthConstraint <= 0 ? 1 : (int)Math.Ceiling(width / widthConstraint);
                 return new SizeRequest(new Size(Math.Min(width, double.IsInfinity(widthConstraint) ? width : widthConstraint), lines * fontSize * 1.4));
             }
+        }
+
+        /// <summary>Isolated storage: paths under the app's storage folder.</summary>
+        sealed class AppStorageFile : IIsolatedStorageFile
+        {
+            static string Full(string path) => Path.Combine(Context.AppStorage, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
 
         /// <summary>Animation frames every 16 ms on the main thread while an animation runs.</summary>

@@ -233,6 +233,7 @@ namespace Stubs.Server
                 var body = await Read.Body(c);
                 return ToggleOwnersPolicy(Read.Param(c, body, "OpToggle"), Read.Param(c, body, "SearchId"));
             });
+            app.MapPost("/api/Search/FilterAndSort", async Task<IResult> (HttpContext c) => FilterAndSort(await Read.Body(c), BaseUrl(c)));
             app.MapMethods("/api/Search/GetAverageFeesV2", getOrPost, async Task<IResult> (HttpContext c) =>
                 AverageFees(Read.Param(c, await Read.Body(c), "SearchID")));
 
@@ -425,7 +426,6 @@ namespace Stubs.Server
             var agentCompany = Read.Int(request, "CompanyID");
             var loanType = Read.Int(request, "LoanType") ?? 1;
             var needsLoan = needs == 1 || needs == 3 || needs == 5 || needs == 6;
-            var side = Fees.Side(needs);
 
             lock (gate)
             {
@@ -462,39 +462,8 @@ namespace Stubs.Server
                         };
                         quotes[quote.Token] = quote;
                         search.Tokens.Add(quote.Token);
-
-                        var totals = Fees.Totals(Fees.Build(quote, search.IncludeOP), side);
-                        var address = Address(location, request);
-                        var rating = Rating(company.CompanyId);
-                        var row = new
-                        {
-                            CompanyID = location.LocationId,
-                            Address = address,
-                            location.Email,
-                            FeesTotal = totals.Fees,
-                            TaxTotal = totals.Taxes,
-                            location.Name,
-                            location.Phone,
-                            CompanyLogoPath = baseUrl + "/logos/" + company.CompanyId + ".png",
-                            quote.Token,
-                            RatingAverage = rating,
-                            CompanySlogan = company.Slogan,
-                            TitleInsuranceFee = Fees.OwnerBuyerCost(quote),
-                            Total = totals.Fees + totals.Taxes
-                        };
-                        rows.Add((row, address?.Distance ?? double.MaxValue, totals.Fees + totals.Taxes, rating, location.Name));
+                        rows.Add(VendorRow(quote, search.IncludeOP, baseUrl));
                     }
-                }
-
-                // SortOption: 0 nearest first, 1 price low to high, 2 high to low, 3 rating low to high, 4 high to low.
-                IEnumerable<(object Row, double Distance, decimal Total, decimal Rating, string Name)> sorted;
-                switch (Read.Int(request, "SortOption") ?? 0)
-                {
-                    case 1: sorted = rows.OrderBy(r => r.Total); break;
-                    case 2: sorted = rows.OrderByDescending(r => r.Total); break;
-                    case 3: sorted = rows.OrderBy(r => r.Rating).ThenBy(r => r.Total); break;
-                    case 4: sorted = rows.OrderByDescending(r => r.Rating).ThenBy(r => r.Total); break;
-                    default: sorted = rows.OrderBy(r => r.Distance).ThenBy(r => r.Total); break;
                 }
 
                 return Ok(new
@@ -502,8 +471,98 @@ namespace Stubs.Server
                     County = place.County.Name,
                     ZipCode = place.Zip.ZipCode,
                     SearchID = searchId,
-                    Vendors = sorted.Select(r => r.Row).ToList()
+                    Vendors = Sorted(rows, Read.Int(request, "SortOption") ?? 0)
                 }, v3 ? 3 : 2);
+            }
+        }
+
+        /// <summary>
+        /// A quote as a row of the vendor list, priced with or without the owner's policy, with the
+        /// values the list sorts by.
+        /// </summary>
+        private (object Row, double Distance, decimal Total, decimal Rating, string Name) VendorRow(Quote quote, bool includeOP, string baseUrl)
+        {
+            var company = quote.Company;
+            var location = quote.Location;
+            var totals = Fees.Totals(Fees.Build(quote, includeOP), Fees.Side(Read.Int(quote.Request, "SearchNeeds") ?? 0));
+            var address = Address(location, quote.Request);
+            var rating = Rating(company.CompanyId);
+            var row = new
+            {
+                CompanyID = location.LocationId,
+                Address = address,
+                location.Email,
+                FeesTotal = totals.Fees,
+                TaxTotal = totals.Taxes,
+                location.Name,
+                location.Phone,
+                CompanyLogoPath = baseUrl + "/logos/" + company.CompanyId + ".png",
+                quote.Token,
+                RatingAverage = rating,
+                CompanySlogan = company.Slogan,
+                TitleInsuranceFee = Fees.OwnerBuyerCost(quote),
+                Total = totals.Fees + totals.Taxes
+            };
+            return (row, address?.Distance ?? double.MaxValue, totals.Fees + totals.Taxes, rating, location.Name);
+        }
+
+        /// <summary>
+        /// Sort option: 0 nearest first, 1 price low to high, 2 high to low, 3 rating low to high, 4 high to low.
+        /// </summary>
+        private static List<object> Sorted(List<(object Row, double Distance, decimal Total, decimal Rating, string Name)> rows, int sortOption)
+        {
+            IEnumerable<(object Row, double Distance, decimal Total, decimal Rating, string Name)> sorted;
+            switch (sortOption)
+            {
+                case 1: sorted = rows.OrderBy(r => r.Total); break;
+                case 2: sorted = rows.OrderByDescending(r => r.Total); break;
+                case 3: sorted = rows.OrderBy(r => r.Rating).ThenBy(r => r.Total); break;
+                case 4: sorted = rows.OrderByDescending(r => r.Rating).ThenBy(r => r.Total); break;
+                default: sorted = rows.OrderBy(r => r.Distance).ThenBy(r => r.Total); break;
+            }
+            return sorted.Select(r => r.Row).ToList();
+        }
+
+        /// <summary>
+        /// The vendors of an earlier search that pass the filter, priced as the search now stands
+        /// (with or without the owner's policy). Location: physical offices or virtual ones (both
+        /// or neither keeps all); ownership and languages: a vendor passes with any chosen one.
+        /// </summary>
+        private IResult FilterAndSort(JsonObject filter, string baseUrl)
+        {
+            lock (gate)
+            {
+                var searchId = Read.Str(filter, "SearchID");
+                if (!searches.TryGetValue(Read.Guid(searchId), out var search))
+                    return Fail("Unknown search " + searchId + ".");
+                var physical = Read.Bool(filter, "PhysicalBranch");
+                var mobile = Read.Bool(filter, "MobileServices");
+                var woman = Read.Bool(filter, "WomenMinorityOwned");
+                var veteran = Read.Bool(filter, "VeteranOwned");
+                var languages = (Read.Node(filter, "LanguageIDs") as JsonArray ?? new JsonArray())
+                    .Select(id => seed.Languages.FirstOrDefault(l => l.LanguageID == (int)id)?.Name).ToList();
+
+                var rows = new List<(object Row, double Distance, decimal Total, decimal Rating, string Name)>();
+                foreach (var quote in search.Tokens.Select(token => quotes[token]))
+                {
+                    var company = quote.Company;
+                    if (physical != mobile && (quote.Location.Street != null) != physical)
+                        continue;
+                    if ((woman || veteran) && !(woman && company.WomenMinorityOwned || veteran && company.VeteranOwned))
+                        continue;
+                    if (languages.Count > 0 && !company.Languages.Split(',').Any(l => languages.Contains(l.Trim())))
+                        continue;
+                    rows.Add(VendorRow(quote, search.IncludeOP, baseUrl));
+                }
+
+                var place = Place(Read.Str(search.Request, "ZipCode"));
+                return Ok(new
+                {
+                    County = place.County.Name,
+                    ZipCode = place.Zip.ZipCode,
+                    SearchID = Read.Guid(searchId),
+                    Vendors = Sorted(rows, Read.Int(filter, "SortType") ?? 0)
+                });
             }
         }
 

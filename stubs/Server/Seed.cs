@@ -13,6 +13,7 @@ namespace Stubs.Server
         public List<CountyRow> Counties { get; set; }
         public List<CityRow> Cities { get; set; }
         public List<ZipRow> Zips { get; set; }
+        public List<LanguageRow> Languages { get; set; }
         public List<CompanyRow> Companies { get; set; }
         public List<ReviewRow> Reviews { get; set; }
         public List<UserRow> Users { get; set; }
@@ -143,6 +144,12 @@ namespace Stubs.Server
         public string TimeZone { get; set; }
     }
 
+    public class LanguageRow
+    {
+        public int LanguageID { get; set; }
+        public string Name { get; set; }
+    }
+
     public class CompanyRow
     {
         public int CompanyId { get; set; }
@@ -154,6 +161,7 @@ namespace Stubs.Server
         public string Email { get; set; }
         public string Phone { get; set; }
         public int YearStarted { get; set; }
+        // Names from the seed's Languages, comma separated.
         public string Languages { get; set; }
         public string IndustryDesignations { get; set; }
         public bool WomenMinorityOwned { get; set; }

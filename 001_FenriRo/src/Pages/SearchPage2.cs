@@ -661,6 +661,7 @@ namespace FenriRo.Pages
             whosLivingHereLayout.Children.Add(whosLivingHereLabel);
             ownerOccupiedTypeLayout.Children.Add(OwnerOccupiedTypePicker);
 
+            footerLayout.Children.Add(FormValidation);
             footerLayout.Children.Add(SearchButton);
 
             if (App.IsTitleAgent)

@@ -104,6 +104,7 @@ namespace FenriRo.Pages
         private async void LoadData(SearchResultBase _searchResultsModel)
         {
             await StartLoadingPage();
+            App.languages = App.SqliteDB.Table<LanguageModel>().ToList();
             _viewModel = new SearchResultsViewModel(_searchResultsModel.Vendors);
             BindingContext = _viewModel;
 
