@@ -1446,8 +1446,8 @@ namespace FenriRo.Pages
                         return;
 					}
                 }
-                await Navigation.PushAsync(new SearchResultsPage(results));
                 await StopLoadingPage();
+                await Navigation.PushAsync(new SearchResultsPage(results));
             }
             catch (Exception)
             {

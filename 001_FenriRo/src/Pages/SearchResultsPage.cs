@@ -359,8 +359,6 @@ namespace FenriRo.Pages
             containerLayout.Children.Add(compareModeValidationLayout);
             containerLayout.Children.Add(SearchResultsList);
 
-            // Set once here; afterwards the IsFilteredResultsEmpty binding keeps it up to date.
-            noResultsContainer.IsVisible = _viewModel.FilteredResults.Count < 1;
             containerLayout.Children.Add(noResultsContainer);
 
             filterView = new FilterView(_viewModel);
