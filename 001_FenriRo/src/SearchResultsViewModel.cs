@@ -11,9 +11,9 @@ using Xamarin.Forms;
 namespace FenriRo
 {
     /// <summary>
-    /// Filter, sort and office filter of a search result list. The vendors given to the
-    /// constructor are kept as they came; ApplyFilters rebuilds FilteredResults from them each
-    /// time, so restoring only has to clear the choices.
+    /// Filter, sort and office filter of a search result list. ApplyFilters rebuilds
+    /// FilteredResults each time from the server's answer for the search (or the vendors given to
+    /// the constructor), so restoring only has to clear the choices.
     /// </summary>
     public class SearchResultsViewModel : BaseViewModel
     {
