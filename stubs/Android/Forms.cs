@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms' Android platform start-up (Xamarin.Forms.Forms.Init in
 // Xamarin.Forms.Platform.Android): installs the platform services Xamarin.Forms asks for (main
-// thread, timers, animations ticker, open-URI, named sizes, assemblies to scan for [Dependency]),
-// the device info and the system resources.
+// thread, timers, animations ticker, open-URI, named sizes, isolated storage for the image cache,
+// assemblies to scan for [Dependency]), the device info and the system resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
