@@ -661,6 +661,7 @@ namespace FenriRo.Pages
             whosLivingHereLayout.Children.Add(whosLivingHereLabel);
             ownerOccupiedTypeLayout.Children.Add(OwnerOccupiedTypePicker);
 
+            footerLayout.Children.Add(FormValidation);
             footerLayout.Children.Add(SearchButton);
 
             if (App.IsTitleAgent)
@@ -1445,8 +1446,8 @@ namespace FenriRo.Pages
                         return;
 					}
                 }
-                await Navigation.PushAsync(new SearchResultsPage(results));
                 await StopLoadingPage();
+                await Navigation.PushAsync(new SearchResultsPage(results));
             }
             catch (Exception)
             {
