@@ -56,10 +56,10 @@ namespace FenriRo.Tests
 
                 string screen = phone.Screen();
                 Assert.Contains("== SearchResultsPage", screen);
-                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: ¤4,660.20 | label: Closings without the climb | image: stargold.png", screen);
+                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: $4,660.20 | label: Closings without the climb | image: stargold.png", screen);
                 Assert.Contains("label: 10300 Eaton Pl, Suite 200, Fairfax, VA 22030 | label: Distance : 0 mi", screen);
                 Assert.Contains("label: 2200 Clarendon Blvd, Arlington, VA 22201 | label: Distance : 11.7 mi", screen);
-                Assert.Contains("row: label: National Mobile Closers | label: ¤4,558.20 | label: We come to you | label: 888-555-0400 | label: book@mobileclosers.example | label: Virtual Service - We Come To You!", screen);
+                Assert.Contains("row: label: National Mobile Closers | label: $4,558.20 | label: We come to you | label: 888-555-0400 | label: book@mobileclosers.example | label: Virtual Service - We Come To You!", screen);
             }
         }
 
@@ -254,11 +254,11 @@ namespace FenriRo.Tests
             using (var phone = SearchFairfax())
             {
                 string screen = phone.Toggle(phone.Find("switch"));
-                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: ¤4,210.20", screen);
-                Assert.Contains("label: Include Owner's Coverage Premium | label: for estimated ¤1,225.00", screen);
+                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: $4,210.20", screen);
+                Assert.Contains("label: Include Owner's Coverage Premium | label: for estimated $1,225.00", screen);
 
                 screen = phone.Toggle(phone.Find("switch"));
-                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: ¤4,660.20", screen);
+                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: $4,660.20", screen);
                 Assert.DoesNotContain("Include Owner's Coverage Premium", screen);
             }
         }
@@ -277,11 +277,11 @@ namespace FenriRo.Tests
                 phone.Tap(phone.Find("row: label: National Mobile Closers"));
                 screen = phone.Tap(phone.Find("row: label: Blue Ridge Title - Richmond"));
                 Assert.Contains("label: Chosen (3)", screen);
-                Assert.Contains("Blue Ridge Title - Richmond | label: ¤4,660.20 | image: unchecked.png", screen);
+                Assert.Contains("Blue Ridge Title - Richmond | label: $4,660.20 | image: unchecked.png", screen);
 
                 screen = phone.Tap(phone.Find("button: compare"));
                 Assert.Contains("== ComparePage", screen);
-                Assert.Contains("label: Blue Ridge Title - Fairfax\n  label: Total Settlement:\n  label: ¤2,577.00\n  label: Total Gov Fee:\n  label: ¤2,083.20\n  label: Other Charges:\n  label: ¤0.00\n  label: Grand Total:\n  label: ¤4,660.20", screen);
+                Assert.Contains("label: Blue Ridge Title - Fairfax\n  label: Total Settlement:\n  label: $2,577.00\n  label: Total Gov Fee:\n  label: $2,083.20\n  label: Other Charges:\n  label: $0.00\n  label: Grand Total:\n  label: $4,660.20", screen);
                 Assert.Contains("label: Potomac Settlement - Arlington", screen);
                 Assert.Contains("label: Virtual Service: Yes", screen);
                 Assert.DoesNotContain("Richmond", screen);
@@ -307,7 +307,7 @@ namespace FenriRo.Tests
             {
                 string screen = phone.Tap(phone.Find("avg fees"));
                 Assert.Contains("== AverageFeesPage", screen);
-                Assert.Contains("label: The average fees and charges in zip code 22030 for Sales Amount ¤400,000.00 and Loan Amount ¤300,000.00 are:", screen);
+                Assert.Contains("label: The average fees and charges in zip code 22030 for Sales Amount $400,000.00 and Loan Amount $300,000.00 are:", screen);
                 Assert.Contains("label: Title Insurance\n  label: $1,409.19\n  label: Settlement & Closing Fees\n  label: $1,071.25\n  label: Government Recording Fees\n  label: $82.00\n  label: Transfer & Mortgage Taxes\n  label: $2,083.20\n  label: Total\n  label: $4,645.64\n", screen);
             }
         }
