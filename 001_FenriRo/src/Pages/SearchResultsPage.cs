@@ -104,6 +104,7 @@ namespace FenriRo.Pages
         private async void LoadData(SearchResultBase _searchResultsModel)
         {
             await StartLoadingPage();
+            App.languages = App.SqliteDB.Table<LanguageModel>().ToList();
             _viewModel = new SearchResultsViewModel(_searchResultsModel.Vendors);
             BindingContext = _viewModel;
 
@@ -358,8 +359,6 @@ namespace FenriRo.Pages
             containerLayout.Children.Add(compareModeValidationLayout);
             containerLayout.Children.Add(SearchResultsList);
 
-            // Set once here; afterwards the IsFilteredResultsEmpty binding keeps it up to date.
-            noResultsContainer.IsVisible = _viewModel.FilteredResults.Count < 1;
             containerLayout.Children.Add(noResultsContainer);
 
             filterView = new FilterView(_viewModel);
