@@ -17,5 +17,22 @@ namespace FenriRo.Tests
                     Assert.Contains("button: " + button, screen);
             }
         }
+
+        [Fact]
+        public void SecondLaunchStartsFromTheCachedSettingsAndRefreshesThemForTheNext()
+        {
+            string storage;
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                phone.Screen();
+                storage = phone.Storage;
+            }
+            // The server now makes a title agent's app that needs a login: the cached consumer
+            // settings still decide this launch, and the refreshed ones the next.
+            using (var phone = PhoneDriver.Start("--profile", "agent", "--storage", storage))
+                Assert.Contains("== MainPage", phone.Screen());
+            using (var phone = PhoneDriver.Start("--profile", "agent", "--storage", storage))
+                Assert.Contains("== LoginPage", phone.Screen());
+        }
     }
 }
