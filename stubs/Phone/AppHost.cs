@@ -1,3 +1,4 @@
+// Part of the phone stand-in, which stands in for an Android phone (see README).
 // The two things the phone starts besides itself: the app's activity, as Android's launcher does,
 // and the company server stand-in in this process; and the app's settings file as the installed
 // build has it.

@@ -1,3 +1,4 @@
+// Part of the phone stand-in, which stands in for an Android phone (see README).
 // Counts the HTTP requests in flight in this process (the app's, through HttpClient), from the
 // runtime's System.Net.Http events, so the phone does not take the app as idle while it waits for
 // the server.

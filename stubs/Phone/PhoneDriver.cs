@@ -1,3 +1,4 @@
+// Part of the phone stand-in, which stands in for an Android phone (see README).
 // The phone, for the command loop and for tests: starts the server stand-in and the app's activity
 // on a main thread of its own, waits until the app is idle, shows the screen as text and carries
 // out the commands (tap, type, pick, toggle, date, back, menu, alert, quit).

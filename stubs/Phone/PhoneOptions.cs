@@ -1,3 +1,4 @@
+// Part of the phone stand-in, which stands in for an Android phone (see README).
 // How the phone starts: its own switches, and the rest passed on to the server stand-in.
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+// Part of the phone stand-in, which stands in for an Android phone (see README).
 // The phone's command line: starts the server stand-in and the app, prints each screen and reads
 // one command a line from standard input (a file of them can be piped in).
 using System;

@@ -1,3 +1,4 @@
+// Part of the phone stand-in, which stands in for an Android phone (see README).
 // The phone's screen as text: the page shown (its title, navigation bar and toolbar), every visible
 // label, entry, button, picker, switch, date picker, list row, image, chart entry and the like, the
 // tappable ones numbered; the top popup, the HUD and an open alert. Read on the main thread.
