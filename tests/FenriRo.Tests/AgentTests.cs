@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 using static FenriRo.Tests.FeeDetailTests;
+using static FenriRo.Tests.Phones;
 
 namespace FenriRo.Tests
 {
@@ -45,7 +46,7 @@ namespace FenriRo.Tests
             using (var phone = Phones.Start("--profile", "consumer"))
             {
                 var s = LenderSearch(phone, "Purchase with a Loan", "300000", "240000");
-                s = phone.Tap(After(s, "row: label: National Mobile Closers", 1));
+                s = phone.Tap(After(s, "row: label: National Mobile Closers", 1, true));
                 Assert.Contains("label: National Mobile Closers", s);
                 Assert.Equal("label: Virtual Service We Come To You!", LineAfter(s, "label: Address :"));
                 // No reviews: no rating.

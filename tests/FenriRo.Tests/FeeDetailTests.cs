@@ -1,6 +1,6 @@
-using System;
 using Stubs.Phone;
 using Xunit;
+using static FenriRo.Tests.Phones;
 
 namespace FenriRo.Tests
 {
@@ -28,12 +28,12 @@ namespace FenriRo.Tests
 
                 s = phone.Tap(phone.Find("Edit Fees"));
                 Assert.Contains("== FeeDetailEditPage", s);
-                phone.Type(EntryAfter(s, "label: Settlement / Closing Fee"), "100");
-                phone.Type(EntryAfter(s, "label: Commission :"), "5");
+                phone.Type(After(s, "label: Settlement / Closing Fee"), "100");
+                phone.Type(After(s, "label: Commission :"), "5");
                 s = phone.Tap(phone.Find("add.png"));
-                phone.Type(EntryAfter(s, "label: Other Charges :"), "Home Warranty");
-                phone.Type(EntryAfter(s, "button: Remove"), "100");
-                s = phone.Type(EntryAfter(s, "label: Total Amount :"), "500");
+                phone.Type(After(s, "label: Other Charges :"), "Home Warranty");
+                phone.Type(After(s, "button: Remove"), "100");
+                s = phone.Type(After(s, "label: Total Amount :"), "500");
                 Assert.Contains("label: $20,000.00", s);
 
                 s = phone.Tap(phone.Find("Save"));
@@ -60,9 +60,9 @@ namespace FenriRo.Tests
                 phone.Tap(phone.Find("Closing Fee Detail"));
                 var s = phone.Tap(phone.Find("Edit Fees"));
                 s = phone.Tap(phone.Find("add.png"));
-                phone.Type(EntryAfter(s, "label: Other Charges :"), "Home Warranty");
-                phone.Type(EntryAfter(s, "button: Remove"), "100");
-                phone.Type(EntryAfter(s, "label: Total Amount :"), "500");
+                phone.Type(After(s, "label: Other Charges :"), "Home Warranty");
+                phone.Type(After(s, "button: Remove"), "100");
+                phone.Type(After(s, "label: Total Amount :"), "500");
                 phone.Tap(phone.Find("Save"));
                 phone.Back();
 
@@ -118,11 +118,11 @@ namespace FenriRo.Tests
             {
                 var s = phone.Screen();
                 s = phone.Tap(phone.Find("Refinance"));
-                phone.Type(EntryAfter(s, "label: Zip Code"), "33130");
-                phone.Type(EntryAfter(s, "label: Value of Your Home"), "400000");
-                s = phone.Type(EntryAfter(s, "label: New Loan Amount"), "250000");
-                phone.Type(EntryAfter(s, "label: Original Loan Amount"), "200000");
-                phone.Type(EntryAfter(s, "label: Unpaid Balance"), "180000");
+                phone.Type(After(s, "label: Zip Code"), "33130");
+                phone.Type(After(s, "label: Value of Your Home"), "400000");
+                s = phone.Type(After(s, "label: New Loan Amount"), "250000");
+                phone.Type(After(s, "label: Original Loan Amount"), "200000");
+                phone.Type(After(s, "label: Unpaid Balance"), "180000");
                 s = phone.Tap(phone.Find("Calculate"));
                 Assert.Contains("== RefinanceResultsPage", s);
                 Assert.Contains("label: $247,430.00", s);
@@ -135,12 +135,12 @@ namespace FenriRo.Tests
 
                 s = phone.Tap(phone.Find("Edit Fees"));
                 Assert.Equal("label: $", LineAfter(s, "label: Borrower Paid :"));
-                phone.Type(EntryAfter(s, "label: Settlement / Closing Fee"), "600");
+                phone.Type(After(s, "label: Settlement / Closing Fee"), "600");
                 s = phone.Tap(phone.Find("add.png"));
                 // A borrower's new charge has a name and an amount, no split.
                 Assert.Equal("label: Borrower Paid :", LineAfter(s, "button: Remove"));
-                phone.Type(EntryAfter(s, "label: Other Charges :"), "Appraisal");
-                phone.Type(EntryAfter(s, "button: Remove"), "450");
+                phone.Type(After(s, "label: Other Charges :"), "Appraisal");
+                phone.Type(After(s, "button: Remove"), "450");
                 s = phone.Tap(phone.Find("Save"));
                 Assert.Equal("label: $3,125.00", LineAfter(s, "label: Total"));
 
@@ -173,9 +173,9 @@ namespace FenriRo.Tests
 
                 // A new charge's percent is whole percent of its total: 25% of 1,000 is 250.
                 s = phone.Tap(phone.Find("add.png"));
-                phone.Type(EntryAfter(s, "button: Remove"), "25");
-                s = phone.Type(EntryAfter(s, "label: Total Amount :"), "1000");
-                phone.Type(EntryAfter(s, "label: Other Charges :"), "Pest Inspection");
+                phone.Type(After(s, "button: Remove"), "25");
+                s = phone.Type(After(s, "label: Total Amount :"), "1000");
+                phone.Type(After(s, "label: Other Charges :"), "Pest Inspection");
                 s = phone.Tap(phone.Find("Save"));
                 Assert.Equal("label: $250.00", LineAfter(s, "label: Pest Inspection", 2));
             }
@@ -195,7 +195,7 @@ namespace FenriRo.Tests
 
                 s = phone.Tap(phone.Find("button: Shop"));
                 Assert.Contains("== SearchResultsPage", s);
-                s = phone.Tap(After(s, "row: label: National Mobile Closers", 4));
+                s = phone.Tap(After(s, "row: label: National Mobile Closers", 4, true));
                 Assert.Contains("== ShopPage", s);
                 Assert.Equal("label: $7,498.50", LineAfter(s, "label: Selected Provider:"));
                 Assert.Contains("label: National Mobile Closers", s);
@@ -228,26 +228,13 @@ namespace FenriRo.Tests
 
                 s = phone.Tap(phone.Find("Select Location"));
                 Assert.Contains("== SearchResultsPage", s);
-                s = phone.Tap(After(s, "row: label: Blue Ridge Title - Richmond", 4));
+                s = phone.Tap(After(s, "row: label: Blue Ridge Title - Richmond", 4, true));
                 Assert.Contains("== SellerResultsPage", s);
                 Assert.Contains("label: Blue Ridge Title - Richmond", s);
                 Assert.Contains("label: 804-555-0120", s);
                 Assert.Contains("label: $175,375.00", s);
                 Assert.Equal("label: $625.00", LineAfter(s, "label: Title, Closing, Govt Recording, and Transfer Taxes"));
             }
-        }
-
-        /// <summary>A seller's estimate of 400,000 with a 200,000 payoff; returns the results screen.</summary>
-        internal static string SellerEstimate(PhoneDriver phone, string zip)
-        {
-            var s = phone.Screen();
-            s = phone.Tap(phone.Find("Seller"));
-            phone.Type(EntryAfter(s, "label: Sales Price"), "400000");
-            phone.Type(EntryAfter(s, "label: Mortgage Payoff"), "200000");
-            phone.Type(EntryAfter(s, "label: Zip Code"), zip);
-            s = phone.Tap(phone.Find("Calculate"));
-            Assert.Contains("== SellerResultsPage", s);
-            return s;
         }
 
         /// <summary>A Lender search in Miami (33130) with a loan type; returns the results list.</summary>
@@ -263,49 +250,6 @@ namespace FenriRo.Tests
             s = phone.Tap(phone.Find("button: SEARCH"));
             Assert.Contains("== SearchResultsPage", s);
             return s;
-        }
-
-        /// <summary>The number of the first entry after the nth line of the screen that contains the text.</summary>
-        internal static int EntryAfter(string screen, string text, int nth = 1)
-        {
-            var lines = screen.Split('\n');
-            for (int i = 0, seen = 0; i < lines.Length; i++)
-            {
-                if (!lines[i].Contains(text) || ++seen < nth)
-                    continue;
-                for (int j = i + 1; j < lines.Length; j++)
-                {
-                    var line = lines[j].TrimStart();
-                    if (line.StartsWith("[") && line.Substring(line.IndexOf(']') + 2).StartsWith("entry"))
-                        return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
-                }
-            }
-            throw new InvalidOperationException($"no entry after \"{text}\" on:\n{screen}");
-        }
-
-        /// <summary>The number of the nth numbered line after the first line that contains the text.</summary>
-        internal static int After(string screen, string text, int nth)
-        {
-            var lines = screen.Split('\n');
-            int i = Array.FindIndex(lines, l => l.Contains(text));
-            for (int j = i + 1, seen = 0; i >= 0 && j < lines.Length; j++)
-            {
-                var line = lines[j].TrimStart();
-                if (line.StartsWith("[") && ++seen == nth)
-                    return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
-            }
-            throw new InvalidOperationException($"no number {nth} after \"{text}\" on:\n{screen}");
-        }
-
-        /// <summary>The line (number dropped) the given count of lines after the first line that contains the text.</summary>
-        internal static string LineAfter(string screen, string text, int count = 1)
-        {
-            var lines = screen.Split('\n');
-            int i = Array.FindIndex(lines, l => l.Contains(text));
-            if (i < 0 || i + count < 0 || i + count >= lines.Length)
-                throw new InvalidOperationException($"nothing {count} lines after \"{text}\" on:\n{screen}");
-            var line = lines[i + count].Trim();
-            return line.StartsWith("[") ? line.Substring(line.IndexOf(']') + 2) : line;
         }
     }
 }

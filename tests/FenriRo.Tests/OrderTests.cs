@@ -1,6 +1,6 @@
-using System;
 using Stubs.Phone;
 using Xunit;
+using static FenriRo.Tests.Phones;
 
 namespace FenriRo.Tests
 {
@@ -12,10 +12,9 @@ namespace FenriRo.Tests
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                var s = SellerEstimate(phone, "Nowhere Lane");
+                var s = SellerEstimate(phone, "22201", address: "Nowhere Lane");
                 // The results page's cash at closing, e.g. "$179,096.23"; the double check's net proceeds must match it.
-                var lines = s.Split('\n');
-                var cash = lines[Array.FindIndex(lines, l => l.Contains("label: Cash At Closing")) + 1].Trim().Substring("label: $".Length);
+                var cash = LineAfter(s, "label: Cash At Closing").Substring("label: $".Length);
                 s = phone.Tap(phone.Find("button: Order"));
                 Assert.Contains("== TimeToOrderPage", s);
                 s = FillFirstPerson(phone, s, "Sam", "Seller", "sam@example.com", "7035551234");
@@ -59,7 +58,7 @@ namespace FenriRo.Tests
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                SellerEstimate(phone, "");
+                SellerEstimate(phone, "22201");
                 var s = phone.Tap(phone.Find("button: Order"));
 
                 s = phone.Tap(phone.Find("Continue"));
@@ -99,7 +98,7 @@ namespace FenriRo.Tests
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                SellerEstimate(phone, "1200 N Main St");
+                SellerEstimate(phone, "22201", address: "1200 N Main St");
                 var s = phone.Tap(phone.Find("button: Order"));
                 FillFirstPerson(phone, s, "Sam", "Seller", "sam@example.com", "7035551234");
 
@@ -175,21 +174,6 @@ namespace FenriRo.Tests
             }
         }
 
-        /// <summary>A seller's estimate in Arlington, VA (22201); returns the results screen.</summary>
-        static string SellerEstimate(PhoneDriver phone, string address)
-        {
-            var s = phone.Screen();
-            s = phone.Tap(phone.Find("Seller"));
-            phone.Type(After(s, "Sales Price"), "400000");
-            phone.Type(After(s, "Mortgage Payoff"), "200000");
-            phone.Type(After(s, "Zip Code"), "22201");
-            if (address.Length > 0)
-                phone.Type(After(s, "Property Address"), address);
-            s = phone.Tap(phone.Find("Calculate"));
-            Assert.Contains("== SellerResultsPage", s);
-            return s;
-        }
-
         /// <summary>Fills the first person's form on the time to order page.</summary>
         static string FillFirstPerson(PhoneDriver phone, string s, string first, string last, string email, string number)
         {
@@ -197,24 +181,6 @@ namespace FenriRo.Tests
             phone.Type(After(s, "Last Name"), last);
             phone.Type(After(s, "Email"), email);
             return phone.Type(After(s, "Phone"), number);
-        }
-
-        /// <summary>The number of the first numbered line after the nth line of the screen that contains the text.</summary>
-        static int After(string screen, string text, int nth = 1)
-        {
-            var lines = screen.Split('\n');
-            for (int i = 0, seen = 0; i < lines.Length; i++)
-            {
-                if (!lines[i].Contains(text) || ++seen < nth)
-                    continue;
-                for (int j = i + 1; j < lines.Length; j++)
-                {
-                    var line = lines[j].TrimStart();
-                    if (line.StartsWith("["))
-                        return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
-                }
-            }
-            throw new InvalidOperationException($"nothing numbered after \"{text}\" on:\n{screen}");
         }
     }
 }

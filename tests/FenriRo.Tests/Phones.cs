@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Stubs.Phone;
 using Xunit;
 
@@ -8,9 +9,11 @@ using Xunit;
 
 namespace FenriRo.Tests
 {
-    /// <summary>Starts the app on the phone as the README's start command does, with app storage of the test's own.</summary>
+    /// <summary>Starts the app on the phone as the README's start command does, with app storage of the test's own; reads its screens.</summary>
     static class Phones
     {
+        static readonly string[] Fields = { "entry", "editor", "picker", "date", "switch", "check" };
+
         public static PhoneDriver Start(params string[] args)
         {
             string storage = Path.Combine(Path.GetTempPath(), "fenriro-tests", Guid.NewGuid().ToString("N"));
@@ -20,6 +23,61 @@ namespace FenriRo.Tests
             all[args.Length + 1] = storage;
             all[args.Length + 2] = "--fresh";
             return PhoneDriver.Start(all);
+        }
+
+        /// <summary>
+        /// Taps Seller on the main screen and types the sales price, the mortgage payoff (unless null), the zip code and
+        /// the property address (if any); then, with calculate, taps Calculate and expects the results. Returns the last screen.
+        /// </summary>
+        internal static string SellerEstimate(PhoneDriver phone, string zip, string price = "400000", string payoff = "200000",
+            string address = null, bool calculate = true)
+        {
+            phone.Screen();
+            var s = phone.Tap(phone.Find("Seller"));
+            phone.Type(After(s, "Sales Price"), price);
+            if (payoff != null)
+                phone.Type(After(s, "Mortgage Payoff"), payoff);
+            var typed = phone.Type(After(s, "Zip Code"), zip);
+            if (!string.IsNullOrEmpty(address))
+                typed = phone.Type(After(s, "Property Address"), address);
+            if (!calculate)
+                return typed;
+            s = phone.Tap(phone.Find("Calculate"));
+            Assert.Contains("== SellerResultsPage", s);
+            return s;
+        }
+
+        /// <summary>
+        /// The number of the nth field (entry, editor, picker, date, switch or check box; with anyKind, of the nth numbered
+        /// line) after the line "label: TEXT" on the screen, or if there is none, after the first line that contains the text.
+        /// </summary>
+        internal static int After(string screen, string text, int nth = 1, bool anyKind = false)
+        {
+            var lines = screen.Split('\n');
+            for (int j = Label(lines, text) + 1, seen = 0; j > 0 && j < lines.Length; j++)
+            {
+                var line = lines[j].TrimStart();
+                if (line.StartsWith("[") && (anyKind || Fields.Any(line.Substring(line.IndexOf(']') + 2).StartsWith)) && ++seen == nth)
+                    return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+            }
+            throw new InvalidOperationException($"no number {nth} after \"{text}\" on:\n{screen}");
+        }
+
+        /// <summary>The line (number dropped) the given count of lines after the label or line with the text (found as in After).</summary>
+        internal static string LineAfter(string screen, string text, int count = 1)
+        {
+            var lines = screen.Split('\n');
+            int i = Label(lines, text);
+            if (i < 0 || i + count >= lines.Length)
+                throw new InvalidOperationException($"nothing {count} lines after \"{text}\" on:\n{screen}");
+            var line = lines[i + count].Trim();
+            return line.StartsWith("[") ? line.Substring(line.IndexOf(']') + 2) : line;
+        }
+
+        static int Label(string[] lines, string text)
+        {
+            int i = Array.FindIndex(lines, l => l.Trim() == "label: " + text);
+            return i >= 0 ? i : Array.FindIndex(lines, l => l.Contains(text));
         }
     }
 }

@@ -1,27 +1,14 @@
 using System;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using Stubs.Phone;
 using Xunit;
+using static FenriRo.Tests.Phones;
 
 namespace FenriRo.Tests
 {
     public class RefinanceHomeEquityTests
     {
-        /// <summary>The number of the first numbered element after the label with this text on the current screen.</summary>
-        static int Below(PhoneDriver phone, string label)
-        {
-            var lines = phone.Screen().Split('\n');
-            int i = Array.FindIndex(lines, l => l.Trim() == "label: " + label);
-            Assert.True(i >= 0, "no label \"" + label + "\" on the screen");
-            while (!lines[++i].TrimStart().StartsWith("["))
-            {
-            }
-            var line = lines[i].TrimStart();
-            return int.Parse(line.Substring(1, line.IndexOf(']') - 1), CultureInfo.InvariantCulture);
-        }
-
-        static void Enter(PhoneDriver phone, string label, string text) => phone.Type(Below(phone, label), text);
+        static void Enter(PhoneDriver phone, string label, string text) => phone.Type(After(phone.Screen(), label), text);
 
         static int Count(string screen, string text) => Regex.Matches(screen, Regex.Escape(text)).Count;
 
@@ -45,15 +32,15 @@ namespace FenriRo.Tests
                 Enter(phone, "Value of Your Home", "400000");
                 Enter(phone, "Current Mortgage(s)", "300000");
                 Enter(phone, "New Loan Amount", "290000");
-                phone.Toggle(Below(phone, "Does your loan policy qualify for the reissue rate?"));
-                phone.Pick(Below(phone, "How many existing loans are being refinanced by the new loan?"), "2");
+                phone.Toggle(After(phone.Screen(), "Does your loan policy qualify for the reissue rate?"));
+                phone.Pick(After(phone.Screen(), "How many existing loans are being refinanced by the new loan?"), "2");
                 Assert.Contains("label: Prior Loan #2", phone.Screen());
                 Enter(phone, "Prior Loan #1", "200000");
-                phone.Type(Below(phone, "Prior Loan #1") + 1, "180000");
-                phone.Pick(Below(phone, "Prior Loan #1") + 2, "0-4 years");
+                phone.Type(After(phone.Screen(), "Prior Loan #1") + 1, "180000");
+                phone.Pick(After(phone.Screen(), "Prior Loan #1") + 2, "0-4 years");
                 Enter(phone, "Prior Loan #2", "50000");
-                phone.Type(Below(phone, "Prior Loan #2") + 1, "40000");
-                phone.Pick(Below(phone, "Prior Loan #2") + 2, "4-8 years");
+                phone.Type(After(phone.Screen(), "Prior Loan #2") + 1, "40000");
+                phone.Pick(After(phone.Screen(), "Prior Loan #2") + 2, "4-8 years");
 
                 screen = phone.Tap(phone.Find("Calculate"));
 
@@ -82,7 +69,7 @@ namespace FenriRo.Tests
                 Enter(phone, "New Loan Amount", "300000");
                 Enter(phone, "Original Loan Amount", "250000");
                 Enter(phone, "Unpaid Balance", "200000");
-                phone.Toggle(Below(phone, "Does your loan policy qualify for the reissue rate?"));
+                phone.Toggle(After(phone.Screen(), "Does your loan policy qualify for the reissue rate?"));
                 Enter(phone, "Prior Policy Amount", "240000");
 
                 screen = phone.Tap(phone.Find("Calculate"));
@@ -160,7 +147,7 @@ namespace FenriRo.Tests
 
                 string screen = phone.Tap(phone.Find("Calculate"));
                 Assert.Contains("== ErnstQuestionsPage2", screen);
-                phone.Date(Below(phone, "Select Closing Date"), DateTime.Today.AddDays(40));
+                phone.Date(After(phone.Screen(), "Select Closing Date"), DateTime.Today.AddDays(40));
                 screen = phone.Tap(phone.Find("Continue"));
 
                 Assert.Contains("== HomeEquityResultsPage", screen);

@@ -1,8 +1,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Stubs.Phone;
 using Xunit;
+using static FenriRo.Tests.Phones;
 
 namespace FenriRo.Tests
 {
@@ -11,24 +11,9 @@ namespace FenriRo.Tests
     {
         static readonly CultureInfo Us = CultureInfo.GetCultureInfo("en-US");
 
-        /// <summary>The number of the first entry, picker or date picker after the line "label: TEXT" on the screen.</summary>
-        static int After(string screen, string label)
-        {
-            var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
-            int at = lines.FindIndex(l => l == "label: " + label);
-            Assert.True(at >= 0, $"no label \"{label}\" on\n{screen}");
-            var line = lines.Skip(at + 1).First(l => l.StartsWith("[") && new[] { "] entry", "] picker", "] date" }.Any(l.Contains));
-            return int.Parse(line.Substring(1, line.IndexOf(']') - 1), CultureInfo.InvariantCulture);
-        }
-
         /// <summary>The dollar amount on the line after "label: TEXT".</summary>
-        static decimal Amount(string screen, string label)
-        {
-            var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
-            int at = lines.IndexOf("label: " + label);
-            Assert.True(at >= 0, $"no label \"{label}\" on\n{screen}");
-            return decimal.Parse(lines[at + 1].Substring("label: ".Length), NumberStyles.Currency, Us);
-        }
+        static decimal Amount(string screen, string label) =>
+            decimal.Parse(LineAfter(screen, label).Substring("label: ".Length), NumberStyles.Currency, Us);
 
         /// <summary>The amounts of the custom legend that follows the chart after "label: FROM", up to the line with TO.</summary>
         static decimal[] Legend(string screen, string from, string to)
@@ -41,20 +26,12 @@ namespace FenriRo.Tests
                 .Select(l => decimal.Parse(l.Substring("label: ".Length), NumberStyles.Currency, Us)).ToArray();
         }
 
-        static string Seller(PhoneDriver phone, string price, string zip)
-        {
-            var s = phone.Tap(phone.Find("button: Seller"));
-            phone.Type(After(s, "Sales Price"), price);
-            return phone.Type(After(s, "Zip Code"), zip);
-        }
-
         [Fact]
         public void SellerEstimateAnswersQuestionsAndShowsCashAtClosing()
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                phone.Screen();
-                var s = Seller(phone, "300000", "22030");
+                var s = SellerEstimate(phone, "22030", "300000", null, calculate: false);
                 phone.Type(After(s, "Mortgage Payoff"), "150000");
                 phone.Type(After(s, "Property Address"), "1 Main St");
                 phone.Type(After(s, "Annual Tax Amount"), "3650");
@@ -89,8 +66,7 @@ namespace FenriRo.Tests
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                phone.Screen();
-                var s = Seller(phone, "300000", "22201");
+                var s = SellerEstimate(phone, "22201", "300000", null, calculate: false);
                 phone.Type(After(s, "Annual Tax Amount"), "3650");
                 int year = DateTime.Today.Year;
                 phone.Date(After(s, "Taxes Paid Through"), new DateTime(year, 12, 1));
@@ -131,10 +107,7 @@ namespace FenriRo.Tests
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                phone.Screen();
-                Seller(phone, "300000", "33130");
-                var s = phone.Tap(phone.Find("button: Calculate"));
-                Assert.Contains("== SellerResultsPage", s);
+                var s = SellerEstimate(phone, "33130", "300000", null);
 
                 phone.Tap(phone.Find("tap: label: 305-555-0200"));
                 phone.Tap(phone.Find("tap: label: miami@sunshineclosing.example"));
@@ -214,8 +187,7 @@ namespace FenriRo.Tests
         {
             using (var phone = Phones.Start("--profile", "consumer"))
             {
-                phone.Screen();
-                var s = Seller(phone, "300000", "33130");
+                var s = SellerEstimate(phone, "33130", "300000", null, calculate: false);
                 s = phone.Tap(phone.Find("button: Flat Fee"));
                 phone.Type(After(s, "Real Estate Commission"), "5000");
                 s = phone.Tap(phone.Find("button: Calculate"));
