@@ -46,6 +46,26 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void SignInOnTitleAgentStartLoginSkipsLoginOnNextLaunch()
+        {
+            var phone = Phones.Start("--profile", "agent");
+            try
+            {
+                Assert.Contains("== LoginPage", phone.Screen());
+                phone.Toggle(phone.Find("Stay signed in."));
+                Assert.Contains("== MainPage", SignIn(phone, "jane.buyer@example.com", "Closing#2026"));
+
+                phone = Relaunch(phone, "agent");
+                Assert.Contains("== MainPage", phone.Screen());
+                Assert.Equal("jane.buyer@example.com", App.User.UserName);
+            }
+            finally
+            {
+                phone.Quit();
+            }
+        }
+
+        [Fact]
         public void SignInShowsValidationAndServerMessages()
         {
             using (var phone = Phones.Start("--profile", "lender"))

@@ -412,10 +412,11 @@ namespace FenriRo.Pages
             }
 
             loginFailed.IsVisible = false;
-            if (App.IsLenderApp)
+            if (App.IsLenderApp || Parent == Application.Current.MainPage)
             {
-                // Only the lender build stores the user here, with the stay-signed-in choice;
-                // otherwise the payload is handed to the fee detail flow.
+                // The lender build, and the login page the app shows at its start or after Logout,
+                // store the user here with the stay-signed-in choice; the login page opened from a
+                // fee detail page hands the payload back to it.
                 App.SetUserInfo(result.Payload, checkbox.Checked);
                 AppHelper.App.SetMainPage();
             }
@@ -487,6 +488,11 @@ namespace FenriRo.Pages
                 await Navigation.PushModalAsync(new RegistrationConfirmationPage());
                 await AnimateLogin();
                 isRegistering = false;
+            }
+            else if (Parent == Application.Current.MainPage)
+            {
+                App.SetUserInfo(result.Payload, checkbox.Checked);
+                AppHelper.App.SetMainPage();
             }
             else
             {
