@@ -283,8 +283,9 @@ namespace FenriRo
 
             var userRealtorFeeRate = App.UserInputFees
                 .FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"));
-            // Both user input entries receive the OTH-RF-P amount.
-            if (userRealtorFeeRate != null) userRealtorFeeRate.Amount = commissionRate;
+            // Each user input entry receives the amount of its own line: the flat fee OTH-RFO-P,
+            // the percent OTH-RF-P.
+            if (userRealtorFeeRate != null) userRealtorFeeRate.Amount = commisionFlatFee;
 
             var userBuyerRealtorFeeRate = App.UserInputFees
                 .FirstOrDefault(f => f.LookupCode.Equals("OTH-RF-P"));

@@ -116,6 +116,23 @@ namespace FenriRo.Tests
         }
 
         /// <summary>The gold stars in the lines after the first line that contains the text, up to the next other line.</summary>
+        [Fact]
+        public void AFlatFeeCommissionStaysAfterShoppingForAnotherAgent()
+        {
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                var s = SellerEstimate(phone, "33130", calculate: false);
+                phone.Tap(phone.Find("Flat Fee"));
+                phone.Type(After(s, "Real Estate Commission"), "9000");
+                phone.Tap(phone.Find("Calculate"));
+                s = phone.Tap(phone.Find("button: Shop"));
+                s = phone.Tap(phone.Find("button: Shop"));
+                phone.Tap(After(s, "row: label: National Mobile Closers", 4, true));
+                s = phone.Tap(phone.Find("Show Me The Money!"));
+                Assert.Equal("label: $9,000.00", LineAfter(s, "label: Commission"));
+            }
+        }
+
         static int Stars(string screen, string text)
         {
             var lines = screen.Split('\n');

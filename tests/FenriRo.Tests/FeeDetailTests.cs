@@ -237,6 +237,26 @@ namespace FenriRo.Tests
             }
         }
 
+        [Fact]
+        public void FeeSheetAfterSelectLocationKeepsTheUsersLinesThroughASave()
+        {
+            using (var phone = Phones.Start("--profile", "agent-nologin"))
+            {
+                SellerEstimate(phone, "22201");
+                var s = phone.Tap(phone.Find("Select Location"));
+                phone.Tap(After(s, "row: label: Blue Ridge Title - Richmond", 4, true));
+                s = phone.Tap(phone.Find("Closing Fee Detail"));
+                Assert.Equal("label: $200,000.00", LineAfter(s, "label: Mortgage Payoff", 2));
+                Assert.Equal("label: $24,000.00", LineAfter(s, "label: Real Estate Commission", 2));
+
+                phone.Tap(phone.Find("Edit Fees"));
+                phone.Tap(phone.Find("Save"));
+                s = phone.Back();
+                Assert.Contains("== SellerResultsPage", s);
+                Assert.Contains("label: $175,375.00", s);
+            }
+        }
+
         /// <summary>A Lender search in Miami (33130) with a loan type; returns the results list.</summary>
         internal static string LenderSearch(PhoneDriver phone, string need, string sales, string loan)
         {

@@ -174,6 +174,27 @@ namespace FenriRo.Tests
             }
         }
 
+        [Fact]
+        public void ThankYouGivesTheContactOfTheCompanyOrderedFromTheSearchList()
+        {
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                var s = FeeDetailTests.LenderSearch(phone, "Purchase with a Loan", "300000", "240000");
+                phone.Tap(After(s, "row: label: Sunshine Closing - Miami", 3, true));
+                phone.Tap(phone.Find("button: Order"));
+                s = phone.Alert("Continue as Guest");
+                phone.Type(After(s, "PROPERTY DETAILS"), "100 Biscayne Blvd");
+                s = FillFirstPerson(phone, s, "Bo", "Buyer", "bo@example.com", "3055551234");
+                phone.Tap(phone.Find("Consumer"));
+                phone.Tap(phone.Find("Continue"));
+                phone.Tap(phone.Find("I agree"));
+                phone.Tap(phone.Find("Continue"));
+                s = phone.Tap(phone.Find("Place Order"));
+                Assert.Contains("== ThankYouPage", s);
+                Assert.Contains("Email : miami@sunshineclosing.example Phone : 305-555-0200", s);
+            }
+        }
+
         /// <summary>Fills the first person's form on the time to order page.</summary>
         static string FillFirstPerson(PhoneDriver phone, string s, string first, string last, string email, string number)
         {

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 namespace FenriRo.Pages
 {
     /// <summary>
-    /// The fee sheet of one vendor, fetched by its token. It becomes App.vendor, which the edit
+    /// The fee sheet of one vendor: a results page's estimate, or one fetched by its token. It is App.vendor, which the edit
     /// page saves and the order pages read. Ordering in a consumer app first asks the user to sign
     /// in or go on as a guest; the login page answers through FeeDetailPageHelper.
     /// </summary>
@@ -86,16 +86,17 @@ namespace FenriRo.Pages
 
         /// <summary>
         /// async void so the constructor can start it; the buttons stay disabled until the fees
-        /// are shown.
+        /// are shown. From a results page the sheet is the estimate that page shows, App.vendor,
+        /// with the user's own lines; from a search result list it is fetched by its token.
         /// </summary>
         private async void LoadData()
         {
             await StartLoadingPage();
 
-            var json = await CompanyControl.GetFeeDetailsV1(_token);
-            if (!json.Errored)
+            var json = _refresh == null ? await CompanyControl.GetFeeDetailsV1(_token) : null;
+            if (json == null || !json.Errored)
             {
-                var vendor = json.Payload;
+                var vendor = json == null ? App.vendor : json.Payload;
                 // The search stays with the estimate, as on the other pages that fetch fee details.
                 vendor.SearchModel = App.searchModel;
                 App.vendor = vendor;
@@ -179,12 +180,12 @@ namespace FenriRo.Pages
 
         /// <summary>
         /// Runs after the edit page has saved App.vendor. As the estimate pages do after a save,
-        /// the saved estimate is fetched again, so the lines the server deleted are gone from
-        /// App.vendor before this page and the results page total it.
+        /// the saved estimate is fetched again by its vendor's token, so the lines the server
+        /// deleted are gone from App.vendor before this page and the results page total it.
         /// </summary>
         private async void FeesEdited()
         {
-            var json = await CompanyControl.GetFeeDetailsV1(_token);
+            var json = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
             if (!json.Errored)
             {
                 json.Payload.SearchModel = App.searchModel;

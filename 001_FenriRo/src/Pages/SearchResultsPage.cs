@@ -405,6 +405,8 @@ namespace FenriRo.Pages
 
         public async Task PlaceOrder(Guid Token)
         {
+            // The thank-you page gives the contact of the company the order goes to.
+            App.SelectedAgent = _viewModel.FilteredResults.FirstOrDefault(v => v.Token == Token);
             await Navigation.PushAsync(new FeeDetailPage(Token));
         }
 
