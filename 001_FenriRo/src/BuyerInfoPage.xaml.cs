@@ -243,7 +243,7 @@ namespace FenriRo
                     searchResults = searchResult.Payload;
                 }
                 // When no vendors come back, the search is retried once with loan type 1. If loan
-                // type is already 1, the no-results message is shown instead.
+                // type is already 1, or the retry finds none too, the no-results message is shown.
                 if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                 {
                     // change loan type to 1 and try again
@@ -251,15 +251,13 @@ namespace FenriRo
                     {
                         App.searchModel.LoanType = 1;
                         searchResult = await SearchControl.GetSearchResults(App.searchModel);
-                        // After the retry, vendors may still be empty. In that case
-                        // LoadSearchResults gets an empty list and no selected agent.
                         searchResults = new SearchResultBase();
                         if (!searchResult.Errored)
                         {
                             searchResults = searchResult.Payload;
                         }
                     }
-                    else
+                    if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                     {
                         await _baseLoadingPage.StopLoadingPage();
                         ShowNoResultsLabel();
@@ -297,7 +295,7 @@ namespace FenriRo
                         searchResults = searchResult1.Payload;
                     }
                 }
-                else
+                if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                 {
                     await _baseLoadingPage.StopLoadingPage();
                     ShowNoResultsLabel();

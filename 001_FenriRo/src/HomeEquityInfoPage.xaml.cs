@@ -239,11 +239,10 @@ namespace FenriRo
 				}
 
 				// With no vendors for a non-Conventional loan type, the search is retried once as
-				// Conventional. If the loan type is already Conventional, the no-results message
-				// is shown instead.
+				// Conventional. If the loan type is already Conventional, or the retry finds none
+				// too, the no-results message is shown instead.
 				if (agentList.Vendors == null || agentList.Vendors.Count == 0) // not found
 				{
-					// The retry result goes to LoadSearchResults even when it is also empty.
 					if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
 					{
 						// trying search again with Conv loan type
@@ -255,7 +254,7 @@ namespace FenriRo
 							agentList = searchResultsPayload.Payload;
 						}
 					}
-					else
+					if (agentList.Vendors == null || agentList.Vendors.Count == 0)
 					{
 						await _baseLoadingPage.StopLoadingPage();
 						ShowNoResultsLabel();
@@ -292,7 +291,7 @@ namespace FenriRo
 					   searchResults = searchResultsPayload.Payload;
 				   }
 				}
-				else
+				if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
 				{
 					await _baseLoadingPage.StopLoadingPage();
 					ShowNoResultsLabel();

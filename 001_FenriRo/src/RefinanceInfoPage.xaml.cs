@@ -262,8 +262,7 @@ namespace FenriRo
                     if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                     {
                         // With no vendors for a non-conventional loan, the search is retried once
-                        // as Conventional through GetSearchResults. The retry's result goes to
-                        // LoadSearchResults even if it is empty too.
+                        // as Conventional through GetSearchResults.
                         if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                         {
                             App.searchModel.LoanType = (int)MortgageType.ConvARM;
@@ -276,10 +275,10 @@ namespace FenriRo
                                 searchResults = jsonPayload1.Payload;
                             }
                         }
-                        else
+                        if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                         {
-                            // Already Conventional and still no vendors: the user gets the
-                            // no-service alert and the button is re-enabled.
+                            // Still no vendors, as Conventional from the start or after the retry:
+                            // the user gets the no-service alert and the button is re-enabled.
                             await _baseLoadingPage.StopLoadingPage();
                             ShowNoResultsLabel();
                             _isTapped = false;
@@ -335,7 +334,7 @@ namespace FenriRo
                             results = jsonPayload.Payload;
                         }
                     }
-                    else
+                    if (results.Vendors == null || results.Vendors.Count == 0)
                     {
                         await _baseLoadingPage.StopLoadingPage();
                         ShowNoResultsLabel();

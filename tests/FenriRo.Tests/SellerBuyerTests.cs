@@ -183,6 +183,22 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void BuyerLoanTypeRetryThatFindsNoCompanyShowsTheNoResultsMessage()
+        {
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                phone.Screen();
+                var s = phone.Tap(phone.Find("button: Buyer"));
+                phone.Type(After(s, "Sales Price"), "300000");
+                phone.Type(After(s, "Down Payment Amount"), "100000");
+                phone.Tap(phone.Find("button: FHA"));
+                phone.Type(After(s, "Zip Code"), "27601");
+                s = phone.Tap(phone.Find("button: Calculate"));
+                Assert.Contains("We do not currently service this geographic area", s);
+            }
+        }
+
+        [Fact]
         public void SellerMultipleOffers()
         {
             using (var phone = Phones.Start("--profile", "consumer"))
