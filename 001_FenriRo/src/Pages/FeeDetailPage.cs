@@ -8,9 +8,10 @@ using Xamarin.Forms;
 namespace FenriRo.Pages
 {
     /// <summary>
-    /// The fee sheet of one vendor: a results page's estimate, or one fetched by its token. It is App.vendor, which the edit
-    /// page saves and the order pages read. Ordering in a consumer app first asks the user to sign
-    /// in or go on as a guest; the login page answers through FeeDetailPageHelper.
+    /// The fee sheet of one vendor: a results page's estimate, or one fetched by its token. It is
+    /// App.vendor, which the edit page saves and the order pages read. Ordering in a consumer app
+    /// first asks the user to sign in or go on as a guest; the login page answers through
+    /// FeeDetailPageHelper.
     /// </summary>
     public class FeeDetailPage : Pages.Base.BaseContentPage, IFeeDetailPage
     {
