@@ -313,7 +313,7 @@ namespace FenriRo
             _propertyInfoPageModel.HasMultipleLocations = App.IsTitleAgent && agentList.Vendors.Count > 1;
 
             // A positive MultipleOfferSelectedAgentId picks that company. If the id is not in the
-            // list, SelectedAgent becomes null.
+            // list, that company gives no quote here and the no-results message is shown.
             if (_propertyInfoPageModel.MultipleOfferSelectedAgentId > 0)
             {
                 _propertyInfoPageModel.SelectedAgent =
@@ -324,6 +324,13 @@ namespace FenriRo
             {
                 _propertyInfoPageModel.SelectedAgent = agentList.Vendors.FirstOrDefault();
             }
+            if (_propertyInfoPageModel.SelectedAgent == null)
+            {
+                await _baseLoadingPage.StopLoadingPage();
+                ShowNoResultsLabel();
+                _isTapped = false;
+                return;
+            }
 
             App.SelectedAgent = _propertyInfoPageModel.SelectedAgent;
 
@@ -332,6 +339,7 @@ namespace FenriRo
                     .Token);
             if (response.Errored)
             {
+                await _baseLoadingPage.StopLoadingPage();
                 _isTapped = false;
                 return;
             }

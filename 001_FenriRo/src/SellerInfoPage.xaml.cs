@@ -253,15 +253,24 @@ namespace FenriRo
         private async Task LoadSearchResults(SearchResultBase agentList)
         {
             // When an earlier selection has a positive MultipleOfferSelectedAgentId, that vendor
-            // is picked by CompanyID. Otherwise the first vendor is picked.
+            // is picked by CompanyID; if it is not in the list, the no-results message is shown.
+            // Otherwise the first vendor is picked.
             _propertyInfoPageModel.HasMultipleLocations = App.IsTitleAgent && agentList.Vendors.Count > 1;
             _propertyInfoPageModel.SelectedAgent = _propertyInfoPageModel.MultipleOfferSelectedAgentId > 0
                 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId)
                 : agentList.Vendors.FirstOrDefault();
+            if (_propertyInfoPageModel.SelectedAgent == null)
+            {
+                await _baseLoadingPage.StopLoadingPage();
+                ShowNoResultsLabel();
+                _isTapped = false;
+                return;
+            }
             App.SelectedAgent = _propertyInfoPageModel.SelectedAgent;
             var feeDetailJson = await CompanyControl.GetFeeDetailsV1(_propertyInfoPageModel.SelectedAgent.Token);
             if (feeDetailJson.Errored)
             {
+                await _baseLoadingPage.StopLoadingPage();
                 _isTapped = false;
                 return;
             }
@@ -283,7 +292,7 @@ namespace FenriRo
             // detail. A payoff of zero or less adds no line.
             if (_propertyInfoPageModel.MortgagePayoffAmount > decimal.Zero)
             {
-                var mortgagePayoffFee = additionalFees.FirstOrDefault(f => f.LookupCode.Equals("OTH-MP-P"));
+                var mortgagePayoffFee = additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-MP-P");
                 mortgagePayoffFee.SellerAmount = _propertyInfoPageModel.MortgagePayoffAmount;
 
                 var userInputFee = new UserInputFee
@@ -304,7 +313,7 @@ namespace FenriRo
                 var commission = _propertyInfoPageModel.CommissionPercent / 100 *
                                  _propertyInfoPageModel.SalePriceAmount;
                 var commissionFee = additionalFees.FirstOrDefault(f =>
-                    f.LookupCode.Equals("OTH-RF-P"));
+                    f.LookupCode == "OTH-RF-P");
                 commissionFee.SellerAmount = commission;
                 var userInputFee = new UserInputFee
                 {
@@ -318,7 +327,7 @@ namespace FenriRo
             else
             {
                 var commissionFeeFlat =
-                    additionalFees.FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"));
+                    additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-RFO-P");
                 commissionFeeFlat.SellerAmount = _propertyInfoPageModel.CommissionFlatAmount;
                 var userInputFee = new UserInputFee
                 {
@@ -393,7 +402,7 @@ namespace FenriRo
                     // cancel.
                     _propertyInfoPageModel.CreditToSeller = (paidThrough - closing) * perDiem;
                     var taxCreditFee =
-                        additionalFees.FirstOrDefault(f => f.LookupCode.Equals("OTH-CB-P"));
+                        additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-CB-P");
                     taxCreditFee.BuyerAmount = _propertyInfoPageModel.CreditToSeller;
                     taxCreditFee.SellerAmount = _propertyInfoPageModel.CreditToSeller * -1;
 

@@ -248,6 +248,45 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void NewOfferWhereTheOffersCompanyDoesNotWorkShowsTheNoResultsMessage()
+        {
+            // Buyer, through the questions page: 22030 asks which county.
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                phone.Screen();
+                var s = phone.Tap(phone.Find("button: Buyer"));
+                phone.Type(After(s, "Sales Price"), "300000");
+                s = phone.Type(After(s, "Down Payment Amount"), "100000");
+                phone.Type(After(s, "Zip Code"), "33130");
+                s = phone.Tap(phone.Find("button: Calculate"));
+                Assert.Contains("label: Sunshine Closing - Miami", s);
+                phone.Tap(phone.Find("button: Add Offer"));
+                s = phone.Tap(phone.Find("button: New Offer"));
+                phone.Type(After(s, "Zip Code"), "22030");
+                s = phone.Tap(phone.Find("button: Calculate"));
+                Assert.Contains("== ErnstQuestionsPage2", s);
+                phone.Tap(phone.Find("button: No"));
+                phone.Pick(phone.Find("picker \"Select County\""), "Fairfax County");
+                s = phone.Tap(phone.Find("button: Continue"));
+                Assert.Contains("We do not currently service this geographic area", s);
+                Assert.Contains("== BuyerInfoPage", phone.Alert("OK"));
+                Assert.DoesNotContain(phone.Log, l => l.StartsWith("CRASH"));
+            }
+
+            // Seller, straight to the results.
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                SellerEstimate(phone, "33130", "300000", null);
+                phone.Tap(phone.Find("button: Add Offer"));
+                var s = phone.Tap(phone.Find("button: New Offer"));
+                phone.Type(After(s, "Zip Code"), "22201");
+                s = phone.Tap(phone.Find("button: Calculate"));
+                Assert.Contains("We do not currently service this geographic area", s);
+                Assert.Contains("== SellerInfoPage", phone.Alert("OK"));
+            }
+        }
+
+        [Fact]
         public void BuyerMultipleOffers()
         {
             using (var phone = Phones.Start("--profile", "consumer"))
