@@ -296,6 +296,9 @@ namespace FenriRo
         private double PMT(double yearlyInterestRate, int totalNumberOfMonths, double loanAmount)
         {
             var monthlyInterestRate = yearlyInterestRate / 100 / 12;
+            // With no interest the loan is repaid in equal parts.
+            if (monthlyInterestRate == 0)
+                return loanAmount / totalNumberOfMonths;
             var factor = Math.Pow(1 + monthlyInterestRate, totalNumberOfMonths) - 1;
             var monthlyPayment = (monthlyInterestRate + (monthlyInterestRate / factor)) * loanAmount;
             return monthlyPayment;
@@ -338,7 +341,7 @@ namespace FenriRo
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
             var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == 3).Sum(f => f.Details.Sum(g => g.BuyerAmount));
-            var otherFees = vendorFees.FirstOrDefault(f => f.FeeTypeId == 3).Details;
+            var otherFees = vendorFees.FirstOrDefault(f => f.FeeTypeId == 3)?.Details ?? new List<FeeDetail>();
             var prepaidAmount = vendorFees.Where(f => f.FeeTypeId == 4).Sum(f => f.Details.Sum(g => g.BuyerAmount));
 
             // Insurance and tax proration are drawn as their own slices. Each helper returns the
@@ -356,12 +359,12 @@ namespace FenriRo
 
         private decimal SetupHomeOwnersInsuranceOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var homeOwnBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode.Equals("N-OTH") &&
+            var homeOwnBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == "N-OTH" &&
                         f.Name.Equals("Homeowner's Insurance (14 mo. total)"))?.BuyerAmount ?? 0;
 
             var userInputFee = App.UserInputFees.FirstOrDefault(f => f.LookupCode
                         .Equals("N-OTH") && f.Name
-                        .Equals("Property Taxes (2 mo. total)"));
+                        .Equals("Homeowner's Insurance (14 mo. total)"));
 
             if (userInputFee != null)
             {
@@ -384,7 +387,7 @@ namespace FenriRo
         {
             // A proration row matches with either the N-OTH code or an empty lookup code.
             var taxProrationBuyerAmount = otherFees.FirstOrDefault(f =>
-                    f.LookupCode.Equals("N-OTH") && f.Name.Equals("Property Taxes (2 mo. total)") ||
+                    f.LookupCode == "N-OTH" && f.Name.Equals("Property Taxes (2 mo. total)") ||
                     string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals("Property Taxes (2 mo. total)"))
                 ?.BuyerAmount ?? 0;
 

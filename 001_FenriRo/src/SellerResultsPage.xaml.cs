@@ -239,7 +239,7 @@ namespace FenriRo
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
             var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == 3).Sum(f => f.Details.Sum(g => g.SellerAmount));
-            var otherFees = vendorFees.Where(f => f.FeeTypeId == 3).FirstOrDefault().Details;
+            var otherFees = vendorFees.Where(f => f.FeeTypeId == 3).FirstOrDefault()?.Details ?? new List<FeeDetail>();
             var lenderFees = vendorFees.Where(f => f.FeeTypeId == 4).Sum(f => f.Details.Sum(g => g.SellerAmount));
 
             // Each step takes the amount it charts out of the type 3 total, so "Other Charges"
@@ -257,7 +257,7 @@ namespace FenriRo
 
         private decimal SetupMortgageOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var mortgage = otherFees.FirstOrDefault(f => f.LookupCode.Equals("OTH-MP-P"))?.SellerAmount ?? 0;
+            var mortgage = otherFees.FirstOrDefault(f => f.LookupCode == "OTH-MP-P")?.SellerAmount ?? 0;
 
             // The charted amount is written back into the matching user input fee, so later pages
             // see the same figure.
@@ -276,10 +276,10 @@ namespace FenriRo
         private decimal SetupCommissionOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
             var commisionFlatFee = otherFees
-                .FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"))?.SellerAmount ?? 0;
+                .FirstOrDefault(f => f.LookupCode == "OTH-RFO-P")?.SellerAmount ?? 0;
 
             var commissionRate = otherFees
-                .FirstOrDefault(f => f.LookupCode.Equals("OTH-RF-P"))?.SellerAmount ?? 0;
+                .FirstOrDefault(f => f.LookupCode == "OTH-RF-P")?.SellerAmount ?? 0;
 
             var userRealtorFeeRate = App.UserInputFees
                 .FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"));
@@ -311,7 +311,7 @@ namespace FenriRo
             // A tax proration matches by this name together with either code N-OTH or an empty
             // code.
             var taxProration = otherFees
-                .FirstOrDefault(f => f.LookupCode.Equals("N-OTH") && f.Name.Equals("Property Taxes Due to Taxing Authority")
+                .FirstOrDefault(f => f.LookupCode == "N-OTH" && f.Name.Equals("Property Taxes Due to Taxing Authority")
                 || string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals("Property Taxes Due to Taxing Authority"))?.SellerAmount ?? 0;
             var userTaxProration = App.UserInputFees
                 .FirstOrDefault(f => f.LookupCode.Equals("N-OTH") && f.Name.Equals("Property Taxes Due to Taxing Authority"));
@@ -327,7 +327,7 @@ namespace FenriRo
             else
             {
                 var otherCredits = otherFees
-                    .FirstOrDefault(f => f.LookupCode.Equals("OTH-CB-P"))?.SellerAmount ?? 0;
+                    .FirstOrDefault(f => f.LookupCode == "OTH-CB-P")?.SellerAmount ?? 0;
                 var userOtherCredits = App.UserInputFees
                     .FirstOrDefault(f => f.LookupCode.Equals("OTH-CB-P"));
                 if (userOtherCredits != null) userOtherCredits.Amount = otherCredits;

@@ -174,11 +174,14 @@ namespace FenriRo.Tests
 
                 // Florida has no company for USDA loans: the search is retried as loan type 1.
                 phone.Tap(phone.Find("button: USDA"));
+                // At no interest the loan is paid off in equal parts: 160,000 over 360 months.
+                phone.Type(After(s, "Interest Rate"), "0");
                 phone.Type(After(s, "Zip Code"), "33130");
                 s = phone.Tap(phone.Find("button: Calculate"));
                 Assert.Contains("== BuyerResultsPage", s);
                 Assert.Contains("label: Sunshine Closing - Miami", s);
                 Assert.DoesNotContain("label: PMI", s);
+                Assert.Equal(444.44m, Amount(s, "Principal and Interest"));
             }
         }
 
