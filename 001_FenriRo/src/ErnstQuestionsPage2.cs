@@ -170,7 +170,9 @@ namespace FenriRo
                     additionalLocations.ItemsSource = ernstModel.ErnstAdditionalLocations;
                     questions.Children.Add(locationLabel);
                     questions.Children.Add(additionalLocations);
-                    questionsContainer.Children.Add(questions);
+                    // With a closing date the block is in the container already.
+                    if (!_needClosingDate)
+                        questionsContainer.Children.Add(questions);
                 }
 
                 foreach (var item in ernstModel.ErnstQuestions)
@@ -233,8 +235,8 @@ namespace FenriRo
             }
         }
         /// <summary>
-        /// Runs from an async void event handler, so exceptions are caught here. A failure simply
-        /// ends the attempt with nothing shown.
+        /// Runs from an async void event handler, so exceptions are caught here. A failure stops
+        /// the loading overlay and tells the user that the server could not be reached.
         /// </summary>
         private async void continueButton_Clicked(object sender, EventArgs e)
         {
@@ -257,6 +259,8 @@ namespace FenriRo
                 }
                 catch (Exception)
                 {
+                    await StopLoadingPage();
+                    await Application.Current.MainPage.DisplayAlert("Error", "There was an error contacting the server", "OK");
                     return;
                 }
                 finally
@@ -313,11 +317,11 @@ namespace FenriRo
                     ToggleSelected(noButton, yesButton);
                     ernstModel.ErnstQuestions.Where(x => x.Element == item.Element).FirstOrDefault().Answer = "0";
                 };
-                if (item.Answer == "Yes")
+                if (item.Answer == "1")
                 {
                     ToggleSelected(yesButton, noButton);
                 }
-                else if (item.Answer == "No")
+                else if (item.Answer == "0")
                 {
                     ToggleSelected(noButton, yesButton);
                 }
@@ -356,12 +360,12 @@ namespace FenriRo
                 };
                 yesButton.Clicked += (sender, e) =>
                 {
-                    ToggleSelected(yesButton, noButton);
+                    ToggleSelected(yesButton, noButton, notSureButton);
                     ernstModel.ErnstQuestions.Where(x => x.Element == item.Element).FirstOrDefault().Answer = "1";
                 };
                 noButton.Clicked += (sender, e) =>
                 {
-                    ToggleSelected(noButton, yesButton);
+                    ToggleSelected(noButton, yesButton, notSureButton);
                     ernstModel.ErnstQuestions.Where(x => x.Element == item.Element).FirstOrDefault().Answer = "0";
                 };
                 notSureButton.Clicked += (sender, e) =>
@@ -369,13 +373,17 @@ namespace FenriRo
                     ToggleSelected(notSureButton, yesButton, noButton);
                     ernstModel.ErnstQuestions.Where(x => x.Element == item.Element).FirstOrDefault().Answer = "-1";
                 };
-                if (item.Answer == "Yes")
+                if (item.Answer == "1")
                 {
-                    ToggleSelected(yesButton, noButton);
+                    ToggleSelected(yesButton, noButton, notSureButton);
                 }
-                else if (item.Answer == "No")
+                else if (item.Answer == "0")
                 {
-                    ToggleSelected(noButton, yesButton);
+                    ToggleSelected(noButton, yesButton, notSureButton);
+                }
+                else if (item.Answer == "-1")
+                {
+                    ToggleSelected(notSureButton, yesButton, noButton);
                 }
                 var yesNoContainer = new StackLayout()
                 {
@@ -385,6 +393,7 @@ namespace FenriRo
                 };
                 yesNoContainer.Children.Add(yesButton);
                 yesNoContainer.Children.Add(noButton);
+                yesNoContainer.Children.Add(notSureButton);
                 container.Children.Add(yesNoContainer);
             }
             else if (!item.IsYesNo && !item.IsYesNoIDontKnow)

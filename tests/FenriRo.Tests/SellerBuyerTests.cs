@@ -62,6 +62,27 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void SellerQuestionsPageTakesNotSureAsAnAnswer()
+        {
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                SellerEstimate(phone, "20814", "300000", null, calculate: false);
+                var s = phone.Tap(phone.Find("button: Calculate"));
+                Assert.Contains("label: Is the buyer a first-time Maryland home buyer?", s);
+                s = phone.Tap(phone.Find("button: Not Sure"));
+                Assert.Contains("button: Not Sure {bg #FFFFFF", s);
+                // Only the answer chosen last is shown as chosen.
+                s = phone.Tap(phone.Find("button: Yes"));
+                Assert.Contains("button: Yes {bg #FFFFFF", s);
+                Assert.DoesNotContain("button: Not Sure {bg #FFFFFF", s);
+                phone.Tap(phone.Find("button: Not Sure"));
+                s = phone.Tap(phone.Find("button: Continue"));
+                Assert.Contains("== SellerResultsPage", s);
+                Assert.Contains("label: Blue Ridge Title - Bethesda", s);
+            }
+        }
+
+        [Fact]
         public void SellerTaxProrationCountsDaysAcrossTheYearEnd()
         {
             using (var phone = Phones.Start("--profile", "consumer"))
