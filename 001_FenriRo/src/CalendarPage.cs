@@ -95,7 +95,7 @@ namespace FenriRo
 				// The second flag passed to CalendarGrid is true only when the month being shown
 				// is the month of the date the page was opened with; anywhere else the grid is
 				// built with false.
-				bool currentAndRequestedYearEqual = (date.HasValue && grid.Date.Value.AddMonths(-1).Month == date.Value.Month && grid.Date.Value.Year == date.Value.Year);
+				bool currentAndRequestedYearEqual = (date.HasValue && grid.Date.Value.AddMonths(-1).Month == date.Value.Month && grid.Date.Value.AddMonths(-1).Year == date.Value.Year);
 
 				// Going back stops at the current month, so the calendar never shows a month
 				// earlier than today's. Forwards has no such limit.
@@ -126,7 +126,7 @@ namespace FenriRo
 
 			forwards.Clicked += (sender, e) =>
 			{
-				bool currentAndRequestedYearEqual = (date.HasValue && grid.Date.Value.AddMonths(1).Month == date.Value.Month && grid.Date.Value.Year == date.Value.Year);
+				bool currentAndRequestedYearEqual = (date.HasValue && grid.Date.Value.AddMonths(1).Month == date.Value.Month && grid.Date.Value.AddMonths(1).Year == date.Value.Year);
 				var _grid = new CalendarGrid(grid.Date.Value.AddMonths(1), currentAndRequestedYearEqual);
 
 				calendarLayout.Children.Remove(grid);

@@ -57,8 +57,8 @@ namespace FenriRo.Helper
         /// </summary>
         public static StackLayout SetupCustomLegend(IOrderedEnumerable<Microcharts.ChartEntry> feesInOrder, StackLayout customLegend, string text = null)
         {
-            // Supports at most six entries. Seven or more get the five-colour palette, and
-            // colors[5] throws IndexOutOfRangeException.
+            // Seven or more entries get the five-colour palette, whose colours then repeat in
+            // order.
             var colors = GetChartColor(feesInOrder.Count());
             // Clears earlier rows so a repeated call replaces the legend instead of appending to
             // it.
@@ -74,7 +74,7 @@ namespace FenriRo.Helper
             });
             for (int i = 0; i < feesInOrder.Count(); i++)
             {
-                var color = colors[i];
+                var color = colors[i % colors.Length];
                 var chartColor = Color.FromHex(color);
                 var item = feesInOrder.ElementAt(i);
                 // The same hex string colours both the chart slice and the legend box, so they
