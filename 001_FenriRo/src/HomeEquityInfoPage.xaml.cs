@@ -277,29 +277,37 @@ namespace FenriRo
 		/// </summary>
 		public async Task ErnstFinished(SearchResultBase searchResults)
 		{
-			await _baseLoadingPage.StartLoadingPage();
-
-			if (searchResults.Vendors == null || searchResults.Vendors.Count == 0) // not found
+			try
 			{
-				if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
+				await _baseLoadingPage.StartLoadingPage();
+
+				if (searchResults.Vendors == null || searchResults.Vendors.Count == 0) // not found
 				{
-				// trying search again with Conv loan type
-				App.searchModel.LoanType = (int)MortgageType.ConvARM;
-				   var searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
-				   if (!searchResultsPayload.Errored)
-				   {
-					   searchResults = searchResultsPayload.Payload;
-				   }
+					if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
+					{
+					// trying search again with Conv loan type
+					App.searchModel.LoanType = (int)MortgageType.ConvARM;
+					   var searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
+					   if (!searchResultsPayload.Errored)
+					   {
+						   searchResults = searchResultsPayload.Payload;
+					   }
+					}
+					if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
+					{
+						await _baseLoadingPage.StopLoadingPage();
+						ShowNoResultsLabel();
+						_isTapped = false;
+						return;
+					}
 				}
-				if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
-				{
-					await _baseLoadingPage.StopLoadingPage();
-					ShowNoResultsLabel();
-					_isTapped = false;
-					return;
-				}
+				await LoadSearchResults(searchResults);
 			}
-			await LoadSearchResults(searchResults);
+			catch (Exception)
+			{
+				// As in LoadErnstQuestions, a failure only stops the loading page.
+				await _baseLoadingPage.StopLoadingPage();
+			}
 		}
 
 		/// <summary>
@@ -311,15 +319,16 @@ namespace FenriRo
 		{
 			var isUserLoggedIn = App.IsTitleAgent;
 			_propertyInfoPageModel.HasMultipleLocations = isUserLoggedIn && agentList.Vendors.Count > 1;
-			// A positive MultipleOfferSelectedAgentId selects that company. Otherwise the first
-			// vendor is used.
-			_propertyInfoPageModel.SelectedAgent = _propertyInfoPageModel.MultipleOfferSelectedAgentId > 0 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId) : agentList.Vendors.FirstOrDefault();
+			// A positive MultipleOfferSelectedAgentId selects that company. Otherwise, or when that
+			// company is not among the vendors, the first vendor is used.
+			_propertyInfoPageModel.SelectedAgent = (_propertyInfoPageModel.MultipleOfferSelectedAgentId > 0 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId) : null) ?? agentList.Vendors.FirstOrDefault();
 
 			App.SelectedAgent = _propertyInfoPageModel.SelectedAgent;
 
 			JsonPayload<FenriRoVendorFeeDetail> vendorDetailsPayload = (await CompanyControl.GetFeeDetailsV1(_propertyInfoPageModel.SelectedAgent.Token));
 			if (vendorDetailsPayload.Errored)
 			{
+				await _baseLoadingPage.StopLoadingPage();
 				_isTapped = false;
 				return;
 			}

@@ -348,7 +348,8 @@ namespace FenriRo
             }
             catch (Exception e)
             {
-
+                // As in LoadErnstQuestions, a failure only stops the loading page.
+                await _baseLoadingPage.StopLoadingPage();
             }
 
         }
@@ -422,10 +423,11 @@ namespace FenriRo
             // Multiple locations are flagged only for title agents.
             _propertyInfoPageModel.HasMultipleLocations = App.IsTitleAgent && agentList.Vendors.Count > 1;
             // With no agent id chosen from multiple offers (0 or less), the first vendor is used.
-            // Otherwise it is the vendor with that CompanyID, or null if none matches.
+            // Otherwise it is the vendor with that CompanyID, or the first vendor if none matches.
             _propertyInfoPageModel.SelectedAgent = (_propertyInfoPageModel.MultipleOfferSelectedAgentId <= 0)
                 ? agentList.Vendors.FirstOrDefault()
-                : agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId);
+                : agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId)
+                    ?? agentList.Vendors.FirstOrDefault();
 
             App.SelectedAgent = _propertyInfoPageModel.SelectedAgent;
 
@@ -435,6 +437,7 @@ namespace FenriRo
 
             if (jsonPayload.Errored)
             {
+                await _baseLoadingPage.StopLoadingPage();
                 _isTapped = false;
                 return;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
+using Microsoft.Extensions.Hosting;
 using Stubs.Phone;
 using Xunit;
 using static FenriRo.Tests.Phones;
@@ -18,6 +19,12 @@ namespace FenriRo.Tests
             phone.Screen();
             phone.Tap(phone.Find(page));
             return phone;
+        }
+
+        static void Stop(IHost server)
+        {
+            server.StopAsync().GetAwaiter().GetResult();
+            server.Dispose();
         }
 
         [Fact]
@@ -132,6 +139,12 @@ namespace FenriRo.Tests
                 screen = phone.Tap(phone.Find("Calculate"));
                 Assert.DoesNotContain("Original Loan Amount required", screen);
                 Assert.Contains("We do not currently service this geographic area", screen);
+
+                // An FHA search is retried as Conv/ARM, which finds no company either.
+                phone.Alert("OK");
+                phone.Tap(phone.Find("FHA"));
+                screen = phone.Tap(phone.Find("Calculate"));
+                Assert.Contains("We do not currently service this geographic area", screen);
             }
         }
 
@@ -177,6 +190,52 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void ServerDownAfterTheQuestionsPageEndsTheLoadingPage()
+        {
+            IHost server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+            try
+            {
+                using (var phone = Phones.Start("--no-server", "--timeout-ms", "15000"))
+                {
+                    phone.Screen();
+                    phone.Tap(phone.Find("Refinance"));
+                    Enter(phone, "Zip Code", "22030");
+                    Enter(phone, "Value of Your Home", "400000");
+                    Enter(phone, "New Loan Amount", "300000");
+                    Enter(phone, "Original Loan Amount", "250000");
+                    string screen = phone.Tap(phone.Find("Calculate"));
+                    Assert.Contains("== ErnstQuestionsPage2", screen);
+                    phone.Pick(phone.Find("Select County"), "City of Fairfax");
+                    Stop(server);
+                    server = null;
+                    screen = phone.Tap(phone.Find("Continue"));
+                    Assert.DoesNotContain("still busy", screen);
+                    Assert.Contains("== RefinanceInfoPage", screen);
+
+                    server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+                    phone.Back();
+                    phone.Tap(phone.Find("Home Equity"));
+                    Enter(phone, "Zip Code", "20814");
+                    Enter(phone, "Value of Your Home", "500000");
+                    Enter(phone, "New Loan Amount", "100000");
+                    screen = phone.Tap(phone.Find("Calculate"));
+                    Assert.Contains("== ErnstQuestionsPage2", screen);
+                    phone.Date(After(screen, "Select Closing Date"), DateTime.Today.AddDays(40));
+                    Stop(server);
+                    server = null;
+                    screen = phone.Tap(phone.Find("Continue"));
+                    Assert.DoesNotContain("still busy", screen);
+                    Assert.Contains("== HomeEquityInfoPage", screen);
+                }
+            }
+            finally
+            {
+                if (server != null)
+                    Stop(server);
+            }
+        }
+
+        [Fact]
         public void HomeEquityMessages()
         {
             using (var phone = Open("Home Equity"))
@@ -196,6 +255,12 @@ namespace FenriRo.Tests
                 Enter(phone, "Zip Code", "27601");
                 screen = phone.Tap(phone.Find("Calculate"));
                 Assert.DoesNotContain("Please enter a valid", screen);
+                Assert.Contains("We do not currently service this geographic area", screen);
+
+                // An FHA search is retried as Conv/ARM, which finds no company either.
+                phone.Alert("OK");
+                phone.Tap(phone.Find("FHA"));
+                screen = phone.Tap(phone.Find("Calculate"));
                 Assert.Contains("We do not currently service this geographic area", screen);
             }
         }
