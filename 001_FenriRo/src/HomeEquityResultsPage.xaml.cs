@@ -25,6 +25,7 @@ namespace FenriRo
         private readonly SearchResultBase _agentList = new SearchResultBase();
         private readonly BaseLoadingPage _baseLoadingPage = new BaseLoadingPage();
         private bool _isTapped;
+        private string _sharedFileName;
         public HomeEquityResultsPage(SearchResultBase agentList, PropertyInfoPageModel propertyInfoPageModel)
         {
             InitializeComponent();
@@ -47,23 +48,35 @@ namespace FenriRo
                 ClosingFeeDetailButton.IsVisible = false;
                 AgentDetailButton.IsVisible = false;
                 ActionStackLayout.IsVisible = false;
-                // A GUID file name keeps each snapshot apart from others, and the file is deleted
-                // once the share sheet returns.
-                string filename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), string.Format("{0}.jpg", Guid.NewGuid()));
-                Stream renderedImageStream = await ImageFromXamarinUI.VisualElementExtension.CaptureImageAsync(HomeEquityResultsPageStackLayout);
-                using (FileStream fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write))
-                    renderedImageStream.CopyTo(fileStream);
-
-                await Share.RequestAsync(new ShareFileRequest
+                // A GUID file name keeps each snapshot apart from others. The share sheet returns
+                // once the target app is started, which may read the file later, so the file is
+                // kept until the next share, and deleted at once only if this share fails.
+                if (_sharedFileName != null)
+                    File.Delete(_sharedFileName);
+                string filename = _sharedFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), string.Format("{0}.jpg", Guid.NewGuid()));
+                try
                 {
-                    Title = Title,
-                    File = new ShareFile(filename)
-                });
+                    using (Stream renderedImageStream = await ImageFromXamarinUI.VisualElementExtension.CaptureImageAsync(HomeEquityResultsPageStackLayout))
+                    using (FileStream fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write))
+                        renderedImageStream.CopyTo(fileStream);
 
-                File.Delete(filename);
-                ClosingFeeDetailButton.IsVisible = true;
-                AgentDetailButton.IsVisible = true;
-                ActionStackLayout.IsVisible = true;
+                    await Share.RequestAsync(new ShareFileRequest
+                    {
+                        Title = Title,
+                        File = new ShareFile(filename)
+                    });
+                }
+                catch (Exception)
+                {
+                    File.Delete(filename);
+                    throw;
+                }
+                finally
+                {
+                    ClosingFeeDetailButton.IsVisible = true;
+                    AgentDetailButton.IsVisible = true;
+                    ActionStackLayout.IsVisible = true;
+                }
             }));
 
         }

@@ -26,6 +26,7 @@ namespace FenriRo
         readonly SearchResultBase _agentList = new SearchResultBase();
         readonly BaseLoadingPage _baseLoadingPage = new BaseLoadingPage();
         bool _isTapped;
+        string _sharedFileName;
 
         public RefinanceResultsPage(SearchResultBase agentList, PropertyInfoPageModel propertyInfoPageModel)
         {
@@ -49,26 +50,40 @@ namespace FenriRo
                 ClosingFeeDetailButton.IsVisible = false;
                 AgentDetailButton.IsVisible = false;
                 ActionStackLayout.IsVisible = false;
-                // A unique file name in app-local storage keeps repeated shares from colliding;
-                // the file is deleted once the share sheet returns.
-                var fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ($"{Guid.NewGuid()}.jpg"));
-                var screenshotStream = await RefinanceResultsPageStackLayout.CaptureImageAsync();
-
-                using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                // A unique file name in app-local storage keeps repeated shares from colliding.
+                // The share sheet returns once the target app is started, which may read the file
+                // later, so the file is kept until the next share, and deleted at once only if
+                // this share fails.
+                if (_sharedFileName != null)
                 {
-                    screenshotStream.CopyTo(fileStream);
+                    File.Delete(_sharedFileName);
                 }
-
-                await Share.RequestAsync(new ShareFileRequest
+                var fileName = _sharedFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ($"{Guid.NewGuid()}.jpg"));
+                try
                 {
-                    Title = Title,
-                    File = new ShareFile(fileName)
-                });
-                File.Delete(fileName);
+                    using (var screenshotStream = await RefinanceResultsPageStackLayout.CaptureImageAsync())
+                    using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                    {
+                        screenshotStream.CopyTo(fileStream);
+                    }
 
-                ClosingFeeDetailButton.IsVisible = true;
-                AgentDetailButton.IsVisible = true;
-                ActionStackLayout.IsVisible = true;
+                    await Share.RequestAsync(new ShareFileRequest
+                    {
+                        Title = Title,
+                        File = new ShareFile(fileName)
+                    });
+                }
+                catch (Exception)
+                {
+                    File.Delete(fileName);
+                    throw;
+                }
+                finally
+                {
+                    ClosingFeeDetailButton.IsVisible = true;
+                    AgentDetailButton.IsVisible = true;
+                    ActionStackLayout.IsVisible = true;
+                }
             }));   
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.Hosting;
 using Stubs.Phone;
@@ -19,6 +21,25 @@ namespace FenriRo.Tests
             phone.Screen();
             phone.Tap(phone.Find(page));
             return phone;
+        }
+
+        /// <summary>Taps Share on a results page; returns the picture file the phone was handed.</summary>
+        static string Share(PhoneDriver phone)
+        {
+            phone.Tap(phone.Find("toolbar: Share"));
+            string share = phone.Log.Last(l => l.StartsWith("SHARE "));
+            return share.Substring("SHARE ".Length, share.LastIndexOf(' ') - "SHARE ".Length);
+        }
+
+        /// <summary>The picture stays for the app it was shared to (that app may read it later) until the next share.</summary>
+        static void ShareTwice(PhoneDriver phone)
+        {
+            string first = Share(phone);
+            Assert.True(File.Exists(first), first);
+            string second = Share(phone);
+            Assert.True(File.Exists(second), second);
+            Assert.False(File.Exists(first), first);
+            File.Delete(second);
         }
 
         static void Stop(IHost server)
@@ -108,6 +129,8 @@ namespace FenriRo.Tests
                 Assert.Contains("label: Estimated Cash Out", screen);
                 Assert.Contains("label: $297,809.00", screen);
                 Assert.Contains("label: Blue Ridge Title - Fairfax", screen);
+
+                ShareTwice(phone);
             }
         }
 
@@ -186,6 +209,8 @@ namespace FenriRo.Tests
                 Assert.Contains("== HomeEquityResultsPage", screen);
                 Assert.Contains("label: $98,075.00", screen);
                 Assert.Contains("label: Sunshine Closing - Miami", screen);
+
+                ShareTwice(phone);
             }
         }
 
