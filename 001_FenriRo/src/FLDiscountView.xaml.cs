@@ -47,16 +47,17 @@ namespace FenriRo
         {
             if (e.Value)
             {
-                // Turning the switch on stores 0, the "-- Select --" value, so the model
-                // distinguishes "eligible but no age chosen" (0) from "not eligible" (null).
-                RefinanceDiscountPageModel.AgeOfPriorPolicy = 0;
+                // Turning the switch on stores the age the picker shows, 0 for "-- Select --", so
+                // the model distinguishes "eligible but no age chosen" (0) from "not eligible"
+                // (null).
+                RefinanceDiscountPageModel.AgeOfPriorPolicy = ((PickerModel)AgeOfPriorPolicyPicker.SelectedItem).Value;
                 AgeOfPriorPolicyLayout.IsVisible = true;
                 ScrollToBottomOfPage();
             }
             else
             {
                 // Null marks the substitution rate as not applying; the picker keeps its last
-                // selection, so its shown text can differ from the model after toggling.
+                // selection, which turning the switch on again stores once more.
                 RefinanceDiscountPageModel.AgeOfPriorPolicy = null;
                 AgeOfPriorPolicyLayout.IsVisible = false;
             }
@@ -98,13 +99,12 @@ namespace FenriRo
                 return;
             _isTapped = true;
             string message = "The substitution rate shall apply to a mortgage policy when the following conditions are met: \n• When the liability amount is less than $250,000 - A substitution loan must be made to the SAME borrower by the SAME lender on the SAME property. \n• When the liability amount is $250,000 or more -A substitution loan must be made to the SAME borrower by ANY lender on the SAME property. \n• The prior policy effective date must be within 10 years of the effective date of the new policy.";
-            Device.BeginInvokeOnMainThread(() =>
+            // The flag clears once the alert is dismissed, so taps meanwhile open no second alert.
+            Device.BeginInvokeOnMainThread(async () =>
             {
-                Application.Current.MainPage.DisplayAlert("Message", message, "OK");
+                await Application.Current.MainPage.DisplayAlert("Message", message, "OK");
+                _isTapped = false;
             });
-            // The flag only blocks a second tap that arrives before this line; the alert is
-            // queued, not awaited, so the flag clears before it is shown or dismissed.
-            _isTapped = false;
         }
 
         void ReissueInfo_Tapped(object sender, EventArgs e)
@@ -113,11 +113,11 @@ namespace FenriRo
                 return;
             _isTapped = true;
             string message = "The reissue discount rate shall apply to a mortgage policy when the following conditions are met: \n• A previous owner's policy was issued insuring the seller or the mortgagor in the current transaction.  \n• A copy of the prior policy must be provided to the agent/ underwriter.  \n• One of the following conditions must be met:  \n   – The current owner has an owner's policy and the new policy is insuring real property which is unimproved except for roads, bridges, drainage facilities and utilities.  \n   – The new policy has an effective date of less than 3 years after the effective date of the policy insuring the current seller or the mortgagor.  \n   – The new loan policy is issued on refinancing of property insured by the original Owner's policy which insured the title of the current mortgagor.";
-            Device.BeginInvokeOnMainThread(() =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
-                Application.Current.MainPage.DisplayAlert("Message", message, "OK");
+                await Application.Current.MainPage.DisplayAlert("Message", message, "OK");
+                _isTapped = false;
             });
-            _isTapped = false;
         }
 
         //Scrolls to the bottom of the page so the elements added becomes visible to the user

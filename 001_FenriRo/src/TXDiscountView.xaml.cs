@@ -154,12 +154,13 @@ namespace FenriRo
 			_isTapped = true;
 			var text = "The Refinance rate shall apply when the following conditions are met: \n1. A prior loan policy issued insuring the property. \n2. The new loan must fully take up, renew, extend or satisfy an old mortgage that is already insured by a prior loan policy. \n3. The policy effective date of the new loan policy must be within 8 years of the Policy effective date of the prior policy.";
 			// The alert is posted to the main thread, so this handler returns before the user
-			// dismisses it.
-			Device.BeginInvokeOnMainThread(() =>
+			// dismisses it; the flag is cleared once the alert is dismissed, so taps meanwhile
+			// open no second alert.
+			Device.BeginInvokeOnMainThread(async () =>
 			{
-				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Message", text, "OK");
+				await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Message", text, "OK");
+				_isTapped = false;
 			});
-			_isTapped = false;
 		}
 
 		/// <summary>

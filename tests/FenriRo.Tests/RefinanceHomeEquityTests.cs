@@ -103,9 +103,21 @@ namespace FenriRo.Tests
                 screen = phone.Tap(phone.Find("Calculate"));
 
                 Assert.Contains("== RefinanceResultsPage", screen);
-                // 300,000 - 2,495 fees; without the reissue rate on the first 240,000 the fees are 2,995.
+                // 300,000 - 2,495 fees; without the reissue rate on the first 240,000 the fees are 3,005.
                 Assert.Contains("label: Estimated Cash Out", screen);
                 Assert.Contains("label: $297,505.00", screen);
+
+                // A prior policy of 5-10 years gets no reissue rate, also after the substitution switch is turned off and on.
+                screen = phone.Back();
+                int substitution = After(screen, "Does your loan policy qualify for the substitution rate?");
+                phone.Toggle(substitution);
+                phone.Pick(After(phone.Screen(), "Age of the Prior Policy"), "5-10 years");
+                phone.Toggle(substitution);
+                screen = phone.Toggle(substitution);
+                Assert.Contains("picker = 5-10 years", screen);
+                screen = phone.Tap(phone.Find("Calculate"));
+                Assert.Contains("== RefinanceResultsPage", screen);
+                Assert.Contains("label: $296,995.00", screen);
             }
         }
 
