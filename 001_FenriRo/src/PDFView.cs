@@ -24,27 +24,34 @@ namespace FenriRo
         public async Task LoadData(string documentType, Guid venderToken)
         {
             await StartLoadingPage();
-            JsonPayload<byte[]> file = new JsonPayload<byte[]>();
-            // Only these three exact strings fetch a file. Any other value leaves file with a null
-            // Payload, and that null is passed on to SavePDF.
-            if (documentType == "Loan Estimate")
+            string filePath;
+            // The loading page stops however the download or the save ends.
+            try
             {
-                file = await SearchControl.GetLoanEstimate(venderToken.ToString());
-            }
-            else if (documentType == "Closing Disclosure")
-            {
-                file = await SearchControl.GetClosingDisclosure(venderToken.ToString());
-            }
-            else if (documentType == "Fee Estimate")
-            {
-                file = await SearchControl.DownloadDocuments(venderToken.ToString(), "FeeEstimate");
-            }
+                JsonPayload<byte[]> file = new JsonPayload<byte[]>();
+                // Only these three exact strings fetch a file. Any other value leaves file with a
+                // null Payload, and that null is passed on to SavePDF.
+                if (documentType == "Loan Estimate")
+                {
+                    file = await SearchControl.GetLoanEstimate(venderToken.ToString());
+                }
+                else if (documentType == "Closing Disclosure")
+                {
+                    file = await SearchControl.GetClosingDisclosure(venderToken.ToString());
+                }
+                else if (documentType == "Fee Estimate")
+                {
+                    file = await SearchControl.DownloadDocuments(venderToken.ToString(), "FeeEstimate");
+                }
 
-          // On iOS the saved path is not used afterwards; only the non-iOS branch passes it to the
-          // viewer.
-          string filePath = DependencyService.Get<IPDF>().SavePDF(file.Payload);
-
-            await StopLoadingPage();
+                // On iOS the saved path is not used afterwards; only the non-iOS branch passes it
+                // to the viewer.
+                filePath = DependencyService.Get<IPDF>().SavePDF(file.Payload);
+            }
+            finally
+            {
+                await StopLoadingPage();
+            }
 
             if (Device.RuntimePlatform == "iOS")
             {
