@@ -1,5 +1,8 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Microsoft.Extensions.Hosting;
 using Stubs.Phone;
 using Xunit;
 using static FenriRo.Tests.Phones;
@@ -18,6 +21,31 @@ namespace FenriRo.Tests
             phone.Screen();
             phone.Tap(phone.Find(page));
             return phone;
+        }
+
+        /// <summary>Taps Share on a results page; returns the picture file the phone was handed.</summary>
+        static string Share(PhoneDriver phone)
+        {
+            phone.Tap(phone.Find("toolbar: Share"));
+            string share = phone.Log.Last(l => l.StartsWith("SHARE "));
+            return share.Substring("SHARE ".Length, share.LastIndexOf(' ') - "SHARE ".Length);
+        }
+
+        /// <summary>The picture stays for the app it was shared to (that app may read it later) until the next share.</summary>
+        static void ShareTwice(PhoneDriver phone)
+        {
+            string first = Share(phone);
+            Assert.True(File.Exists(first), first);
+            string second = Share(phone);
+            Assert.True(File.Exists(second), second);
+            Assert.False(File.Exists(first), first);
+            File.Delete(second);
+        }
+
+        static void Stop(IHost server)
+        {
+            server.StopAsync().GetAwaiter().GetResult();
+            server.Dispose();
         }
 
         [Fact]
@@ -75,9 +103,21 @@ namespace FenriRo.Tests
                 screen = phone.Tap(phone.Find("Calculate"));
 
                 Assert.Contains("== RefinanceResultsPage", screen);
-                // 300,000 - 2,495 fees; without the reissue rate on the first 240,000 the fees are 2,995.
+                // 300,000 - 2,495 fees; without the reissue rate on the first 240,000 the fees are 3,005.
                 Assert.Contains("label: Estimated Cash Out", screen);
                 Assert.Contains("label: $297,505.00", screen);
+
+                // A prior policy of 5-10 years gets no reissue rate, also after the substitution switch is turned off and on.
+                screen = phone.Back();
+                int substitution = After(screen, "Does your loan policy qualify for the substitution rate?");
+                phone.Toggle(substitution);
+                phone.Pick(After(phone.Screen(), "Age of the Prior Policy"), "5-10 years");
+                phone.Toggle(substitution);
+                screen = phone.Toggle(substitution);
+                Assert.Contains("picker = 5-10 years", screen);
+                screen = phone.Tap(phone.Find("Calculate"));
+                Assert.Contains("== RefinanceResultsPage", screen);
+                Assert.Contains("label: $296,995.00", screen);
             }
         }
 
@@ -101,6 +141,8 @@ namespace FenriRo.Tests
                 Assert.Contains("label: Estimated Cash Out", screen);
                 Assert.Contains("label: $297,809.00", screen);
                 Assert.Contains("label: Blue Ridge Title - Fairfax", screen);
+
+                ShareTwice(phone);
             }
         }
 
@@ -131,6 +173,12 @@ namespace FenriRo.Tests
                 Enter(phone, "Zip Code", "27601");
                 screen = phone.Tap(phone.Find("Calculate"));
                 Assert.DoesNotContain("Original Loan Amount required", screen);
+                Assert.Contains("We do not currently service this geographic area", screen);
+
+                // An FHA search is retried as Conv/ARM, which finds no company either.
+                phone.Alert("OK");
+                phone.Tap(phone.Find("FHA"));
+                screen = phone.Tap(phone.Find("Calculate"));
                 Assert.Contains("We do not currently service this geographic area", screen);
             }
         }
@@ -173,6 +221,54 @@ namespace FenriRo.Tests
                 Assert.Contains("== HomeEquityResultsPage", screen);
                 Assert.Contains("label: $98,075.00", screen);
                 Assert.Contains("label: Sunshine Closing - Miami", screen);
+
+                ShareTwice(phone);
+            }
+        }
+
+        [Fact]
+        public void ServerDownAfterTheQuestionsPageEndsTheLoadingPage()
+        {
+            IHost server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+            try
+            {
+                using (var phone = Phones.Start("--no-server", "--timeout-ms", "15000"))
+                {
+                    phone.Screen();
+                    phone.Tap(phone.Find("Refinance"));
+                    Enter(phone, "Zip Code", "22030");
+                    Enter(phone, "Value of Your Home", "400000");
+                    Enter(phone, "New Loan Amount", "300000");
+                    Enter(phone, "Original Loan Amount", "250000");
+                    string screen = phone.Tap(phone.Find("Calculate"));
+                    Assert.Contains("== ErnstQuestionsPage2", screen);
+                    phone.Pick(phone.Find("Select County"), "City of Fairfax");
+                    Stop(server);
+                    server = null;
+                    screen = phone.Tap(phone.Find("Continue"));
+                    Assert.DoesNotContain("still busy", screen);
+                    Assert.Contains("== RefinanceInfoPage", screen);
+
+                    server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+                    phone.Back();
+                    phone.Tap(phone.Find("Home Equity"));
+                    Enter(phone, "Zip Code", "20814");
+                    Enter(phone, "Value of Your Home", "500000");
+                    Enter(phone, "New Loan Amount", "100000");
+                    screen = phone.Tap(phone.Find("Calculate"));
+                    Assert.Contains("== ErnstQuestionsPage2", screen);
+                    phone.Date(After(screen, "Select Closing Date"), DateTime.Today.AddDays(40));
+                    Stop(server);
+                    server = null;
+                    screen = phone.Tap(phone.Find("Continue"));
+                    Assert.DoesNotContain("still busy", screen);
+                    Assert.Contains("== HomeEquityInfoPage", screen);
+                }
+            }
+            finally
+            {
+                if (server != null)
+                    Stop(server);
             }
         }
 
@@ -196,6 +292,12 @@ namespace FenriRo.Tests
                 Enter(phone, "Zip Code", "27601");
                 screen = phone.Tap(phone.Find("Calculate"));
                 Assert.DoesNotContain("Please enter a valid", screen);
+                Assert.Contains("We do not currently service this geographic area", screen);
+
+                // An FHA search is retried as Conv/ARM, which finds no company either.
+                phone.Alert("OK");
+                phone.Tap(phone.Find("FHA"));
+                screen = phone.Tap(phone.Find("Calculate"));
                 Assert.Contains("We do not currently service this geographic area", screen);
             }
         }
