@@ -8,7 +8,7 @@ namespace FenriRo
     public class RatingLayout : StackLayout
     {
         public static readonly BindableProperty RatingProperty = 
-            BindableProperty.Create<RatingLayout, decimal>(x => x.Rating, 0);
+            BindableProperty.Create<RatingLayout, decimal>(x => x.Rating, 0, propertyChanged: OnRatingChanged);
 
         public decimal Rating
         {
@@ -18,11 +18,15 @@ namespace FenriRo
             }
             set
             {
+                // The change callback redraws the stars, also for values set by a binding or a
+                // style.
                 SetValue(RatingProperty, value);
-                // SetStars runs only when the CLR setter is called. Values that arrive through
-                // bindings go to SetValue directly, so the stars are not redrawn.
-                SetStars(Rating);
             }
+        }
+
+        static void OnRatingChanged(BindableObject bindable, decimal oldValue, decimal newValue)
+        {
+            ((RatingLayout)bindable).SetStars(newValue);
         }
         public int Size { get; set; }
 

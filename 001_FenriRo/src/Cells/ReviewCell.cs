@@ -134,6 +134,7 @@ namespace FenriRo.Cells
                 decimal ratingStar = result.RatingAverage / 2;
                 ratingStar = Math.Round(ratingStar);
                 rating.SetStars(ratingStar);
+                rating.IsVisible = true;
             }
             else if (result.RatingAverage == 0)
             {
@@ -141,9 +142,9 @@ namespace FenriRo.Cells
                 // since cells are reused they may show an earlier result's stars.
                 rating.IsVisible = false;
             }
-            // Entering compare mode resets this result's mark to unchecked each time the context
-            // is set, even if it was checked before.
-            if (result.CompareMode)
+            // In compare mode an unmarked result shows as unchecked each time the context is set;
+            // a checked one stays checked, as the shared count still holds it.
+            if (result.CompareMode && result.CheckImage != "checked.png")
             {
                 result.CheckImage = "unchecked.png";
             }

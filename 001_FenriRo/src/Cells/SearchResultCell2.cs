@@ -87,16 +87,17 @@ namespace FenriRo.Cells
                 decimal ravg = sr.RatingAverage / 2;
                 ravg = Math.Round(ravg);
                 rating.SetStars(ravg);
+                rating.IsVisible = true;
             }
             else if (sr.RatingAverage == 0) //If not rated, hide rating
             {
-                // Cells can be reused for other rows, but visibility is only ever set to false
-                // here. It is never turned back on for a later rated row.
+                // Cells can be reused for other rows, so the rated branch above shows the rating
+                // again.
                 rating.IsVisible = false;
             }
-            // Entering compare mode resets the row's image to unticked each time the binding
-            // context changes. This overwrites any earlier tick without adjusting CompareCount.
-            if (sr.CompareMode ==  true)
+            // In compare mode an unticked row shows as unticked each time the binding context
+            // changes; a ticked row keeps its tick, as CompareCount still counts it.
+            if (sr.CompareMode ==  true && sr.CheckImage != "checked.png")
             {
                 sr.CheckImage = "unchecked.png";
             } 

@@ -103,16 +103,17 @@ namespace FenriRo.Cells
                 roundedRating = Math.Round(roundedRating);
 
                 rating.SetStars(roundedRating);
+                rating.IsVisible = true;
             }
             else if (model.RatingAverage == 0)
             {
-                // Once hidden it is never shown again in this method, so a recycled cell that
-                // first bound a zero rating stays hidden for later models.
+                // Hidden for this model only: a recycled cell shows it again for a later rated
+                // model.
                 rating.IsVisible = false;
             }
-            // In compare mode every bind resets the model to unchecked, so a selection is cleared
-            // whenever this cell rebinds that model.
-            if (model.CompareMode)
+            // In compare mode every bind shows an unselected model as unchecked; a selection is
+            // kept when this cell rebinds that model, as the shared count still holds it.
+            if (model.CompareMode && model.CheckImage != "checked.png")
             {
                 model.CheckImage = "unchecked.png";
             }
