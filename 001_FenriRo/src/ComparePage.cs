@@ -20,8 +20,8 @@ namespace FenriRo
         {
             NavigationBarView.Title = "compare";
 
-            // Registers this page in a static slot so other pages can call back into it;
-            // PlaceOrderFromGetMoreDetails clears that slot when it closes the page.
+            // Registers this page in a static slot so other pages can call back into it; Close,
+            // Place Order and PlaceOrderFromGetMoreDetails clear that slot when they close the page.
             CompareHelper.Helper = this;
 
             Icon = ImageSource.FromFile("logo.png") as FileImageSource;
@@ -37,6 +37,7 @@ namespace FenriRo
         void closeButton_Clicked(object sender, EventArgs e)
         {
             Navigation.PopModalAsync();
+            CompareHelper.Helper = null;
         }
 
         /// <summary>
@@ -127,6 +128,7 @@ namespace FenriRo
             CellFunctions.PlaceOrder(vendorToken);
 
             Navigation.PopModalAsync();
+            CompareHelper.Helper = null;
         }
 
         private void MoreInformationButton_Clicked(object sender, EventArgs e)

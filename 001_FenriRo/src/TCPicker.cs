@@ -15,6 +15,7 @@ namespace FenriRo
     {
         public TCPicker()
         {
+            SelectedIndexChanged += OnSelectedIndexChanged;
         }
 
         public static BindableProperty ItemsSourceProperty =
