@@ -109,9 +109,7 @@ namespace FenriRo.Pages
             BindingContext = _viewModel;
 
             searchResultsModel = _searchResultsModel;
-            // This value is overwritten with true in InitializeComponent, which runs afterwards,
-            // so the switch always starts on and the app flag always starts as including owner's
-            // coverage.
+            // The owner's coverage switch and the app flag start from the company's setting.
             App.IncludeOP = App.SetOwnersPremiumAlwaysAs;
             App.searchModel.SearchID = searchResultsModel.SearchID;
             // Cells call back into this page through a static hook; the last page built wins, so
@@ -224,8 +222,8 @@ namespace FenriRo.Pages
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center,
             };
-            opToggleSwitch.IsToggled = true;
-            App.IncludeOP = true;
+            opToggleSwitch.IsToggled = App.SetOwnersPremiumAlwaysAs;
+            App.IncludeOP = App.SetOwnersPremiumAlwaysAs;
 
             opToggleLabel = new Label
             {
@@ -413,9 +411,8 @@ namespace FenriRo.Pages
 
 
         /// <summary>
-        /// Guarded by _isTapped so a double tap cannot start two fee loads and two pops. If the fee
-        /// request or the merge throws, the flag is never cleared and further selections are
-        /// ignored.
+        /// Guarded by _isTapped so a double tap cannot start two fee loads and two pops. The flag
+        /// and the loading page are cleared however the fee request or the merge ends.
         /// </summary>
         public async Task SelectAgent(SearchResultModelV2 selectedAgent)
         {
@@ -425,84 +422,100 @@ namespace FenriRo.Pages
             }
             _isTapped = true;
             await StartLoadingPage();
-            App.SelectedAgent = selectedAgent;
-
-            // On error nothing is merged and App.vendor is left as it was, but the page is still
-            // popped.
-            var json = await CompanyControl.GetFeeDetailsV1(App.SelectedAgent.Token);
-            if (!json.Errored)
+            try
             {
-                var vendor = json.Payload;
-                vendor.SearchModel = App.searchModel; // Assosiating SearchId with Vendor, so that we could record SearchVendor events to keep track of conversion
-                // Fee type 3 holds the buyer-rate details that user fees are merged into; a vendor
-                // without that fee type throws here.
-                var buyerRatesList = vendor.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault().Details;
-
-                // Each user fee either overwrites the matching detail (same LookupCode and Name)
-                // or, for "N-OTH", adds a new detail fully paid by one side. A non-"N-OTH" fee
-                // with no match throws on currentFee.
-                foreach (var userInputFee in App.UserInputFees)
+                // On error the chosen agent, App.vendor and the page stay as they were, and the
+                // error is shown.
+                var json = await CompanyControl.GetFeeDetailsV1(selectedAgent.Token);
+                if (!json.Errored)
                 {
+                    App.SelectedAgent = selectedAgent;
+                    var vendor = json.Payload;
+                    vendor.SearchModel = App.searchModel; // Assosiating SearchId with Vendor, so that we could record SearchVendor events to keep track of conversion
+                    // Fee type 3 holds the buyer-rate details that user fees are merged into; a
+                    // vendor without that fee type gets an empty one.
+                    var buyerRates = vendor.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault();
+                    if (buyerRates == null)
+                        vendor.Fees.Add(buyerRates = new Fee { FeeTypeId = 3, Details = new List<FeeDetail>() });
+                    var buyerRatesList = buyerRates.Details;
 
-                    var currentFee = buyerRatesList.FirstOrDefault(f => f.LookupCode.Equals(userInputFee.LookupCode) && f.Name.Equals(userInputFee.Name));
-
-                    if (userInputFee.IsSellerFee)
+                    // Each user fee either overwrites the matching detail (same LookupCode and
+                    // Name) or, for "N-OTH", adds a new detail fully paid by one side. A
+                    // non-"N-OTH" fee with no match is left out, as this vendor has no such line.
+                    foreach (var userInputFee in App.UserInputFees)
                     {
-                        if (userInputFee.LookupCode == "N-OTH")
-                        {
-                            var newfee = new FeeDetail()
-                            {
-                                FeeType = 3,
-                                LookupCode = "N-OTH",
-                                FeeMode = HUDMode.Seller,
-                                Name = userInputFee.MiscFeeDetail.Name,
-                                HelpText = userInputFee.MiscFeeDetail.HelpText,
-                                SellerPercent = 100,
-                                SellerAmount = userInputFee.Amount,
-                            };
-                            buyerRatesList.Add(newfee);
+
+                        var currentFee = buyerRatesList.FirstOrDefault(f => f.LookupCode.Equals(userInputFee.LookupCode) && f.Name.Equals(userInputFee.Name));
+                        if (currentFee == null && userInputFee.LookupCode != "N-OTH")
                             continue;
-                        }
-                        currentFee.SellerAmount = userInputFee.Amount;
-                        // "OTH-CB-P" mirrors the seller amount as a negative buyer amount: a 200
-                        // seller fee gives a buyer amount of -200.
-                        if (currentFee.LookupCode == "OTH-CB-P")
-                            currentFee.BuyerAmount = userInputFee.Amount * (-1);
-                    }
-                    else
-                    {
-                        if (userInputFee.LookupCode == "N-OTH")
+
+                        if (userInputFee.IsSellerFee)
                         {
-                            var newfee = new FeeDetail()
+                            if (userInputFee.LookupCode == "N-OTH")
                             {
-                                FeeType = 3,
-                                LookupCode = "N-OTH",
-                                FeeMode = HUDMode.Buyer,
-                                Name = userInputFee.MiscFeeDetail.Name,
-                                HelpText = userInputFee.MiscFeeDetail.HelpText,
-                                BuyerPercent = 100,
-                                BuyerAmount = userInputFee.Amount,
-                            };
-                            buyerRatesList.Add(newfee);
-                            continue;
+                                var newfee = new FeeDetail()
+                                {
+                                    FeeType = 3,
+                                    LookupCode = "N-OTH",
+                                    FeeMode = HUDMode.Seller,
+                                    Name = userInputFee.MiscFeeDetail.Name,
+                                    HelpText = userInputFee.MiscFeeDetail.HelpText,
+                                    SellerPercent = 100,
+                                    SellerAmount = userInputFee.Amount,
+                                };
+                                buyerRatesList.Add(newfee);
+                                continue;
+                            }
+                            currentFee.SellerAmount = userInputFee.Amount;
+                            // "OTH-CB-P" mirrors the seller amount as a negative buyer amount: a
+                            // 200 seller fee gives a buyer amount of -200.
+                            if (currentFee.LookupCode == "OTH-CB-P")
+                                currentFee.BuyerAmount = userInputFee.Amount * (-1);
+                        }
+                        else
+                        {
+                            if (userInputFee.LookupCode == "N-OTH")
+                            {
+                                var newfee = new FeeDetail()
+                                {
+                                    FeeType = 3,
+                                    LookupCode = "N-OTH",
+                                    FeeMode = HUDMode.Buyer,
+                                    Name = userInputFee.MiscFeeDetail.Name,
+                                    HelpText = userInputFee.MiscFeeDetail.HelpText,
+                                    BuyerPercent = 100,
+                                    BuyerAmount = userInputFee.Amount,
+                                };
+                                buyerRatesList.Add(newfee);
+                                continue;
+                            }
+
+                            currentFee.BuyerAmount = userInputFee.Amount;
+
+                            // "OTH-CS-P" is the mirror case: a 150 buyer fee gives a seller amount
+                            // of -150.
+                            if (currentFee.LookupCode == "OTH-CS-P")
+                                currentFee.SellerAmount = userInputFee.Amount * (-1);
                         }
 
-                        currentFee.BuyerAmount = userInputFee.Amount;
-
-                        // "OTH-CS-P" is the mirror case: a 150 buyer fee gives a seller amount of
-                        // -150.
-                        if (currentFee.LookupCode == "OTH-CS-P")
-                            currentFee.SellerAmount = userInputFee.Amount * (-1);
                     }
-
+                    App.vendor = vendor;
+                    _refreshGraph?.Invoke();
                 }
-                App.vendor = vendor;
-                _refreshGraph?.Invoke();
+                else
+                {
+                    await StopLoadingPage();
+                    await DisplayAlert("Message", json.Exception, "OK");
+                    return;
+                }
+                // Selecting an agent returns to the previous page instead of pushing a detail page.
+                await Navigation.PopAsync();
             }
-            // Selecting an agent returns to the previous page instead of pushing a detail page.
-            await Navigation.PopAsync();
-            await StopLoadingPage();
-            _isTapped = false;
+            finally
+            {
+                await StopLoadingPage();
+                _isTapped = false;
+            }
 
         }
 
