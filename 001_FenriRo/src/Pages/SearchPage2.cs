@@ -1278,16 +1278,21 @@ namespace FenriRo.Pages
         {
             var searchModel = new SearchModel();
 
+            // The county is looked up in the zip's state and the city in that county, as other
+            // states have counties and cities of the same names; a zip whose state, county or
+            // city the app's tables lack is asked of the server.
             var masterLocation = MasterLocationAccess.LookupByZip(zipCode);
-            if (masterLocation is null)
+            var state = masterLocation is null ? null : StateAccess.LookupStateByAbbreviation(masterLocation.State);
+            var county = state is null ? null : CountyAccess.GetCountiesByStateId(state.StateID, masterLocation.County.ToUpper())
+                .FirstOrDefault(x => x.Name.ToLower() == masterLocation.County.ToLower());
+            var city = county is null ? null : CityAccess.GetCityItems(CityCountyAccess.GetCityIdsByCountyId(county.CountyID), masterLocation.City)
+                .FirstOrDefault(x => x.Name.ToLower() == masterLocation.City.ToLower());
+            if (city is null)
             {
                 var searchModelFromZip = await SearchControl.PopulateSearchModelByZip(zipCode);
                 searchModel = searchModelFromZip.Payload;
                 return searchModel;
             }
-            var state = StateAccess.LookupStateByAbbreviation(masterLocation.State);
-            var city = CityAccess.LookupCityByCityName(masterLocation.City.ToLower());
-            var county = CountyAccess.LookupCountyCountyName(masterLocation.County.ToLower());
             searchModel.StateAbbrev = state.Abbreviation;
             searchModel.StateName = state.Name;
             searchModel.StateID = state.StateID;
@@ -1312,7 +1317,7 @@ namespace FenriRo.Pages
 
             if (PopulatedByZip)
             {
-                availableCities.Clear();
+                availableCities?.Clear();
                 StateList.SelectedItem = null;
                 CountyList.SelectedItem = null;
                 CityList.SelectedItem = null;
@@ -1452,6 +1457,7 @@ namespace FenriRo.Pages
             catch (Exception)
             {
                 await StopLoadingPage();
+                await DisplayAlert("Message", "The search could not be completed. Please try again.", "OK");
             }
         }
 
@@ -1755,6 +1761,7 @@ namespace FenriRo.Pages
             catch (Exception)
             {
                 await StopLoadingPage();
+                await DisplayAlert("Message", "The search could not be completed. Please try again.", "OK");
             }
         }
 
