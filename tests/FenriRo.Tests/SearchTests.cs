@@ -4,13 +4,18 @@ using Xunit;
 
 namespace FenriRo.Tests
 {
-    /// <summary>The Lender search (SearchPage2), its results list, filter and sort, compare and average fees.</summary>
+    /// <summary>
+    /// The Lender search (SearchPage2), its results list, filter and sort, compare and average fees; choosing
+    /// another agent from that list as the Shop page opens it.
+    /// </summary>
     public class SearchTests
     {
         /// <summary>Main screen, Lender, a purchase with a loan in Fairfax (22030), the questions page answered.</summary>
-        static PhoneDriver SearchFairfax(out string zipScreen, out string needScreen)
+        static PhoneDriver SearchFairfax(out string zipScreen, out string needScreen) =>
+            SearchFairfax(Phones.Start("--profile", "consumer"), out zipScreen, out needScreen);
+
+        static PhoneDriver SearchFairfax(PhoneDriver phone, out string zipScreen, out string needScreen)
         {
-            var phone = Phones.Start("--profile", "consumer");
             phone.Screen();
             phone.Tap(phone.Find("button: Lender"));
             zipScreen = phone.Type(phone.Find("Zip Code"), "22030");
@@ -133,7 +138,7 @@ namespace FenriRo.Tests
         }
 
         [Fact]
-        public void ZipMissingFromTheAppsTablesIsFilledByTheServer()
+        public void ZipMissingFromTheAppsTablesIsFilledByTheServerAndTakesTheCountyOfItsState()
         {
             string storage;
             using (var phone = Phones.Start("--profile", "consumer"))
@@ -142,7 +147,12 @@ namespace FenriRo.Tests
                 storage = phone.Storage;
             }
             using (var db = new SQLite.SQLiteConnection(Path.Combine(storage, "FenriRo.db3")))
+            {
                 db.Execute("delete from MasterLocation where ZipCode = ?", "33130");
+                db.Execute("delete from City where Name = ?", "Tampa");
+                // Alabama has a Dallas County too.
+                db.Execute("insert into County (CountyID, StateID, Name) values (?, ?, ?)", 101, 1, "Dallas");
+            }
 
             using (var phone = PhoneDriver.Start("--profile", "consumer", "--storage", storage))
             {
@@ -152,6 +162,15 @@ namespace FenriRo.Tests
                 Assert.Contains("entry \"State\" = \"Florida\"", screen);
                 Assert.Contains("entry \"County\" = \"Miami-Dade\"", screen);
                 Assert.Contains("entry \"City\" = \"Miami\"", screen);
+
+                screen = phone.Type(phone.Find("Zip Code"), "33602");
+                Assert.Contains("entry \"County\" = \"Hillsborough\"", screen);
+                Assert.Contains("entry \"City\" = \"Tampa\"", screen);
+
+                // The cities offered are those of Dallas County, Texas.
+                phone.Type(phone.Find("Zip Code"), "75201");
+                screen = phone.Type(phone.Find("entry \"City\""), "Dal");
+                Assert.Contains("row: Dallas", screen);
             }
         }
 
@@ -251,8 +270,10 @@ namespace FenriRo.Tests
         [Fact]
         public void OwnersCoverageSwitchAsksTheServerAndPricesFollow()
         {
+            string storage;
             using (var phone = SearchFairfax())
             {
+                storage = phone.Storage;
                 string screen = phone.Toggle(phone.Find("switch"));
                 Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: $4,210.20", screen);
                 Assert.Contains("label: Include Owner's Coverage Premium | label: for estimated $1,225.00", screen);
@@ -260,6 +281,17 @@ namespace FenriRo.Tests
                 screen = phone.Toggle(phone.Find("switch"));
                 Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: $4,660.20", screen);
                 Assert.DoesNotContain("Include Owner's Coverage Premium", screen);
+            }
+
+            // A company whose settings leave the owner's premium out: the switch starts off.
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(storage, "FenriRo.db3")))
+                db.Execute("update TitleAgentServiceSetting set SetOwnersPremiumAlwaysAs = 0");
+            using (var phone = SearchFairfax(PhoneDriver.Start("--profile", "consumer", "--storage", storage), out _, out _))
+            {
+                string screen = phone.Screen();
+                Assert.Contains("switch = off", screen);
+                Assert.Contains("row: label: Blue Ridge Title - Fairfax | label: $4,210.20", screen);
+                Assert.Contains("label: Include Owner's Coverage Premium", screen);
             }
         }
 
@@ -298,6 +330,53 @@ namespace FenriRo.Tests
                 screen = phone.Back();
                 Assert.Contains("== SearchResultsPage", screen);
             }
+        }
+
+        [Fact]
+        public void AgentTheServerCannotPriceIsNotSelected()
+        {
+            var server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+            try
+            {
+                using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
+                {
+                    Phones.SellerEstimate(phone, "33130");
+                    phone.Tap(phone.Find("button: Shop"));
+                    string screen = phone.Tap(phone.Find("button: Shop"));
+
+                    // Offline: the selection fails (an alert may say so) and leaves the page usable.
+                    Stop(ref server);
+                    screen = phone.Tap(Phones.After(screen, "row: label: National Mobile Closers", 4, true));
+                    if (screen.Contains("-- alert:"))
+                        screen = phone.Alert("OK");
+                    Assert.Contains("== SearchResultsPage", screen);
+                    Assert.DoesNotContain("-- popup:", screen);
+
+                    // A restarted server no longer knows this search's estimates.
+                    server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+                    screen = phone.Tap(Phones.After(screen, "row: label: National Mobile Closers", 4, true));
+                    Assert.Contains("-- alert: \"Message\" --", screen);
+                    Assert.Contains("Unknown fee estimate", screen);
+                    screen = phone.Alert("OK");
+                    Assert.Contains("== SearchResultsPage", screen);
+                    screen = phone.Back();
+                    Assert.Contains("== ShopPage", screen);
+                    Assert.Contains("label: Sunshine Closing - Miami", screen);
+                    Assert.DoesNotContain("National Mobile Closers", screen);
+                }
+            }
+            finally
+            {
+                Stop(ref server);
+            }
+        }
+
+        /// <summary>Stops the test's own server, as when the phone goes offline.</summary>
+        static void Stop(ref Microsoft.AspNetCore.Builder.WebApplication server)
+        {
+            server?.StopAsync().Wait();
+            server?.DisposeAsync().AsTask().Wait();
+            server = null;
         }
 
         [Fact]
