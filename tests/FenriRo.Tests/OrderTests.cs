@@ -40,6 +40,8 @@ namespace FenriRo.Tests
                     "sam@example.com", "Closing Agent:", "2200 Clarendon Blvd", "Property Information:", "Nowhere Lane Arlington, VA 22201",
                     "label: Selling", "Buyer Total:", "Seller Total:", "Seller Net Proceeds:", cash, "Placing an order is FREE!" })
                     Assert.Contains(text, s);
+                // No buyer was entered on this seller's order, so there is no buyer section.
+                Assert.DoesNotContain("BUYER Information:", s);
 
                 s = phone.Tap(phone.Find("Place Order"));
                 Assert.Contains("== ThankYouPage", s);

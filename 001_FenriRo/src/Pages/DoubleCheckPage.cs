@@ -100,6 +100,7 @@ namespace FenriRo.Pages
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
 
@@ -225,8 +226,6 @@ namespace FenriRo.Pages
             {
                 detailLayout.Children.Add(sellerLayout);
             }
-			
-			detailLayout.Children.Add(consumerLayout);
 
             // The lender, realtor and other sections appear only when the user filled in at least
             // one of their fields. The Using* checks decide this.
