@@ -46,7 +46,7 @@ namespace FenriRo
         {
             var client = new HttpClient();
             AddressJsonPayLoad model = new AddressJsonPayLoad();
-            var url = string.Format(WebConstants.ValidateAddress, street, city, state, zip);
+            var url = string.Format(WebConstants.ValidateAddress, Uri.EscapeDataString(street ?? ""), Uri.EscapeDataString(city ?? ""), Uri.EscapeDataString(state ?? ""), Uri.EscapeDataString(zip ?? ""));
 
             // Any failure, such as a network error, a non-success HTTP status or unparsable JSON,
             // is not thrown. It comes back as an errored model marked "Invalid address".

@@ -90,6 +90,8 @@ namespace FenriRo.Tests
                 phone.Tap(phone.Find("Consumer"));
                 s = phone.Tap(phone.Find("+ ADD MORE BUYER(S)"));
                 Assert.Contains("label: BUYER", s);
+                // A unit number after a hash mark is part of a valid street address.
+                phone.Type(After(s, "PROPERTY DETAILS"), "1200 N Main St #5");
                 s = phone.Tap(phone.Find("Continue"));
                 Assert.Contains("== PeopleHelpingPage", s);
             }
