@@ -7,11 +7,11 @@ namespace FenriRo
 	public class ThankYouPage : Pages.Base.BaseContentPage
     {
 		/// <summary>
-		/// Static, so these hold for every page instance; once an agent's details are written
-		/// below, later pages keep showing them even if no agent is selected.
+		/// Each page starts from the settings contact; the selected agent's details replace it
+		/// below for this page only.
 		/// </summary>
-		private static string OrderEmail = App.Settings.OrderEmail;
-		private static string OrderPhone = App.Settings.OrderPhone;
+		private string OrderEmail = App.Settings.OrderEmail;
+		private string OrderPhone = App.Settings.OrderPhone;
 
 		private long OrderId { get; set; }
 
@@ -24,9 +24,7 @@ namespace FenriRo
             var titleLayout1 = new TitleLayout2("", false, false, true) { Title = "thank you" };
             if (App.SelectedAgent != null)
             {
-                // Overwrites the shared static defaults rather than a per-page value, so the
-                // agent's contact replaces the settings contact for the rest of the app's
-                // lifetime.
+                // The agent's contact replaces the settings contact on this page.
                 OrderEmail = App.SelectedAgent.Email;
                 OrderPhone = App.SelectedAgent.Phone;
             }
