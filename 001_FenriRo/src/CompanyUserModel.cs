@@ -105,12 +105,12 @@ namespace FenriRo
             get
             {
                 var str = "Borrower";
-                if (SearchNeeds.Contains("buyer"))
+                if (SearchNeeds != null && SearchNeeds.Contains("buyer"))
                 {
                     str = "Buyer";
                 }
                 // Checked after "buyer", so a value containing both words yields "Seller".
-                if (SearchNeeds.Contains("seller"))
+                if (SearchNeeds != null && SearchNeeds.Contains("seller"))
                 {
                     str = "Seller";
                 }
