@@ -146,18 +146,18 @@ namespace FenriRo
 			}
 			else
 				LastNameValidation.Hide();
-			// A blank email shows the message given at construction, but that text is only set
-			// once.
+			// A blank email shows the message given at construction again, even after an
+			// invalid address replaced it.
 			if (String.IsNullOrWhiteSpace(EmailEntry.Text))
 			{
 				isValid = false;
+				EmailValidation.Text = "Please enter an email";
 				EmailValidation.Show();
 			}
 			else if (regexEmail.Matches(EmailEntry.Text).Count == 0)
 			{
 				isValid = false;
-				// This replaces the label text, and later blank-field failures keep showing
-				// "Invalid email address" because the original message is not restored.
+				// This replaces the label text until the next blank-field failure.
 				EmailValidation.Text = "Invalid email address";
 				EmailValidation.Show();
 			}
@@ -166,12 +166,13 @@ namespace FenriRo
 			if (string.IsNullOrWhiteSpace(PhoneEntry.Text))
 			{
 				isValid = false;
+				PhoneValidation.Text = "Please enter a phone number";
 				PhoneValidation.Show();
 			}
 			else if (regexPhone.Matches(PhoneEntry.Text).Count == 0)
 			{
 				isValid = false;
-				// As with email, the replaced text stays for later empty-field failures.
+				// As with email, a later empty-field failure restores the original message.
 				PhoneValidation.Text = "Invalid phone number";
 				PhoneValidation.Show();
 			}

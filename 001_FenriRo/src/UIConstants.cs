@@ -20,7 +20,7 @@ namespace FenriRo
 		public Color TextColor
 		{
 			get => _textColor;
-			set => _messageLabel.TextColor = value;
+			set => _messageLabel.TextColor = _textColor = value;
 		}
 
 		public ValidationLayout(string text, bool isValid = false)

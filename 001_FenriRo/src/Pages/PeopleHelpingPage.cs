@@ -1299,11 +1299,11 @@ namespace FenriRo.Pages
 				Placeholder = "Special Instructions",
 			};
 
-			// The same editor instance is set as Content of both this ContentView and the Frame
-			// below. Only one of the two wrappers is added to the grid, chosen by platform.
+			// The editor goes into the wrapper that is added to the grid: the Frame below on
+			// Android, this ContentView on other platforms.
 			var otherInstructionsOuterFrame = new ContentView { HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#E9E9E9"), Padding = 1, Content = otherInstructionsEntry };
 
-			var otherInstructionsFrame = new Frame { HeightRequest = 100, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = otherInstructionsEntry };
+			var otherInstructionsFrame = new Frame { HeightRequest = 100, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = Device.RuntimePlatform == Device.Android ? otherInstructionsEntry : null };
 
 			if (Device.RuntimePlatform == Device.Android)
 			{
