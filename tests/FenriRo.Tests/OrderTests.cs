@@ -40,6 +40,8 @@ namespace FenriRo.Tests
                     "sam@example.com", "Closing Agent:", "2200 Clarendon Blvd", "Property Information:", "Nowhere Lane Arlington, VA 22201",
                     "label: Selling", "Buyer Total:", "Seller Total:", "Seller Net Proceeds:", cash, "Placing an order is FREE!" })
                     Assert.Contains(text, s);
+                // No buyer was entered on this seller's order, so there is no buyer section.
+                Assert.DoesNotContain("BUYER Information:", s);
 
                 s = phone.Tap(phone.Find("Place Order"));
                 Assert.Contains("== ThankYouPage", s);
@@ -88,6 +90,8 @@ namespace FenriRo.Tests
                 phone.Tap(phone.Find("Consumer"));
                 s = phone.Tap(phone.Find("+ ADD MORE BUYER(S)"));
                 Assert.Contains("label: BUYER", s);
+                // A unit number after a hash mark is part of a valid street address.
+                phone.Type(After(s, "PROPERTY DETAILS"), "1200 N Main St #5");
                 s = phone.Tap(phone.Find("Continue"));
                 Assert.Contains("== PeopleHelpingPage", s);
             }
