@@ -44,6 +44,14 @@ namespace FenriRo
         {
             var payload = await WebControl.GetAsyncPayload<FenriRoVendorFeeDetail>(string.Format(WebConstants.GetFeeDetailsV1, Token), null, null);
 
+            // A failed request or an error answer is handed back as Errored, with no fees to
+            // attach.
+            if (payload.Errored || payload.Payload == null)
+            {
+                payload.Errored = true;
+                return payload;
+            }
+
             // Every returned fee has AttachChildren called on it before the payload is handed
             // back.
             foreach (var fee in payload.Payload.Fees)

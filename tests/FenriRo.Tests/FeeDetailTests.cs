@@ -1,4 +1,6 @@
+using Microsoft.Extensions.Hosting;
 using Stubs.Phone;
+using Stubs.Server;
 using Xunit;
 using static FenriRo.Tests.Phones;
 
@@ -255,6 +257,52 @@ namespace FenriRo.Tests
                 Assert.Contains("== SellerResultsPage", s);
                 Assert.Contains("label: $175,375.00", s);
             }
+        }
+
+        [Fact]
+        public void AFeeSheetTheServerCannotSaveOrGiveSaysSo()
+        {
+            IHost server = CompanyServer.Start(new[] { "--profile", "consumer" });
+            try
+            {
+                using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
+                {
+                    LenderSearch(phone, "Purchase with a Loan", "300000", "240000");
+                    phone.Tap(phone.Find("Fee Detail & Order"));
+                    var s = phone.Tap(phone.Find("Edit Fees"));
+                    phone.Type(After(s, "label: Settlement / Closing Fee"), "60");
+
+                    // The server restarted and knows the estimate no more: the edits stay on the page.
+                    server = Restart(server);
+                    s = phone.Tap(phone.Find("Save"));
+                    Assert.Contains("-- alert: \"Message\" --", s);
+                    Assert.Contains("Your fees could not be saved. Unknown fee estimate", s);
+                    s = phone.Alert("OK");
+                    Assert.Contains("== FeeDetailEditPage", s);
+                    Assert.Equal("entry = \"60\"", LineAfter(s, "label: Settlement / Closing Fee", 3));
+
+                    // With the server down the fee sheet opens without fees.
+                    server.StopAsync().GetAwaiter().GetResult();
+                    phone.Tap(phone.Find("Cancel"));
+                    phone.Back();
+                    s = phone.Tap(phone.Find("Fee Detail & Order"));
+                    Assert.Contains("== FeeDetailPage", s);
+                    Assert.Contains("button: Edit Fees", s);
+                    Assert.DoesNotContain(phone.Log, l => l.StartsWith("CRASH"));
+                }
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
+        /// <summary>Stops the server and starts a new one, which has lost the searches and estimates of the old.</summary>
+        internal static IHost Restart(IHost server)
+        {
+            server.StopAsync().GetAwaiter().GetResult();
+            server.Dispose();
+            return CompanyServer.Start(new[] { "--profile", "consumer" });
         }
 
         /// <summary>A Lender search in Miami (33130) with a loan type; returns the results list.</summary>

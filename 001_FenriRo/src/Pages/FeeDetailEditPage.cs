@@ -194,6 +194,8 @@ namespace FenriRo.Pages
 						if (viewmodel.IsNew)
 						{
 							Model.AddFeeDetail(viewmodel.FeeDetail);
+							// Once in the model it is not added again when a failed save is retried.
+							viewmodel.IsNew = false;
 						}
 					}
 				}
@@ -209,12 +211,18 @@ namespace FenriRo.Pages
 
                 //Save the fee estimate result
                 var result = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
-                var errored = result.Errored;
+                var errored = result.Errored || result.Payload == null;
 
 
-				// The result's error flag is not checked: the previous page is refreshed and this
-				// page is closed either way.
+				// A save that failed keeps this page and its edits open, and the user is told;
+				// otherwise the previous page is refreshed and this page is closed.
 				await StopLoadingPage();
+
+				if (errored)
+				{
+					await DisplayAlert("Message", "Your fees could not be saved. " + result.Exception, "OK");
+					return;
+				}
 
                 if (RefreshAction != null)
                 {
@@ -223,12 +231,17 @@ namespace FenriRo.Pages
 
                 await Navigation.PopAsync();
 			}
-            catch (Exception)
+            catch (Exception ex)
             {
+				await StopLoadingPage();
+				await DisplayAlert("Message", "Your fees could not be saved. " + ex.Message, "OK");
+				// The previous page is refreshed from the server, so this page, whose rows belong to
+				// the model it replaces, is closed too.
 				if (RefreshAction != null)
 				{
 					RefreshAction();
 				}
+				await Navigation.PopAsync();
 			}
 		}
 		void AddFees_Clicked(object sender, EventArgs e)
