@@ -150,12 +150,13 @@ namespace FenriRo
 
             Image fldrLogo = null;
             // The logo is fetched before any of it is added to the page, so the form waits on this
-            // download. new Uri throws if CompanyLogoPath is null or not an absolute URI.
-            var logoStream = await SearchControl.GetImageAsync(new Uri(model.CompanyLogoPath));
+            // download. A CompanyLogoPath that is null or not an absolute web address gives no logo.
+            Uri logoUri;
+            var logoStream = Uri.TryCreate(model.CompanyLogoPath, UriKind.Absolute, out logoUri) && !logoUri.IsFile ? await SearchControl.GetImageAsync(logoUri) : null;
             var imageStr = logoStream;
             // FromStream calls the factory whenever it needs the image and gets this one captured
             // stream each time.
-            ImageSource imageSource = ImageSource.FromStream(() => imageStr);
+            ImageSource imageSource = imageStr == null ? null : ImageSource.FromStream(() => imageStr);
             fldrLogo = new Image
             {
                 WidthRequest = 95,
@@ -639,10 +640,13 @@ namespace FenriRo
         {
             await _baseLoadingPage.StartLoadingPage();
             var data = await CompanyControl.GetCompanyDetailsV1(Token);
-            // On an error or empty payload the method returns early, leaving Content unchanged and
-            // StopLoadingPage uncalled.
+            // On an error or empty payload the loading page is stopped, the user is told, and the
+            // page is closed.
             if (data.Errored || data.Payload == null)
             {
+                await _baseLoadingPage.StopLoadingPage();
+                await DisplayAlert("Message", "The company details could not be loaded. " + data.Exception, "OK");
+                await Navigation.PopModalAsync();
                 return;
             }
 

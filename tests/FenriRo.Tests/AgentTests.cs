@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Microsoft.Extensions.Hosting;
+using Stubs.Server;
 using Xunit;
 using static FenriRo.Tests.FeeDetailTests;
 using static FenriRo.Tests.Phones;
@@ -115,7 +117,29 @@ namespace FenriRo.Tests
             }
         }
 
-        /// <summary>The gold stars in the lines after the first line that contains the text, up to the next other line.</summary>
+        [Fact]
+        public void CompanyDetailsTheServerCannotGiveSaySoAndClose()
+        {
+            IHost server = CompanyServer.Start(new[] { "--profile", "consumer" });
+            try
+            {
+                using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
+                {
+                    LenderSearch(phone, "Purchase with a Loan", "300000", "240000");
+                    server = Restart(server);
+                    var s = phone.Tap(phone.Find("Company Details"));
+                    Assert.Contains("-- alert: \"Message\" --", s);
+                    Assert.Contains("The company details could not be loaded. Unknown company token", s);
+                    s = phone.Alert("OK");
+                    Assert.Contains("== SearchResultsPage", s);
+                }
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
         [Fact]
         public void AFlatFeeCommissionStaysAfterShoppingForAnotherAgent()
         {
@@ -133,6 +157,7 @@ namespace FenriRo.Tests
             }
         }
 
+        /// <summary>The gold stars in the lines after the first line that contains the text, up to the next other line.</summary>
         static int Stars(string screen, string text)
         {
             var lines = screen.Split('\n');
