@@ -38,7 +38,7 @@ namespace FenriRo.Models
                     else if (childFeeDetail != null)
                     {
                         foreach (var i1 in i.Details)
-                            if (i1.FeeDetails.Remove(childFeeDetail))
+                            if (i1.FeeDetails != null && i1.FeeDetails.Remove(childFeeDetail))
                             {
                                 return true;
                             }

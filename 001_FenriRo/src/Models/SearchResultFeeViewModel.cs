@@ -48,10 +48,13 @@ namespace FenriRo.Models
         /// <summary>
         /// Splits the current buyer plus seller total by _BuyerPercent and gives the seller the
         /// remainder. Example: amounts 60 and 40 with buyer percent 25 give a total of 100, buyer
-        /// 25, seller percent 75 and seller 75.
+        /// 25, seller percent 75 and seller 75. In seller mode the buyer percent is first taken
+        /// as 100 minus the seller percent, so the seller's entry is kept.
         /// </summary>
         void Recalc()
         {
+            if (FeeMode == HUDMode.Seller)
+                _BuyerPercent = 100 - _SellerPercent;
  
             // The total has to be read before the backing amounts are overwritten below, because
             // it is built from their current values.
@@ -98,8 +101,10 @@ namespace FenriRo.Models
                 {
                     Recalc();
                     // Recalc writes the backing fields and not the properties, so the amount
-                    // change is announced here.
+                    // changes and the seller percent are announced here.
                     OnPropertyChanged("BuyerAmount");
+                    OnPropertyChanged("SellerAmount");
+                    OnPropertyChanged("SellerPercent");
                     // The shared helper may be null, and the running total is refreshed only when
                     // it is set.
                     if (CustomControls.HUDRowHelper.Helper != null)
@@ -125,6 +130,8 @@ namespace FenriRo.Models
                 {
                     Recalc();
                     OnPropertyChanged("SellerAmount");
+                    OnPropertyChanged("BuyerAmount");
+                    OnPropertyChanged("BuyerPercent");
                     if ((CustomControls.HUDRowHelper.Helper != null))
                     {
                         CustomControls.HUDRowHelper.Helper.ReCalcTotal();

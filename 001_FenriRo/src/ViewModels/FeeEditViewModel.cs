@@ -272,7 +272,7 @@ namespace FenriRo.ViewModels
 
       if( mode == HUDMode.Seller )
       {
-        if( EditFeeRowType == EditFeeRowType.EditCommissionAndPercentOfAmount || EditFeeRowType == EditFeeRowType.EditPercentOfAmount || EditFeeRowType == EditFeeRowType.EditNewOtherCharge || EditFeeRowType == EditFeeRowType.EditNewOtherChargeRefiHomeEquity )
+        if( EditFeeRowType == EditFeeRowType.EditCommissionAndPercentOfAmount || EditFeeRowType == EditFeeRowType.EditPercentOfAmount || EditFeeRowType == EditFeeRowType.EditNewOtherCharge )
           tempTotalAmount = TotalAmount;
         else if( EditFeeRowType == EditFeeRowType.EditAmount )
         {
