@@ -195,18 +195,17 @@ namespace FenriRo
                 lastNameValidation.Hide();
             }
 
-            // Matches anywhere in the text, not the whole string, so any text containing an
-            // address-shaped part passes.
-            Regex rMail = new Regex("[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?", RegexOptions.IgnoreCase);
+            // Matches the whole text, so an address with other text around it fails.
+            Regex rMail = new Regex("^[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?$", RegexOptions.IgnoreCase);
             if (string.IsNullOrWhiteSpace(Email))
             {
                 valid = false;
+                emailValidation.Text = "Please enter an email address";
                 emailValidation.Show();
             }
             else if (rMail.Matches(Email).Count == 0)
             {
                 valid = false;
-                // Once set, this text stays for later failures, including the empty-field case.
                 emailValidation.Text = "Invalid email address";
                 emailValidation.Show();
             }
