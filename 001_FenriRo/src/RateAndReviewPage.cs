@@ -261,7 +261,8 @@ namespace FenriRo
 
             var rateNReviewResult = await CompanyControl.RateAndReview(data);
 
-            if (!rateNReviewResult.Errored)
+            // A request that got no answer has no payload and is a failure too.
+            if (!rateNReviewResult.Errored && rateNReviewResult.Payload != null)
             {
                 StackLayout thankYouLayout = CreateThankYouLayout();
                 // On success the form is replaced by the thank-you view, so the errored branch can

@@ -118,7 +118,7 @@ namespace FenriRo.Tests
         }
 
         [Fact]
-        public void CompanyDetailsTheServerCannotGiveSaySoAndClose()
+        public void CompanyDetailsOrAReviewTheServerCannotTakeSaySo()
         {
             IHost server = CompanyServer.Start(new[] { "--profile", "consumer" });
             try
@@ -132,6 +132,18 @@ namespace FenriRo.Tests
                     Assert.Contains("The company details could not be loaded. Unknown company token", s);
                     s = phone.Alert("OK");
                     Assert.Contains("== SearchResultsPage", s);
+
+                    // With the server down a review is not taken.
+                    server.StopAsync().GetAwaiter().GetResult();
+                    phone.Tap(phone.Find("Rate & Review"));
+                    phone.Type(phone.Find("first name"), "Jane");
+                    phone.Type(phone.Find("last name"), "Buyer");
+                    phone.Type(phone.Find("email"), "jane.buyer@example.com");
+                    phone.Type(phone.Find("editor"), "Slow replies.");
+                    phone.Tap(phone.Find("image starwhite.png"));
+                    s = phone.Tap(phone.Find("Submit"));
+                    Assert.Contains("label: Error submitting review", s);
+                    Assert.DoesNotContain("Thank you", s);
                 }
             }
             finally
