@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Microsoft.Extensions.Hosting;
+using Stubs.Server;
 using Xunit;
 using static FenriRo.Tests.FeeDetailTests;
 using static FenriRo.Tests.Phones;
@@ -115,7 +117,41 @@ namespace FenriRo.Tests
             }
         }
 
-        /// <summary>The gold stars in the lines after the first line that contains the text, up to the next other line.</summary>
+        [Fact]
+        public void CompanyDetailsOrAReviewTheServerCannotTakeSaySo()
+        {
+            IHost server = CompanyServer.Start(new[] { "--profile", "consumer" });
+            try
+            {
+                using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
+                {
+                    LenderSearch(phone, "Purchase with a Loan", "300000", "240000");
+                    server = Restart(server);
+                    var s = phone.Tap(phone.Find("Company Details"));
+                    Assert.Contains("-- alert: \"Message\" --", s);
+                    Assert.Contains("The company details could not be loaded. Unknown company token", s);
+                    s = phone.Alert("OK");
+                    Assert.Contains("== SearchResultsPage", s);
+
+                    // With the server down a review is not taken.
+                    server.StopAsync().GetAwaiter().GetResult();
+                    phone.Tap(phone.Find("Rate & Review"));
+                    phone.Type(phone.Find("first name"), "Jane");
+                    phone.Type(phone.Find("last name"), "Buyer");
+                    phone.Type(phone.Find("email"), "jane.buyer@example.com");
+                    phone.Type(phone.Find("editor"), "Slow replies.");
+                    phone.Tap(phone.Find("image starwhite.png"));
+                    s = phone.Tap(phone.Find("Submit"));
+                    Assert.Contains("label: Error submitting review", s);
+                    Assert.DoesNotContain("Thank you", s);
+                }
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
         [Fact]
         public void AFlatFeeCommissionStaysAfterShoppingForAnotherAgent()
         {
@@ -133,6 +169,7 @@ namespace FenriRo.Tests
             }
         }
 
+        /// <summary>The gold stars in the lines after the first line that contains the text, up to the next other line.</summary>
         static int Stars(string screen, string text)
         {
             var lines = screen.Split('\n');
