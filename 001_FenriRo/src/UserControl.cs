@@ -6,16 +6,21 @@ using FenriRo.PCL;
 namespace FenriRo
 {
     /// <summary>
-    /// Sign-in, registration and password reset. Values typed by the user are escaped before they
-    /// go into a query string, so an '&amp;' or '+' in a password arrives as typed. The
-    /// /restapi/titlevendors calls go to RealAPI, like the other calls under that path.
+    /// Sign-in, registration and password reset. Passwords go in the request body, never in the
+    /// address; the e-mail address of a reset is escaped into its query string, so an '&amp;' or
+    /// '+' in it arrives as typed. The /restapi/titlevendors calls go to RealAPI, like the other
+    /// calls under that path.
     /// </summary>
     public static class UserControl
     {
         public static async Task<JsonPayload<UserModel>> Login(string userName, string password)
         {
-            var url = string.Format(WebConstants.UserLogin, Uri.EscapeDataString(userName), Uri.EscapeDataString(password));
-            return await WebControl.GetAsyncPayload<UserModel>(url, null, null);
+            var user = new User
+            {
+                UserName = userName,
+                Password = password
+            };
+            return await WebControl.PostAsync<UserModel>(WebConstants.UserLogin, user, true, null);
         }
 
         public static async Task<JsonPayload<UserModel>> LenderLogin(string userName, string password)
@@ -30,8 +35,8 @@ namespace FenriRo
 
         public static async Task<JsonPayload<UserModel>> Register(string email, string password, string firstName, string lastName)
         {
-            var url = string.Format(WebConstants.UserRegister, Uri.EscapeDataString(email), Uri.EscapeDataString(password), Uri.EscapeDataString(firstName), Uri.EscapeDataString(lastName));
-            return await WebControl.GetAsyncPayload<UserModel>(url, null, null);
+            var model = new { Email = email, Password = password, FirstName = firstName, LastName = lastName };
+            return await WebControl.PostAsync<UserModel>(WebConstants.UserRegister, model, true, null);
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics.Tracing;
+using System.Linq;
 using Stubs.Phone;
 using Xunit;
 
@@ -15,11 +18,47 @@ namespace FenriRo.Tests
             return PhoneDriver.Start("--profile", profile, "--storage", storage);
         }
 
+        /// <summary>The address (path and query) of each HTTP request this process starts.</summary>
+        sealed class Requests : EventListener
+        {
+            readonly List<string> addresses = new List<string>();
+
+            public string[] Addresses
+            {
+                get { lock (addresses) return addresses.ToArray(); }
+            }
+
+            protected override void OnEventSourceCreated(EventSource eventSource)
+            {
+                if (eventSource.Name == "System.Net.Http")
+                    EnableEvents(eventSource, EventLevel.Informational);
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs eventData)
+            {
+                int i = eventData.PayloadNames?.IndexOf("pathAndQuery") ?? -1;
+                if (eventData.EventName == "RequestStart" && i >= 0)
+                    lock (addresses) addresses.Add((string)eventData.Payload[i]);
+            }
+        }
+
         static string SignIn(PhoneDriver phone, string email, string password)
         {
             phone.Type(phone.Find("entry \"Email\""), email);
             phone.Type(phone.Find("entry \"Password\""), password);
             return phone.Tap(phone.Find("button: LOGIN"));
+        }
+
+        /// <summary>Switches the login page to registration, fills it in and taps REGISTER.</summary>
+        static string Register(PhoneDriver phone, string email, string password, string firstName, string lastName)
+        {
+            phone.Tap(phone.Find("Click here to register"));
+            phone.Type(phone.Find("entry \"Email\""), email);
+            phone.Type(phone.Find("entry \"Password\""), password);
+            phone.Type(phone.Find("entry \"Confirm password\""), password);
+            phone.Type(phone.Find("entry \"First name\""), firstName);
+            phone.Type(phone.Find("entry \"Last name\""), lastName);
+            return phone.Tap(phone.Find("button: REGISTER"));
         }
 
         [Fact]
@@ -66,6 +105,26 @@ namespace FenriRo.Tests
         }
 
         [Fact]
+        public void RegisterAndSignInOnTitleAgentAppKeepThePasswordOutOfTheAddress()
+        {
+            using (var requests = new Requests())
+            using (var phone = Phones.Start("--profile", "agent"))
+            {
+                phone.Screen();
+                Assert.Contains("== MainPage", Register(phone, "nia.novak@example.com", "Novak&2026+x", "Nia", "Novak"));
+                Assert.Equal("nia.novak@example.com", App.User.UserName);
+
+                phone.Menu();
+                phone.Tap(phone.Find("Logout"));
+                Assert.Contains("label: Invalid username or password.", SignIn(phone, "nia.novak@example.com", "Novak&2026"));
+                Assert.Contains("== MainPage", SignIn(phone, "nia.novak@example.com", "Novak&2026+x"));
+
+                var account = requests.Addresses.Where(a => a.StartsWith("/api/User/")).ToArray();
+                Assert.Equal(new[] { "/api/User/Register", "/api/User/Login", "/api/User/Login" }, account);
+            }
+        }
+
+        [Fact]
         public void SignInShowsValidationAndServerMessages()
         {
             using (var phone = Phones.Start("--profile", "lender"))
@@ -108,13 +167,7 @@ namespace FenriRo.Tests
             using (var phone = Phones.Start("--profile", "lender"))
             {
                 phone.Screen();
-                phone.Tap(phone.Find("Click here to register"));
-                phone.Type(phone.Find("entry \"Email\""), "nia.novak@example.com");
-                phone.Type(phone.Find("entry \"Password\""), "Novak#2026");
-                phone.Type(phone.Find("entry \"Confirm password\""), "Novak#2026");
-                phone.Type(phone.Find("entry \"First name\""), "Nia");
-                phone.Type(phone.Find("entry \"Last name\""), "Novak");
-                string screen = phone.Tap(phone.Find("button: REGISTER"));
+                string screen = Register(phone, "nia.novak@example.com", "Novak#2026", "Nia", "Novak");
                 Assert.Contains("== RegistrationConfirmationPage", screen);
                 Assert.Contains("An email has been sent to you to complete your registration.", screen);
 

@@ -18,7 +18,7 @@ namespace FenriRo.PCL
         }
 
         public static string V2_Configuration               = "/MobileAPI/V2/Configuration/{0}";
-        public static string V2_LenderLogin                 = "/MobileAPI/V2/User/Login/Lender/{0}/{1}?Password={2}";
+        public static string V2_LenderLogin                 = "/MobileAPI/V2/User/Login/Lender/{0}/{1}";
         public static string ResetPassword                  = "/restapi/titlevendors/lenderresetpassword?EmailAddress={0}";
         public static string RegisterLender                 = "/restapi/titlevendors/registerlender";
         public static string LenderLogin                    = "/restapi/titlevendors/lenderlogin";
@@ -39,8 +39,8 @@ namespace FenriRo.PCL
         public static string GetCitiesByStateIdV1           = "/api/Location/GetCitiesByStateIdV1?StateId={0}";
         public static string GetAverageFeesV1               = "/api/Search/GetAverageFeesV2?SearchID={0}";
         public static string GetErnstQuestionsV1            = "/api/Search/GetErnstQuestionsV1";
-        public static string UserLogin                      = "/api/User/Login?UserName={0}&Password={1}";
-        public static string UserRegister                   = "/api/User/Register?Email={0}&Password={1}&FirstName={2}&LastName={3}";
+        public static string UserLogin                      = "/api/User/Login";
+        public static string UserRegister                   = "/api/User/Register";
         public static string CompleteOrderV1                = "/api/Order/CompleteV1";
         public static string RateAndReviewV1                = "/api/Company/RateAndReviewV1";
         public static string LoanEstimate                   = "/api/Order/LoanEstimate?SearchId={0}";
