@@ -58,14 +58,10 @@ namespace FenriRo
             return await WebControl.PostAsync<UserModel>(WebConstants.RegisterLender, model, true, WebConstants.RealAPI);
         }
 
-        /// <summary>
-        /// The reset page blocks the UI thread on this task (Task.WaitAll), so the call runs on the
-        /// thread pool: awaits there do not need the blocked UI thread to resume.
-        /// </summary>
-        public static Task<JsonPayload<bool>> ResetPassword(string email)
+        public static async Task<JsonPayload<bool>> ResetPassword(string email)
         {
             var url = string.Format(WebConstants.ResetPassword, Uri.EscapeDataString(email));
-            return Task.Run(() => WebControl.GetAsyncPayload<bool>(url, WebConstants.RealAPI, null));
+            return await WebControl.GetAsyncPayload<bool>(url, WebConstants.RealAPI, null);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace FenriRo.Pages
             continueButtonContainer.Children.Add(continueButton);
             stack.Children.Add(NavigationBarView);
             stack.Children.Add(registrationLabel);
-            stack.Children.Add(continueButton);
+            stack.Children.Add(continueButtonContainer);
             // Hidden after NavigationBarView joins the stack, which leaves the Okay button as the
             // visible way to close the page.
             NavigationBarView.CloseButton.IsVisible = false;

@@ -74,8 +74,7 @@ namespace FenriRo.Pages
             stack.Children.Add(NavigationBarView);
             stack.Children.Add(emailEntry);
             stack.Children.Add(ValidationLabelEmail);
-            stack.Children.Add(resetPasswordButton);
-            stack.Children.Add(loginButton);
+            stack.Children.Add(buttonContainerStack);
 
             Content = stack;
         }
@@ -89,7 +88,7 @@ namespace FenriRo.Pages
             Navigation.PopAsync();
         }
 
-        private void ResetPasswordButton_Clicked(object sender, System.EventArgs e)
+        private async void ResetPasswordButton_Clicked(object sender, System.EventArgs e)
         {
             //validate fields
             if (String.IsNullOrWhiteSpace(emailEntry.Text))
@@ -109,9 +108,9 @@ namespace FenriRo.Pages
             }
 
 
-            // Waits for both the reset request and the pop off this page before the confirmation
+            // Awaits both the reset request and the pop off this page before the confirmation
             // is shown, so it opens over the previous page rather than this one.
-            Task.WaitAll(UserControl.ResetPassword(emailEntry.Text), this.Navigation.PopAsync());
+            await Task.WhenAll(UserControl.ResetPassword(emailEntry.Text), this.Navigation.PopAsync());
 
             LoginPageHelper.LoginFunctions.ShowResetPasswordConfirmationPage();
 
