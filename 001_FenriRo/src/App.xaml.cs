@@ -182,10 +182,17 @@ namespace FenriRo
             AppHelper.App.DetermineLender();
 
             // With a cache hit the UI is already built from stale data; this refresh only rewrites
-            // the local tables, so new server values appear on the next launch.
+            // the local tables, so new server values appear on the next launch. Offline or on a
+            // server error the cached tables stay as they are.
             if (settingsInCache != null)
             {
-                await InsertCache();
+                try
+                {
+                    await InsertCache();
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
@@ -266,8 +273,11 @@ namespace FenriRo
         private async Task<SettingsModel> InsertCache()
         {
             // Fetched before the tables are cleared, so if the call throws the previous cache
-            // stays intact.
+            // stays intact. A failed call returns a model without lists (or none), which throws
+            // here for the same reason.
             var settingsModel = await CompanyControl.GetConfigurationV2();
+            if (settingsModel?.SearchNeeds == null)
+                throw new InvalidOperationException("The app settings could not be loaded.");
 
             // The customization table is not cleared here; it is only replaced when
             // InsertCustomizationSettingToCache runs.

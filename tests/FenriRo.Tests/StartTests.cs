@@ -27,6 +27,12 @@ namespace FenriRo.Tests
                 phone.Screen();
                 storage = phone.Storage;
             }
+            // Offline, the cached settings start the app and stay for the next launch.
+            using (var phone = PhoneDriver.Start("--no-server", "--storage", storage))
+            {
+                Assert.Contains("== MainPage", phone.Screen());
+                Assert.True(phone.IsRunning);
+            }
             // The server now makes a title agent's app that needs a login: the cached consumer
             // settings still decide this launch, and the refreshed ones the next.
             using (var phone = PhoneDriver.Start("--profile", "agent", "--storage", storage))
