@@ -38,9 +38,8 @@ namespace FenriRo
         public ContactUsPage() : base(false, false, false)
         {
 			// iOS opens the address in Apple Maps, other platforms in Google Maps. The address is
-			// added to the query unescaped, so characters such as '&' or '#' in it change how the
-			// link is read.
-			this.addressUrl = (Device.RuntimePlatform == Device.iOS ? "http://maps.apple.com/?q=" : "http://maps.google.com/?q=") + addressCityStateZip.Replace("\n", ", ");
+			// escaped into the query, so characters such as '&' or '#' in it stay part of it.
+			this.addressUrl = (Device.RuntimePlatform == Device.iOS ? "http://maps.apple.com/?q=" : "http://maps.google.com/?q=") + Uri.EscapeDataString(addressCityStateZip.Replace("\n", ", "));
 			// The phone number goes through FixPhone before it becomes a tel: link, while the
 			// label keeps the number exactly as stored.
 			this.phoneUrl = "tel:" + PCL.Helper.FixPhone(phone);

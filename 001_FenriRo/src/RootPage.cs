@@ -41,8 +41,7 @@ namespace FenriRo
                     {
                         // Remembers the back button before hiding it so it can be restored when
                         // the menu closes.
-                        if (page.NavigationBarView.BackButton.IsVisible)
-                            hasBackButton = true;
+                        hasBackButton = page.NavigationBarView.BackButton.IsVisible;
                         page.NavigationBarView.BackButton.IsVisible = false;
                         page.NavigationBarView.MenuButtonLeft.IsVisible = true;
                     }

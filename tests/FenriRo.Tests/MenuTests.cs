@@ -67,7 +67,7 @@ namespace FenriRo.Tests
                 Assert.Equal(new[]
                 {
                     "OPEN tel:+1-703-555-0100",
-                    "OPEN http://maps.google.com/?q=10300%20Eaton%20Pl,%20Suite%20200,%20Fairfax,%20VA%2022030",
+                    "OPEN http://maps.google.com/?q=10300%20Eaton%20Pl%2C%20Suite%20200%2C%20Fairfax%2C%20VA%2022030",
                     "OPEN tel:+1-703-555-0100",
                     "OPEN market://details?id=com.fenriro.app"
                 }, phone.Log.ToArray());
@@ -75,6 +75,26 @@ namespace FenriRo.Tests
                 string login = Choose(phone, "Logout");
                 Assert.Contains("== LoginPage", login);
                 Assert.Contains("button: Continue as a guest", login);
+            }
+        }
+
+        [Fact]
+        public void ClosedMenuGivesBackOnlyTheBackButtonThePageHad()
+        {
+            using (var phone = Phones.Start("--profile", "consumer"))
+            {
+                Phones.SellerEstimate(phone, "33130");
+                phone.Tap(phone.Find("Closing Fee Detail"));
+                phone.Menu();
+                string screen = phone.Back();
+                Assert.Contains("== FeeDetailPage", screen);
+                Assert.Contains("image: back.png", screen);
+
+                Assert.DoesNotContain("image: back.png", phone.Tap(phone.Find("Edit Fees")));
+                phone.Menu();
+                screen = phone.Back();
+                Assert.Contains("== FeeDetailEditPage", screen);
+                Assert.DoesNotContain("image: back.png", screen);
             }
         }
 
