@@ -104,10 +104,9 @@ namespace FenriRo
 					// The logo arrives as Base64 image bytes; a malformed string throws here and
 					// stops the rest of the page setup.
 					var imageBytes = Convert.FromBase64String(App.CustomizationSettings.Logo);
-					var imageStream = new System.IO.MemoryStream(imageBytes);
-					// The same stream instance is handed back each time the source asks for it,
-					// and it is never rewound.
-					var imageFromStream = ImageSource.FromStream(() => imageStream);
+					// A new stream over the bytes each time the source asks for it, since a
+					// stream that was read once is used up.
+					var imageFromStream = ImageSource.FromStream(() => new System.IO.MemoryStream(imageBytes));
 					MainLogo.Source = imageFromStream;
 					MainLogo.Aspect = Aspect.AspectFit;
 					MainLogo.IsVisible = true;

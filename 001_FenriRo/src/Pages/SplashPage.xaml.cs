@@ -6,7 +6,7 @@ namespace FenriRo.Pages
 {
     /// <summary>
     /// Splash screen: shows a full-screen image on a purple background, then pushes SearchPage2
-    /// after a fixed delay.
+    /// after a fixed delay and leaves the stack.
     /// </summary>
     public class SplashPage : ContentPage
     {
@@ -42,6 +42,8 @@ namespace FenriRo.Pages
             // Keeps the splash visible for 3000 ms before navigating.
             await Task.Delay(3000);
             await Navigation.PushAsync(new SearchPage2());
+            // Off the stack once the search page is up, so back leaves instead of showing it again.
+            Navigation.RemovePage(this);
         }
 
         public void InitializeComponent() {
