@@ -25,6 +25,7 @@ namespace FenriRo
         private SearchResultModelV2 _selectedAgent;
         private readonly BaseLoadingPage _baseLoadingPage = new BaseLoadingPage();
         private bool _isTapped;
+        private string _sharedFileName;
 
         public BuyerResultsPage(SearchResultBase agentList, PropertyInfoPageModel propertyInfoPageModel)
         {
@@ -60,28 +61,40 @@ namespace FenriRo
                 ActionStackLayout.ForceLayout();
 
                 // A unique file name in app-local storage means repeated shares never overwrite
-                // each other. The file is deleted once the share sheet returns.
-                var fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), $"{Guid.NewGuid()}.jpg");
-                var imageStream = await BuyerResultsPageStackLayout.CaptureImageAsync();
-
-                using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                // each other. The share sheet returns once the target app is started, which may
+                // read the file later, so the file is kept until the next share, and deleted at
+                // once only if this share fails.
+                if (_sharedFileName != null)
+                    File.Delete(_sharedFileName);
+                var fileName = _sharedFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), $"{Guid.NewGuid()}.jpg");
+                try
                 {
-                    imageStream.CopyTo(fileStream);
+                    using (var imageStream = await BuyerResultsPageStackLayout.CaptureImageAsync())
+                    using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                    {
+                        imageStream.CopyTo(fileStream);
+                    }
+
+                    // Share!
+                    var shareRequest = new ShareFileRequest
+                    {
+                        Title = Title,
+                        File = new ShareFile(fileName)
+                    };
+
+                    await Share.RequestAsync(shareRequest);
                 }
-
-                // Share!
-                var shareRequest = new ShareFileRequest
+                catch (Exception)
                 {
-                    Title = Title,
-                    File = new ShareFile(fileName)
-                };
-
-                await Share.RequestAsync(shareRequest);
-                File.Delete(fileName); // delete image
-
-                ClosingFeeDetailStackLayout.IsVisible = true;
-                AgentDetailStackLayout.IsVisible = true;
-                ActionStackLayout.IsVisible = true;
+                    File.Delete(fileName); // delete image
+                    throw;
+                }
+                finally
+                {
+                    ClosingFeeDetailStackLayout.IsVisible = true;
+                    AgentDetailStackLayout.IsVisible = true;
+                    ActionStackLayout.IsVisible = true;
+                }
             }));
         }
 

@@ -319,9 +319,16 @@ namespace FenriRo
 		{
 			var isUserLoggedIn = App.IsTitleAgent;
 			_propertyInfoPageModel.HasMultipleLocations = isUserLoggedIn && agentList.Vendors.Count > 1;
-			// A positive MultipleOfferSelectedAgentId selects that company. Otherwise, or when that
-			// company is not among the vendors, the first vendor is used.
-			_propertyInfoPageModel.SelectedAgent = (_propertyInfoPageModel.MultipleOfferSelectedAgentId > 0 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId) : null) ?? agentList.Vendors.FirstOrDefault();
+			// A positive MultipleOfferSelectedAgentId selects that company; if it is not among the
+			// vendors, the no-results message is shown. Otherwise the first vendor is used.
+			_propertyInfoPageModel.SelectedAgent = _propertyInfoPageModel.MultipleOfferSelectedAgentId > 0 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId) : agentList.Vendors.FirstOrDefault();
+			if (_propertyInfoPageModel.SelectedAgent == null)
+			{
+				await _baseLoadingPage.StopLoadingPage();
+				ShowNoResultsLabel();
+				_isTapped = false;
+				return;
+			}
 
 			App.SelectedAgent = _propertyInfoPageModel.SelectedAgent;
 

@@ -423,11 +423,17 @@ namespace FenriRo
             // Multiple locations are flagged only for title agents.
             _propertyInfoPageModel.HasMultipleLocations = App.IsTitleAgent && agentList.Vendors.Count > 1;
             // With no agent id chosen from multiple offers (0 or less), the first vendor is used.
-            // Otherwise it is the vendor with that CompanyID, or the first vendor if none matches.
+            // Otherwise it is the vendor with that CompanyID; if none matches, the no-results message is shown.
             _propertyInfoPageModel.SelectedAgent = (_propertyInfoPageModel.MultipleOfferSelectedAgentId <= 0)
                 ? agentList.Vendors.FirstOrDefault()
-                : agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId)
-                    ?? agentList.Vendors.FirstOrDefault();
+                : agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId);
+            if (_propertyInfoPageModel.SelectedAgent == null)
+            {
+                await _baseLoadingPage.StopLoadingPage();
+                ShowNoResultsLabel();
+                _isTapped = false;
+                return;
+            }
 
             App.SelectedAgent = _propertyInfoPageModel.SelectedAgent;
 

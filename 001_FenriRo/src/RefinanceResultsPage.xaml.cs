@@ -305,8 +305,9 @@ namespace FenriRo
             // The rate arrives as a yearly percentage, so 6 becomes 0.005 per month. With 360
             // months and 200,000 this gives about 1,199.10.
             var monthlyInterestRate = yearlyInterestRate / 100 / 12;
-            // A rate of zero makes r zero and the division below yields infinity or NaN, so
-            // callers need a positive rate and a positive month count.
+            // With no interest the loan is repaid in equal parts; r below would be zero.
+            if (monthlyInterestRate == 0)
+                return loanAmount / totalNumberOfMonths;
             var r = Math.Pow(1 + monthlyInterestRate, totalNumberOfMonths) - 1;
 
             // This is rate plus rate over ((1 + rate)^n - 1), the standard annuity payment,

@@ -29,6 +29,7 @@ namespace FenriRo
         private readonly BaseLoadingPage _baseLoadingPage = new BaseLoadingPage();
 
         private bool _isTapped;
+        private string _sharedFileName;
 
         /// <summary>
         /// The agent list is kept for the Shop and Select Location pages.
@@ -85,22 +86,34 @@ namespace FenriRo
                 AgentDetailButton.IsVisible = false;
                 ActionStackLayout.IsVisible = false;
 
-                // A new GUID name keeps each capture from overwriting an earlier one.
-                var fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), $"{Guid.NewGuid()}.jpg");
-                var stream = await SellerResultsPageStackLayout.CaptureImageAsync();
-                using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write)) stream.CopyTo(fileStream);
-
-                await Share.RequestAsync(new ShareFileRequest
+                // A new GUID name keeps each capture from overwriting an earlier one. The share
+                // request returns once the target app is started, which may read the file later, so
+                // the file is kept until the next share, and removed at once only if this share fails.
+                if (_sharedFileName != null)
+                    File.Delete(_sharedFileName);
+                var fileName = _sharedFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), $"{Guid.NewGuid()}.jpg");
+                try
                 {
-                    Title = Title,
-                    File = new ShareFile(fileName)
-                });
-                // The file is removed only after the share request completes.
-                File.Delete(fileName);
+                    using (var stream = await SellerResultsPageStackLayout.CaptureImageAsync())
+                    using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write)) stream.CopyTo(fileStream);
 
-                ClosingFeeDetailButton.IsVisible = true;
-                AgentDetailButton.IsVisible = true;
-                ActionStackLayout.IsVisible = true;
+                    await Share.RequestAsync(new ShareFileRequest
+                    {
+                        Title = Title,
+                        File = new ShareFile(fileName)
+                    });
+                }
+                catch (Exception)
+                {
+                    File.Delete(fileName);
+                    throw;
+                }
+                finally
+                {
+                    ClosingFeeDetailButton.IsVisible = true;
+                    AgentDetailButton.IsVisible = true;
+                    ActionStackLayout.IsVisible = true;
+                }
             }));
         }
 

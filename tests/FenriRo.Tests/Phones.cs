@@ -74,6 +74,25 @@ namespace FenriRo.Tests
             return line.StartsWith("[") ? line.Substring(line.IndexOf(']') + 2) : line;
         }
 
+        /// <summary>Taps Share on a results page; returns the picture file the phone was handed.</summary>
+        static string Share(PhoneDriver phone)
+        {
+            phone.Tap(phone.Find("toolbar: Share"));
+            string share = phone.Log.Last(l => l.StartsWith("SHARE "));
+            return share.Substring("SHARE ".Length, share.LastIndexOf(' ') - "SHARE ".Length);
+        }
+
+        /// <summary>The picture stays for the app it was shared to (that app may read it later) until the next share.</summary>
+        internal static void ShareTwice(PhoneDriver phone)
+        {
+            string first = Share(phone);
+            Assert.True(File.Exists(first), first);
+            string second = Share(phone);
+            Assert.True(File.Exists(second), second);
+            Assert.False(File.Exists(first), first);
+            File.Delete(second);
+        }
+
         static int Label(string[] lines, string text)
         {
             int i = Array.FindIndex(lines, l => l.Trim() == "label: " + text);

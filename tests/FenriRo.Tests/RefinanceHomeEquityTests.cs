@@ -23,25 +23,6 @@ namespace FenriRo.Tests
             return phone;
         }
 
-        /// <summary>Taps Share on a results page; returns the picture file the phone was handed.</summary>
-        static string Share(PhoneDriver phone)
-        {
-            phone.Tap(phone.Find("toolbar: Share"));
-            string share = phone.Log.Last(l => l.StartsWith("SHARE "));
-            return share.Substring("SHARE ".Length, share.LastIndexOf(' ') - "SHARE ".Length);
-        }
-
-        /// <summary>The picture stays for the app it was shared to (that app may read it later) until the next share.</summary>
-        static void ShareTwice(PhoneDriver phone)
-        {
-            string first = Share(phone);
-            Assert.True(File.Exists(first), first);
-            string second = Share(phone);
-            Assert.True(File.Exists(second), second);
-            Assert.False(File.Exists(first), first);
-            File.Delete(second);
-        }
-
         static void Stop(IHost server)
         {
             server.StopAsync().GetAwaiter().GetResult();
@@ -79,6 +60,13 @@ namespace FenriRo.Tests
                 Assert.Contains("label: Cash To Bring To Closing", screen);
                 Assert.Contains("label: $12,081.50", screen);
                 Assert.Contains("label: Lone Star Settlement - Austin", screen);
+
+                // At no interest the loan is paid off in equal parts: 290,000 over 360 months, plus the insurance.
+                phone.Back();
+                Enter(phone, "Interest Rate", "0");
+                screen = phone.Tap(phone.Find("Calculate"));
+                Assert.Contains("== RefinanceResultsPage", screen);
+                Assert.Contains("label: $1,138.89", screen);
             }
         }
 

@@ -140,6 +140,7 @@ namespace FenriRo.Tests
                 // The buttons hidden for the picture are back.
                 Assert.Contains("button: Add Offer", s);
                 Assert.Contains("button: Closing Fee Detail", s);
+                ShareTwice(phone);
             }
         }
 
@@ -177,6 +178,7 @@ namespace FenriRo.Tests
                 Assert.Equal(600m, Amount(s, "Property Tax Proration (2 mo. total)"));
                 Assert.Equal(4, Legend(s, "Your Estimated Initial Monthly Payments", "label: Cash Needed To Close").Length);
                 Assert.Equal(Legend(s, "Cash Needed To Close", "Closing Fee Detail").Sum(), Amount(s, "Cash Needed To Close"));
+                ShareTwice(phone);
             }
         }
 

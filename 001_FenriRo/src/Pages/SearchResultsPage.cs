@@ -411,8 +411,7 @@ namespace FenriRo.Pages
 
 
         /// <summary>
-        /// Guarded by _isTapped so a double tap cannot start two fee loads and two pops. The flag
-        /// and the loading page are cleared however the fee request or the merge ends.
+        /// Guarded by _isTapped so a double tap cannot start two fee loads and two pops.
         /// </summary>
         public async Task SelectAgent(SearchResultModelV2 selectedAgent)
         {
@@ -422,100 +421,96 @@ namespace FenriRo.Pages
             }
             _isTapped = true;
             await StartLoadingPage();
-            try
+
+            // On error nothing is merged, the chosen agent and App.vendor stay as they were, and
+            // the error is shown on this page.
+            var json = await CompanyControl.GetFeeDetailsV1(selectedAgent.Token);
+            if (!json.Errored)
             {
-                // On error the chosen agent, App.vendor and the page stay as they were, and the
-                // error is shown.
-                var json = await CompanyControl.GetFeeDetailsV1(selectedAgent.Token);
-                if (!json.Errored)
-                {
-                    App.SelectedAgent = selectedAgent;
-                    var vendor = json.Payload;
-                    vendor.SearchModel = App.searchModel; // Assosiating SearchId with Vendor, so that we could record SearchVendor events to keep track of conversion
-                    // Fee type 3 holds the buyer-rate details that user fees are merged into; a
-                    // vendor without that fee type gets an empty one.
-                    var buyerRates = vendor.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault();
-                    if (buyerRates == null)
-                        vendor.Fees.Add(buyerRates = new Fee { FeeTypeId = 3, Details = new List<FeeDetail>() });
-                    var buyerRatesList = buyerRates.Details;
+                App.SelectedAgent = selectedAgent;
+                var vendor = json.Payload;
+                vendor.SearchModel = App.searchModel; // Assosiating SearchId with Vendor, so that we could record SearchVendor events to keep track of conversion
+                // Fee type 3 holds the buyer-rate details that user fees are merged into; a vendor
+                // without that fee type gets an empty one.
+                var buyerRates = vendor.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault();
+                if (buyerRates == null)
+                    vendor.Fees.Add(buyerRates = new Fee { FeeTypeId = 3, Details = new List<FeeDetail>() });
+                var buyerRatesList = buyerRates.Details;
 
-                    // Each user fee either overwrites the matching detail (same LookupCode and
-                    // Name) or, for "N-OTH", adds a new detail fully paid by one side. A
-                    // non-"N-OTH" fee with no match is left out, as this vendor has no such line.
-                    foreach (var userInputFee in App.UserInputFees)
+                // Each user fee either overwrites the matching detail (same LookupCode and Name)
+                // or, for "N-OTH", adds a new detail fully paid by one side. A non-"N-OTH" fee
+                // with no match is left out, as this vendor has no such line.
+                foreach (var userInputFee in App.UserInputFees)
+                {
+
+                    var currentFee = buyerRatesList.FirstOrDefault(f => f.LookupCode.Equals(userInputFee.LookupCode) && f.Name.Equals(userInputFee.Name));
+                    if (currentFee == null && userInputFee.LookupCode != "N-OTH")
+                        continue;
+
+                    if (userInputFee.IsSellerFee)
                     {
-
-                        var currentFee = buyerRatesList.FirstOrDefault(f => f.LookupCode.Equals(userInputFee.LookupCode) && f.Name.Equals(userInputFee.Name));
-                        if (currentFee == null && userInputFee.LookupCode != "N-OTH")
+                        if (userInputFee.LookupCode == "N-OTH")
+                        {
+                            var newfee = new FeeDetail()
+                            {
+                                FeeType = 3,
+                                LookupCode = "N-OTH",
+                                FeeMode = HUDMode.Seller,
+                                Name = userInputFee.MiscFeeDetail.Name,
+                                HelpText = userInputFee.MiscFeeDetail.HelpText,
+                                SellerPercent = 100,
+                                SellerAmount = userInputFee.Amount,
+                            };
+                            buyerRatesList.Add(newfee);
                             continue;
-
-                        if (userInputFee.IsSellerFee)
-                        {
-                            if (userInputFee.LookupCode == "N-OTH")
-                            {
-                                var newfee = new FeeDetail()
-                                {
-                                    FeeType = 3,
-                                    LookupCode = "N-OTH",
-                                    FeeMode = HUDMode.Seller,
-                                    Name = userInputFee.MiscFeeDetail.Name,
-                                    HelpText = userInputFee.MiscFeeDetail.HelpText,
-                                    SellerPercent = 100,
-                                    SellerAmount = userInputFee.Amount,
-                                };
-                                buyerRatesList.Add(newfee);
-                                continue;
-                            }
-                            currentFee.SellerAmount = userInputFee.Amount;
-                            // "OTH-CB-P" mirrors the seller amount as a negative buyer amount: a
-                            // 200 seller fee gives a buyer amount of -200.
-                            if (currentFee.LookupCode == "OTH-CB-P")
-                                currentFee.BuyerAmount = userInputFee.Amount * (-1);
                         }
-                        else
-                        {
-                            if (userInputFee.LookupCode == "N-OTH")
-                            {
-                                var newfee = new FeeDetail()
-                                {
-                                    FeeType = 3,
-                                    LookupCode = "N-OTH",
-                                    FeeMode = HUDMode.Buyer,
-                                    Name = userInputFee.MiscFeeDetail.Name,
-                                    HelpText = userInputFee.MiscFeeDetail.HelpText,
-                                    BuyerPercent = 100,
-                                    BuyerAmount = userInputFee.Amount,
-                                };
-                                buyerRatesList.Add(newfee);
-                                continue;
-                            }
-
-                            currentFee.BuyerAmount = userInputFee.Amount;
-
-                            // "OTH-CS-P" is the mirror case: a 150 buyer fee gives a seller amount
-                            // of -150.
-                            if (currentFee.LookupCode == "OTH-CS-P")
-                                currentFee.SellerAmount = userInputFee.Amount * (-1);
-                        }
-
+                        currentFee.SellerAmount = userInputFee.Amount;
+                        // "OTH-CB-P" mirrors the seller amount as a negative buyer amount: a 200
+                        // seller fee gives a buyer amount of -200.
+                        if (currentFee.LookupCode == "OTH-CB-P")
+                            currentFee.BuyerAmount = userInputFee.Amount * (-1);
                     }
-                    App.vendor = vendor;
-                    _refreshGraph?.Invoke();
+                    else
+                    {
+                        if (userInputFee.LookupCode == "N-OTH")
+                        {
+                            var newfee = new FeeDetail()
+                            {
+                                FeeType = 3,
+                                LookupCode = "N-OTH",
+                                FeeMode = HUDMode.Buyer,
+                                Name = userInputFee.MiscFeeDetail.Name,
+                                HelpText = userInputFee.MiscFeeDetail.HelpText,
+                                BuyerPercent = 100,
+                                BuyerAmount = userInputFee.Amount,
+                            };
+                            buyerRatesList.Add(newfee);
+                            continue;
+                        }
+
+                        currentFee.BuyerAmount = userInputFee.Amount;
+
+                        // "OTH-CS-P" is the mirror case: a 150 buyer fee gives a seller amount of
+                        // -150.
+                        if (currentFee.LookupCode == "OTH-CS-P")
+                            currentFee.SellerAmount = userInputFee.Amount * (-1);
+                    }
+
                 }
-                else
-                {
-                    await StopLoadingPage();
-                    await DisplayAlert("Message", json.Exception, "OK");
-                    return;
-                }
-                // Selecting an agent returns to the previous page instead of pushing a detail page.
-                await Navigation.PopAsync();
+                App.vendor = vendor;
+                _refreshGraph?.Invoke();
             }
-            finally
+            else
             {
                 await StopLoadingPage();
                 _isTapped = false;
+                await DisplayAlert("Message", json.Exception, "OK");
+                return;
             }
+            // Selecting an agent returns to the previous page instead of pushing a detail page.
+            await Navigation.PopAsync();
+            await StopLoadingPage();
+            _isTapped = false;
 
         }
 
