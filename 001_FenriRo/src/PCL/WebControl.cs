@@ -227,12 +227,11 @@ namespace FenriRo.PCL
             }
         }
 
-        private static readonly HttpClient downloadClient = new HttpClient();
-
         public static async Task<byte[]> DownloadFile(string url) {
-            // One HttpClient for every call, so its connections are reused; GetByteArrayAsync
-            // throws on a non-success status.
-            byte[] file = await downloadClient.GetByteArrayAsync(url);
+            // A new HttpClient per call, not disposed; GetByteArrayAsync throws on a non-success
+            // status.
+            HttpClient client = new HttpClient();
+            byte[] file = await client.GetByteArrayAsync(url);
 
             return file;
         }
