@@ -277,37 +277,29 @@ namespace FenriRo
 		/// </summary>
 		public async Task ErnstFinished(SearchResultBase searchResults)
 		{
-			try
-			{
-				await _baseLoadingPage.StartLoadingPage();
+			await _baseLoadingPage.StartLoadingPage();
 
-				if (searchResults.Vendors == null || searchResults.Vendors.Count == 0) // not found
-				{
-					if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
-					{
-					// trying search again with Conv loan type
-					App.searchModel.LoanType = (int)MortgageType.ConvARM;
-					   var searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
-					   if (!searchResultsPayload.Errored)
-					   {
-						   searchResults = searchResultsPayload.Payload;
-					   }
-					}
-					if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
-					{
-						await _baseLoadingPage.StopLoadingPage();
-						ShowNoResultsLabel();
-						_isTapped = false;
-						return;
-					}
-				}
-				await LoadSearchResults(searchResults);
-			}
-			catch (Exception)
+			if (searchResults.Vendors == null || searchResults.Vendors.Count == 0) // not found
 			{
-				// As in LoadErnstQuestions, a failure only stops the loading page.
-				await _baseLoadingPage.StopLoadingPage();
+				if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
+				{
+				// trying search again with Conv loan type
+				App.searchModel.LoanType = (int)MortgageType.ConvARM;
+				   var searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
+				   if (!searchResultsPayload.Errored)
+				   {
+					   searchResults = searchResultsPayload.Payload;
+				   }
+				}
+				if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
+				{
+					await _baseLoadingPage.StopLoadingPage();
+					ShowNoResultsLabel();
+					_isTapped = false;
+					return;
+				}
 			}
+			await LoadSearchResults(searchResults);
 		}
 
 		/// <summary>

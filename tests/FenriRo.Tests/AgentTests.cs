@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.Extensions.Hosting;
-using Stubs.Server;
 using Xunit;
 using static FenriRo.Tests.FeeDetailTests;
 using static FenriRo.Tests.Phones;
@@ -120,7 +119,7 @@ namespace FenriRo.Tests
         [Fact]
         public void CompanyDetailsOrAReviewTheServerCannotTakeSaySo()
         {
-            IHost server = CompanyServer.Start(new[] { "--profile", "consumer" });
+            IHost server = Server();
             try
             {
                 using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
@@ -134,7 +133,7 @@ namespace FenriRo.Tests
                     Assert.Contains("== SearchResultsPage", s);
 
                     // With the server down a review is not taken.
-                    server.StopAsync().GetAwaiter().GetResult();
+                    Stop(server);
                     phone.Tap(phone.Find("Rate & Review"));
                     phone.Type(phone.Find("first name"), "Jane");
                     phone.Type(phone.Find("last name"), "Buyer");

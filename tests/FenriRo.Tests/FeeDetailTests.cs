@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Hosting;
 using Stubs.Phone;
-using Stubs.Server;
 using Xunit;
 using static FenriRo.Tests.Phones;
 
@@ -262,7 +261,7 @@ namespace FenriRo.Tests
         [Fact]
         public void AFeeSheetTheServerCannotSaveOrGiveSaysSo()
         {
-            IHost server = CompanyServer.Start(new[] { "--profile", "consumer" });
+            IHost server = Server();
             try
             {
                 using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
@@ -282,7 +281,7 @@ namespace FenriRo.Tests
                     Assert.Equal("entry = \"60\"", LineAfter(s, "label: Settlement / Closing Fee", 3));
 
                     // With the server down the fee sheet opens without fees.
-                    server.StopAsync().GetAwaiter().GetResult();
+                    Stop(server);
                     phone.Tap(phone.Find("Cancel"));
                     phone.Back();
                     s = phone.Tap(phone.Find("Fee Detail & Order"));
@@ -295,14 +294,6 @@ namespace FenriRo.Tests
             {
                 server.Dispose();
             }
-        }
-
-        /// <summary>Stops the server and starts a new one, which has lost the searches and estimates of the old.</summary>
-        internal static IHost Restart(IHost server)
-        {
-            server.StopAsync().GetAwaiter().GetResult();
-            server.Dispose();
-            return CompanyServer.Start(new[] { "--profile", "consumer" });
         }
 
         /// <summary>A Lender search in Miami (33130) with a loan type; returns the results list.</summary>

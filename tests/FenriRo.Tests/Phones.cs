@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using Microsoft.Extensions.Hosting;
 using Stubs.Phone;
+using Stubs.Server;
 using Xunit;
 
 // One phone (and one server on its port) at a time.
@@ -91,6 +93,23 @@ namespace FenriRo.Tests
             Assert.True(File.Exists(second), second);
             Assert.False(File.Exists(first), first);
             File.Delete(second);
+        }
+
+        /// <summary>A server stand-in of the test's own, for a phone started with --no-server.</summary>
+        internal static IHost Server() => CompanyServer.Start(new[] { "--profile", "consumer" });
+
+        /// <summary>Stops the test's own server (if any), as when the phone goes offline.</summary>
+        internal static void Stop(IHost server)
+        {
+            server?.StopAsync().GetAwaiter().GetResult();
+            server?.Dispose();
+        }
+
+        /// <summary>Stops the server and starts a new one, which has lost the searches and estimates of the old.</summary>
+        internal static IHost Restart(IHost server)
+        {
+            Stop(server);
+            return Server();
         }
 
         static int Label(string[] lines, string text)

@@ -23,12 +23,6 @@ namespace FenriRo.Tests
             return phone;
         }
 
-        static void Stop(IHost server)
-        {
-            server.StopAsync().GetAwaiter().GetResult();
-            server.Dispose();
-        }
-
         [Fact]
         public void RefinanceInTexasWithPriorLoansShowsNewPaymentAndCashToBring()
         {
@@ -217,7 +211,7 @@ namespace FenriRo.Tests
         [Fact]
         public void ServerDownAfterTheQuestionsPageEndsTheLoadingPage()
         {
-            IHost server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+            IHost server = Server();
             try
             {
                 using (var phone = Phones.Start("--no-server", "--timeout-ms", "15000"))
@@ -237,7 +231,7 @@ namespace FenriRo.Tests
                     Assert.DoesNotContain("still busy", screen);
                     Assert.Contains("== RefinanceInfoPage", screen);
 
-                    server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+                    server = Server();
                     phone.Back();
                     phone.Tap(phone.Find("Home Equity"));
                     Enter(phone, "Zip Code", "20814");

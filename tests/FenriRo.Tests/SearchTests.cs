@@ -335,7 +335,7 @@ namespace FenriRo.Tests
         [Fact]
         public void AgentTheServerCannotPriceIsNotSelected()
         {
-            var server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+            var server = Phones.Server();
             try
             {
                 using (var phone = Phones.Start("--profile", "consumer", "--no-server"))
@@ -345,7 +345,8 @@ namespace FenriRo.Tests
                     string screen = phone.Tap(phone.Find("button: Shop"));
 
                     // Offline: the selection fails (an alert may say so) and leaves the page usable.
-                    Stop(ref server);
+                    Phones.Stop(server);
+                    server = null;
                     screen = phone.Tap(Phones.After(screen, "row: label: National Mobile Closers", 4, true));
                     if (screen.Contains("-- alert:"))
                         screen = phone.Alert("OK");
@@ -353,7 +354,7 @@ namespace FenriRo.Tests
                     Assert.DoesNotContain("-- popup:", screen);
 
                     // A restarted server no longer knows this search's estimates.
-                    server = Stubs.Server.CompanyServer.Start(new[] { "--profile", "consumer" });
+                    server = Phones.Server();
                     screen = phone.Tap(Phones.After(screen, "row: label: National Mobile Closers", 4, true));
                     Assert.Contains("-- alert: \"Message\" --", screen);
                     Assert.Contains("Unknown fee estimate", screen);
@@ -367,16 +368,8 @@ namespace FenriRo.Tests
             }
             finally
             {
-                Stop(ref server);
+                Phones.Stop(server);
             }
-        }
-
-        /// <summary>Stops the test's own server, as when the phone goes offline.</summary>
-        static void Stop(ref Microsoft.AspNetCore.Builder.WebApplication server)
-        {
-            server?.StopAsync().Wait();
-            server?.DisposeAsync().AsTask().Wait();
-            server = null;
         }
 
         [Fact]
