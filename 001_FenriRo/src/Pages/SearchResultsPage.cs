@@ -443,7 +443,7 @@ namespace FenriRo.Pages
                 foreach (var userInputFee in App.UserInputFees)
                 {
 
-                    var currentFee = buyerRatesList.FirstOrDefault(f => f.LookupCode.Equals(userInputFee.LookupCode) && f.Name.Equals(userInputFee.Name));
+                    var currentFee = buyerRatesList.FirstOrDefault(f => f.LookupCode == userInputFee.LookupCode && f.Name.Equals(userInputFee.Name));
                     if (currentFee == null && userInputFee.LookupCode != "N-OTH")
                         continue;
 
