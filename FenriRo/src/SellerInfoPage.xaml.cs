@@ -21,6 +21,7 @@ namespace FenriRo
 
         public SellerInfoPage()
         {
+            // Named controls like CommissionFlatEntry stay null until this call builds the XAML.
             InitializeComponent();
             BindingContext = _propertyInfoPageModel;
             // This page registers itself with SearchPageHelper so ErnstFinished can be called back
