@@ -48,14 +48,14 @@ namespace FenriRo
         protected bool HasBackButton { get; set; }
         protected bool ShowLogo { get; set; }
 
-        public BaseContentPage(bool _IsModal = false, bool _HasBackButton = true, bool _ShowLogo = false)
+        public BaseContentPage(bool isModal = false, bool hasBackButton = true, bool showLogo = false)
         {
             // The custom title bar replaces the system one, so the native bar is hidden before any
             // layout is built.
             NavigationPage.SetHasNavigationBar(this, false);
-            IsModal = _IsModal;
-            HasBackButton = _HasBackButton;
-            ShowLogo = _ShowLogo;
+            IsModal = isModal;
+            HasBackButton = hasBackButton;
+            ShowLogo = showLogo;
             // Flags must be set before this call, because the title bar reads them when it is
             // constructed.
             InitializeComponents();

@@ -21,16 +21,16 @@ namespace FenriRo.Pages.Base
         protected bool ShowLogo { get; set; }
         private readonly CustomLoadingPage _customLoadingPage;
 
-        public BaseContentPage(bool _IsModal = false, bool _HasBackButton = true, bool _ShowLogo = false)
+        public BaseContentPage(bool isModal = false, bool hasBackButton = true, bool showLogo = false)
         {
             // Hides the platform bar so that only NavigationBarView acts as the title.
             NavigationPage.SetHasNavigationBar(this, false);
 
             // These flags must be set before InitializeComponents, which passes them to the
             // TitleLayout2 constructor.
-            IsModal = _IsModal;
-            HasBackButton = _HasBackButton;
-            ShowLogo = _ShowLogo;
+            IsModal = isModal;
+            HasBackButton = hasBackButton;
+            ShowLogo = showLogo;
             _customLoadingPage = new CustomLoadingPage();
 
             InitializeComponents();
