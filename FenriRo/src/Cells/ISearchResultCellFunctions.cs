@@ -6,11 +6,11 @@ namespace FenriRo.Cells
 {
     public interface ISearchResultCellFunctions
     {
-        Task GetMoreDetails(Guid Token);
+        Task GetMoreDetails(Guid token);
 
-        Task PlaceOrder(Guid Token);
+        Task PlaceOrder(Guid token);
 
-        Task RateAndReview(Guid Token, string companyName);
+        Task RateAndReview(Guid token, string companyName);
 
         Task SelectAgent(SearchResultModelV2 selectedAgent);
     }

@@ -396,16 +396,16 @@ namespace FenriRo.Pages
 
         }
 
-        public async Task GetMoreDetails(Guid Token)
+        public async Task GetMoreDetails(Guid token)
         {
-            await Navigation.PushModalAsync(new GetMoreDetailsPage(Token));
+            await Navigation.PushModalAsync(new GetMoreDetailsPage(token));
         }
 
-        public async Task PlaceOrder(Guid Token)
+        public async Task PlaceOrder(Guid token)
         {
             // The thank-you page gives the contact of the company the order goes to.
-            App.SelectedAgent = _viewModel.FilteredResults.FirstOrDefault(v => v.Token == Token);
-            await Navigation.PushAsync(new FeeDetailPage(Token));
+            App.SelectedAgent = _viewModel.FilteredResults.FirstOrDefault(v => v.Token == token);
+            await Navigation.PushAsync(new FeeDetailPage(token));
         }
 
 
@@ -514,9 +514,9 @@ namespace FenriRo.Pages
 
         }
 
-        public async Task RateAndReview(Guid Token, string companyName)
+        public async Task RateAndReview(Guid token, string companyName)
         {
-            await Navigation.PushModalAsync(new RateAndReviewPage(Token, companyName));
+            await Navigation.PushModalAsync(new RateAndReviewPage(token, companyName));
         }
 
         void imageTapped_Tapped(object sender, EventArgs e)
