@@ -50,7 +50,7 @@ namespace FenriRo.Pages
         FilterView filterView;
         FilterCompanyView filterCompanyView;
 
-        public SearchResultsPage(SearchResultBase _searchResultsModel, bool isPreviousPageShop = false, bool isForMultipleLocations = false, Action refreshGraph = null) : base(false, true, false)
+        public SearchResultsPage(SearchResultBase searchResults, bool isPreviousPageShop = false, bool isForMultipleLocations = false, Action refreshGraph = null) : base(false, true, false)
         {
             IsPreviousPageShop = isPreviousPageShop;
             IsForMultipleLocations = isForMultipleLocations;
@@ -62,27 +62,27 @@ namespace FenriRo.Pages
             // An empty vendor list gets a static message page and returns early, so LoadData never
             // runs and _viewModel, the buttons and events stay unset; a null model skips this
             // branch and LoadData then dereferences it.
-            if (_searchResultsModel != null && _searchResultsModel.Vendors != null && _searchResultsModel.Vendors.Count == 0)
+            if (searchResults != null && searchResults.Vendors != null && searchResults.Vendors.Count == 0)
             {
                 NavigationBarView.Title = "results";
-                StackLayout ms = new StackLayout
+                StackLayout noFeesLayout = new StackLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(0),
                     BackgroundColor = Color.White,
                 };
-                Label noFees = new Label
+                Label noFeesLabel = new Label
                 {
                     Text = "Fees are not available.  Please contact the agent for a quote.",
                     TextColor = Color.Black,
 
                 };
-                noFees.Margin = new Thickness(10);
-                noFees.HorizontalOptions = LayoutOptions.CenterAndExpand;
-                ms.Children.Add(NavigationBarView);
-                ms.Children.Add(noFees);
-                Content = ms;
+                noFeesLabel.Margin = new Thickness(10);
+                noFeesLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                noFeesLayout.Children.Add(NavigationBarView);
+                noFeesLayout.Children.Add(noFeesLabel);
+                Content = noFeesLayout;
                 return;
             }
 
@@ -90,7 +90,7 @@ namespace FenriRo.Pages
 
             Icon = ImageSource.FromFile("logo.png") as FileImageSource;
             Title = "Results";
-            LoadData(_searchResultsModel);
+            LoadData(searchResults);
 
         }
         private readonly Action _refreshGraph;
@@ -101,14 +101,14 @@ namespace FenriRo.Pages
         /// before the layout exists; any exception here is raised on the synchronization context
         /// rather than to the caller.
         /// </summary>
-        private async void LoadData(SearchResultBase _searchResultsModel)
+        private async void LoadData(SearchResultBase searchResults)
         {
             await StartLoadingPage();
             App.languages = App.SqliteDB.Table<LanguageModel>().ToList();
-            _viewModel = new SearchResultsViewModel(_searchResultsModel.Vendors);
+            _viewModel = new SearchResultsViewModel(searchResults.Vendors);
             BindingContext = _viewModel;
 
-            searchResultsModel = _searchResultsModel;
+            searchResultsModel = searchResults;
             // The owner's coverage switch and the app flag start from the company's setting.
             App.IncludeOP = App.SetOwnersPremiumAlwaysAs;
             App.searchModel.SearchID = searchResultsModel.SearchID;
