@@ -290,21 +290,21 @@ namespace FenriRo.Pages
         }
         /// <summary>
         /// Back press first closes the company filter list if it is open; returning true there
-        /// seems to mean the back press was handled, keeping the user on this page. When the list
+        /// means the back press was handled, keeping the user on this page. When the list
         /// is closed it returns false.
         /// </summary>
         private async Task<bool> ExecuteNavigateBack()
         {
-            var shouldNavigateBack = false;
+            var handled = false;
             if (_viewModel.IsCompanyFilterListVisible)
             {
                 _viewModel.IsCompanyFilterListVisible = false;
                 _viewModel.CompanyFilterText = null;
                 await _viewModel.ApplyFilters(shouldToggleCompareFilter: false);
-                shouldNavigateBack = true;
+                handled = true;
             }
 
-            return shouldNavigateBack;
+            return handled;
         }
 
         private void CreateLayout()
