@@ -451,7 +451,7 @@ namespace FenriRo.Pages
                     {
                         if (userInputFee.LookupCode == "N-OTH")
                         {
-                            var newfee = new FeeDetail()
+                            var newFee = new FeeDetail()
                             {
                                 FeeType = 3,
                                 LookupCode = "N-OTH",
@@ -461,7 +461,7 @@ namespace FenriRo.Pages
                                 SellerPercent = 100,
                                 SellerAmount = userInputFee.Amount,
                             };
-                            buyerRatesList.Add(newfee);
+                            buyerRatesList.Add(newFee);
                             continue;
                         }
                         currentFee.SellerAmount = userInputFee.Amount;
@@ -474,7 +474,7 @@ namespace FenriRo.Pages
                     {
                         if (userInputFee.LookupCode == "N-OTH")
                         {
-                            var newfee = new FeeDetail()
+                            var newFee = new FeeDetail()
                             {
                                 FeeType = 3,
                                 LookupCode = "N-OTH",
@@ -484,7 +484,7 @@ namespace FenriRo.Pages
                                 BuyerPercent = 100,
                                 BuyerAmount = userInputFee.Amount,
                             };
-                            buyerRatesList.Add(newfee);
+                            buyerRatesList.Add(newFee);
                             continue;
                         }
 
