@@ -432,9 +432,9 @@ namespace FenriRo.Pages
                 vendor.SearchModel = App.searchModel; // Assosiating SearchId with Vendor, so that we could record SearchVendor events to keep track of conversion
                 // Fee type 3 holds the buyer-rate details that user fees are merged into; a vendor
                 // without that fee type gets an empty one.
-                var buyerRates = vendor.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault();
+                var buyerRates = vendor.Fees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault();
                 if (buyerRates == null)
-                    vendor.Fees.Add(buyerRates = new Fee { FeeTypeId = 3, Details = new List<FeeDetail>() });
+                    vendor.Fees.Add(buyerRates = new Fee { FeeTypeId = FeeType.Misc, Details = new List<FeeDetail>() });
                 var buyerRatesList = buyerRates.Details;
 
                 // Each user fee either overwrites the matching detail (same LookupCode and Name)
@@ -453,7 +453,7 @@ namespace FenriRo.Pages
                         {
                             var newFee = new FeeDetail()
                             {
-                                FeeType = 3,
+                                FeeType = FeeType.Misc,
                                 LookupCode = "N-OTH",
                                 FeeMode = HUDMode.Seller,
                                 Name = userInputFee.MiscFeeDetail.Name,
@@ -476,7 +476,7 @@ namespace FenriRo.Pages
                         {
                             var newFee = new FeeDetail()
                             {
-                                FeeType = 3,
+                                FeeType = FeeType.Misc,
                                 LookupCode = "N-OTH",
                                 FeeMode = HUDMode.Buyer,
                                 Name = userInputFee.MiscFeeDetail.Name,
@@ -560,7 +560,7 @@ namespace FenriRo.Pages
             // does nothing.
             if (!(SearchResultsList.ItemsSource is ObservableCollection<SearchResultModelV2> results)) return;
             List<FenriRoVendor> compareResults = results
-                .Where(x => x.CheckImage == "checked.png")
+                .Where(x => x.CheckImage == SearchResultModelV2.CheckedImage)
                 .Select((x) => new FenriRoVendor
                 {
                     Token = x.Token,
