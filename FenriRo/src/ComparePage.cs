@@ -16,7 +16,7 @@ namespace FenriRo
     {
         private readonly TCButton closeButton = new TCButton("Close", UIConstants.PrimaryColor, false);
 
-        public ComparePage(List<FenriRo.Models.FenriRoVendor> _Tokens) : base(true, false, false)
+        public ComparePage(List<FenriRo.Models.FenriRoVendor> chosenVendors) : base(true, false, false)
         {
             NavigationBarView.Title = "compare";
 
@@ -31,7 +31,7 @@ namespace FenriRo
 
             Content = MasterLayout;
 
-            LoadData(_Tokens);
+            LoadData(chosenVendors);
         }
 
         void closeButton_Clicked(object sender, EventArgs e)
@@ -43,17 +43,17 @@ namespace FenriRo
         /// <summary>
         /// Awaited without a caller, so an exception thrown here is not returned to the
         /// constructor. Vendors are fetched one after another, and a vendor whose fee details come
-        /// back null is left out of the comparison, so the list shown can be shorter than Tokens.
+        /// back null is left out of the comparison, so the list shown can be shorter than chosenVendors.
         /// </summary>
-        public async void LoadData (List<FenriRoVendor> Tokens)
+        public async void LoadData (List<FenriRoVendor> chosenVendors)
         {
             await StartLoadingPage();
 
-            var mainLayout = new ScrollView();
+            var scrollView = new ScrollView();
 
             var vendors = new List<FenriRoVendorFeeDetail>();
 
-            foreach (var vendor in Tokens)
+            foreach (var vendor in chosenVendors)
             {
                 var vendorInfo = await CompanyControl.GetFeeDetailsV1(vendor.Token);
 
@@ -70,12 +70,12 @@ namespace FenriRo
 
 
 
-            var detailsLayout2 = new StackLayout
+            var detailsLayout = new StackLayout
             {
                 Spacing = 20
             };
 
-            var NavBarLayout =new StackLayout
+            var outerLayout =new StackLayout
             {
                 Orientation = StackOrientation.Vertical,
                 Spacing = 0,
@@ -87,31 +87,31 @@ namespace FenriRo
                 var layout = new CompareLayout(vendor);
 
                 // Captured per vendor so each Details button toggles only its own card's panel.
-                var detailsVisibility = layout.HudLayout;
+                var hudLayout = layout.HudLayout;
 
                 layout.DetailsButton.Clicked += (sender, e) =>
                 {
-                    detailsVisibility.IsVisible = !detailsVisibility.IsVisible;
+                    hudLayout.IsVisible = !hudLayout.IsVisible;
                 };
 
                 layout.MoreInformationButton.Clicked += MoreInformationButton_Clicked;
                 
                 layout.PlaceOrderButton.Clicked += PlaceOrderButton_Clicked;                
 
-                detailsLayout2.Children.Add(layout);
+                detailsLayout.Children.Add(layout);
             }
 
-            detailsLayout2.Padding = 10;
+            detailsLayout.Padding = 10;
 
-            mainLayout.Content = detailsLayout2;
+            scrollView.Content = detailsLayout;
 
-            NavBarLayout.Children.Add(mainLayout);
+            outerLayout.Children.Add(scrollView);
 
-            NavBarLayout.Children.Add(closeButton);
+            outerLayout.Children.Add(closeButton);
 
             // The outer layout is pinned to the parent's full width and height, with the
             // scrollable cards above the Close button.
-            MainLayout.Children.Add(NavBarLayout, Constraint.Constant(0), Constraint.Constant(0), Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
+            MainLayout.Children.Add(outerLayout, Constraint.Constant(0), Constraint.Constant(0), Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
 
             Content = MasterLayout;
 
