@@ -65,7 +65,7 @@ namespace FenriRo
             // Fee" and 3 to "Other Charges". Any other type counts only toward the grand total.
             foreach (var fee in model.Fees)
             {
-                if (fee.FeeTypeId == 1)
+                if (fee.FeeTypeId == FeeType.SettlementTitle)
                 {
                     foreach (var fd in fee.Details)
                     {
@@ -89,7 +89,7 @@ namespace FenriRo
                         }
                     }
                 }
-                else if (fee.FeeTypeId == 5)
+                else if (fee.FeeTypeId == FeeType.Endorsements)
                 {
                     foreach (var fd in fee.Details)
                     {
@@ -110,7 +110,7 @@ namespace FenriRo
                         }
                     }
                 }
-                else if (fee.FeeTypeId == 2)
+                else if (fee.FeeTypeId == FeeType.GovernmentRecording)
                 {
                     foreach (var fd in fee.Details)
                     {
@@ -131,7 +131,7 @@ namespace FenriRo
                         }
                     }
                 }
-                else if (fee.FeeTypeId == 3)
+                else if (fee.FeeTypeId == FeeType.Other)
                 {
                     foreach (var fd in fee.Details)
                     {
