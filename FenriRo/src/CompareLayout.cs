@@ -54,11 +54,9 @@ namespace FenriRo
                 FontSize = 18
             };
 
-            // other is declared but never added to; the fourth row shows total instead.
-            decimal owner = 0;
-            decimal lender = 0;
-            decimal recording = 0;
-            decimal other = 0;
+            decimal settlement = 0;
+            decimal government = 0;
+            decimal otherCharges = 0;
             decimal total = 0;
 
             // Subtotals by FeeTypeId: 1 and 5 go to the "Total Settlement" row, 2 to "Total Gov
@@ -76,15 +74,15 @@ namespace FenriRo
                             // figure stays 0.
                             if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
                             {
-                                owner += fd.BuyerAmount;
+                                settlement += fd.BuyerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
                             {
-                                owner += fd.SellerAmount;
+                                settlement += fd.SellerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
                             {
-                                owner += fd.BuyerAmount;
+                                settlement += fd.BuyerAmount;
                             }
                         }
                     }
@@ -97,15 +95,15 @@ namespace FenriRo
                         {
                             if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
                             {
-                                owner += fd.BuyerAmount;
+                                settlement += fd.BuyerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
                             {
-                                owner += fd.SellerAmount;
+                                settlement += fd.SellerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
                             {
-                                owner += fd.BuyerAmount;
+                                settlement += fd.BuyerAmount;
                             }
                         }
                     }
@@ -118,15 +116,15 @@ namespace FenriRo
                         {
                             if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
                             {
-                                lender += fd.BuyerAmount;
+                                government += fd.BuyerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
                             {
-                                lender += fd.SellerAmount;
+                                government += fd.SellerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
                             {
-                                lender += fd.BuyerAmount;
+                                government += fd.BuyerAmount;
                             }
                         }
                     }
@@ -139,15 +137,15 @@ namespace FenriRo
                         {
                             if (App.searchModel.SearchNeeds == 1 || App.searchModel.SearchNeeds == 2) //Buyer
                             {
-                                recording += fd.BuyerAmount;
+                                otherCharges += fd.BuyerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 3 || App.searchModel.SearchNeeds == 4) //Seller
                             {
-                                recording += fd.SellerAmount;
+                                otherCharges += fd.SellerAmount;
                             }
                             else if (App.searchModel.SearchNeeds == 5 || App.searchModel.SearchNeeds == 6) //Refinance
                             {
-                                recording += fd.BuyerAmount;
+                                otherCharges += fd.BuyerAmount;
                             }
                         }
                     }
@@ -180,7 +178,7 @@ namespace FenriRo
             }
 
 
-            var ownerLabel = new Label
+            var settlementLabel = new Label
             {
                 Text = "Total Settlement: ",
                 TextColor = Color.Black,
@@ -191,7 +189,7 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.StartAndExpand
             };
 
-            var lenderLabel = new Label
+            var governmentLabel = new Label
             {
                 Text = "Total Gov Fee: ",
                 TextColor = Color.Black,
@@ -202,7 +200,7 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.StartAndExpand
             };
 
-            var recordingLabel = new Label
+            var otherChargesLabel = new Label
             {
                 Text = "Other Charges: ",
                 TextColor = Color.Black,
@@ -213,7 +211,7 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.StartAndExpand
             };
 
-            var otherLabel = new Label
+            var totalLabel = new Label
             {
                 Text = "Grand Total: ",
                 TextColor = Color.Black,
@@ -226,9 +224,9 @@ namespace FenriRo
 
             // The "C" format follows the current culture, so the currency symbol and separators
             // depend on the device locale.
-            var ownerLabel1 = new Label
+            var settlementValueLabel = new Label
             {
-                Text = string.Format("{0:C}", owner),
+                Text = string.Format("{0:C}", settlement),
                 TextColor = Color.Black,
                 
                 FontAttributes = FontAttributes.None,
@@ -237,9 +235,9 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.End
             };
 
-            var lenderLabel1 = new Label
+            var governmentValueLabel = new Label
             {
-                Text = string.Format("{0:C}", lender),
+                Text = string.Format("{0:C}", government),
                 TextColor = Color.Black,
                 
                 FontAttributes = FontAttributes.None,
@@ -248,9 +246,9 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.End
             };
 
-            var recordingLabel1 = new Label
+            var otherChargesValueLabel = new Label
             {
-                Text = string.Format("{0:C}", recording),
+                Text = string.Format("{0:C}", otherCharges),
                 TextColor = Color.Black,
                 
                 FontAttributes = FontAttributes.None,
@@ -259,7 +257,7 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.End
             };
 
-            var otherLabel1 = new Label
+            var totalValueLabel = new Label
             {
                 Text = string.Format("{0:C}", total),
                 TextColor = Color.Black,
@@ -270,50 +268,50 @@ namespace FenriRo
                 HorizontalOptions = LayoutOptions.End
             };
 
-            var ownerLayout = new StackLayout
+            var settlementLayout = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                    ownerLabel,
-                    ownerLabel1
+                    settlementLabel,
+                    settlementValueLabel
 
                 }
             };
 
-            var lenderLayout = new StackLayout
+            var governmentLayout = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                    lenderLabel,
-                    lenderLabel1
+                    governmentLabel,
+                    governmentValueLabel
 
                 }
             };
 
-            var recordingLayout = new StackLayout
+            var otherChargesLayout = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                    recordingLabel,
-                    recordingLabel1
+                    otherChargesLabel,
+                    otherChargesValueLabel
 
                 }
             };
 
-            var otherLayout = new StackLayout
+            var totalLayout = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                    otherLabel,
-                    otherLabel1
+                    totalLabel,
+                    totalValueLabel
 
                 }
             };
@@ -393,10 +391,10 @@ namespace FenriRo
             // This order sets the on-screen order, with the hidden breakdown placed right under
             // its Details button.
             Children.Add(NameLabel);
-            Children.Add(ownerLayout);
-            Children.Add(lenderLayout);
-            Children.Add(recordingLayout);
-            Children.Add(otherLayout);
+            Children.Add(settlementLayout);
+            Children.Add(governmentLayout);
+            Children.Add(otherChargesLayout);
+            Children.Add(totalLayout);
             Children.Add(PriceLabel);
             Children.Add(VirtualLabel);
             Children.Add(Rating);
