@@ -38,7 +38,7 @@ namespace FenriRo.Cells
                 StackLayout nameLayout = CreateNameLayout();
 
 
-                StackLayout layout1 = new StackLayout
+                StackLayout headerLayout = new StackLayout
                 {
                     Padding = new Thickness(5, 5, 5, 12),
                     Orientation = StackOrientation.Horizontal,
@@ -51,7 +51,7 @@ namespace FenriRo.Cells
                         }
                 };
 
-                StackLayout layout2 = CreateButtonLayout();
+                StackLayout buttonLayout = CreateButtonLayout();
 
 
                 var stackLayout = new StackLayout()
@@ -60,8 +60,8 @@ namespace FenriRo.Cells
                     BackgroundColor = Color.White,
 
                     Children = {
-                            layout1,
-                            layout2
+                            headerLayout,
+                            buttonLayout
                         }
                 };
 
@@ -176,7 +176,7 @@ namespace FenriRo.Cells
             // Bound here instead of in the constructor so the tick sits next to the premium total.
             checkImage.SetBinding(Image.SourceProperty, "CheckImage");
 
-            StackLayout nameLayout = new StackLayout
+            StackLayout totalLayout = new StackLayout
             {
                 Padding = new Thickness(0, 0, 5, 0),
                 Orientation = StackOrientation.Horizontal,
@@ -230,7 +230,7 @@ namespace FenriRo.Cells
             };
             distanceLabel.SetBinding(Label.TextProperty, new Binding("Address", converter: new DistanceConverter()));
 
-            StackLayout layout1 = new StackLayout
+            StackLayout nameLayout = new StackLayout
             {
                 Padding = new Thickness(5, 5, 5, 5),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -238,7 +238,7 @@ namespace FenriRo.Cells
                 BackgroundColor = Color.White,
 
                 Children = {
-                    nameLabel,nameLayout,slogan,
+                    nameLabel,totalLayout,slogan,
                     rating,
                     phoneLabel,
                     emailLabel,
@@ -247,7 +247,7 @@ namespace FenriRo.Cells
                 }
             };
 
-            return layout1;
+            return nameLayout;
         }
 
         public StackLayout CreateButtonLayout()
