@@ -254,7 +254,7 @@ namespace FenriRo.Cells
         {
 
             //Include Owner's Coverage Premium
-            Label sv = new TCLabel
+            Label feeLabel = new TCLabel
             {
                 TextColor = Color.Black,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -263,22 +263,22 @@ namespace FenriRo.Cells
 
             };
 
-            Label svv = new TCLabel
+            Label feeValueLabel = new TCLabel
             {
                 TextColor = Color.Black,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 FontSize = App.LabelFontSize
             };
 
-            svv.SetBinding(Label.TextProperty, new Binding("TitleInsuranceFeeText"));
+            feeValueLabel.SetBinding(Label.TextProperty, new Binding("TitleInsuranceFeeText"));
 
             StackLayout insuranceLayout = new StackLayout()
             {
                 BackgroundColor = UIConstants.PrimaryBackgroundHintColor,
                 Padding = new Thickness(10),
                 Children = {
-                    sv,
-                    svv,
+                    feeLabel,
+                    feeValueLabel,
                 }
             };
 
@@ -299,7 +299,7 @@ namespace FenriRo.Cells
             orderButton.HorizontalOptions = LayoutOptions.FillAndExpand;
             orderButton.TextColor = UIConstants.SecondaryButtonColorText;
             orderButton.SetBinding(Button.CommandParameterProperty, "Email");
-            orderButton.Clicked += orderButton_Clicked; ;
+            orderButton.Clicked += orderButton_Clicked;
 
 
             TCButton rateButton = new TCButton("Rate & Review", UIConstants.PrimaryButtonColor, false);
@@ -327,7 +327,7 @@ namespace FenriRo.Cells
                 Constraint.Constant(0),
                 Constraint.RelativeToParent((parent) => { return parent.Width / 2 - 1; }));
 
-            StackLayout outterButtonLayout = new StackLayout
+            StackLayout outerButtonLayout = new StackLayout
             {
                 Padding = new Thickness(10, 10, 10, 10),
                 HorizontalOptions = LayoutOptions.FillAndExpand
@@ -338,14 +338,14 @@ namespace FenriRo.Cells
             // either value do not affect existing cells.
             if (App.searchModel.SearchNeeds == 1 && !App.IncludeOP || App.searchModel.SearchNeeds == 2 && !App.IncludeOP || App.searchModel.SearchNeeds == 3 && !App.IncludeOP || App.searchModel.SearchNeeds == 4 && !App.IncludeOP)
             {
-                outterButtonLayout.Children.Add(insuranceLayout);
+                outerButtonLayout.Children.Add(insuranceLayout);
             }
 
-            outterButtonLayout.Children.Add(buttonLayout);
-            outterButtonLayout.Children.Add(orderButton);
-            outterButtonLayout.Children.Add(selectAgentButton);
+            outerButtonLayout.Children.Add(buttonLayout);
+            outerButtonLayout.Children.Add(orderButton);
+            outerButtonLayout.Children.Add(selectAgentButton);
 
-            return outterButtonLayout;
+            return outerButtonLayout;
         }
 
         /// <summary>
@@ -354,31 +354,31 @@ namespace FenriRo.Cells
         /// </summary>
         public void detailButton_Clicked(object sender, EventArgs e)
         {
-            var cell = this.BindingContext as SearchResultModelV2;
+            var model = this.BindingContext as SearchResultModelV2;
 
-            SearchResultCellHelper.CellFunctions.GetMoreDetails(cell.Token);
+            SearchResultCellHelper.CellFunctions.GetMoreDetails(model.Token);
 
         }
         public void orderButton_Clicked(object sender, EventArgs e)
         {
 
-            var cell = this.BindingContext as SearchResultModelV2;
+            var model = this.BindingContext as SearchResultModelV2;
 
-            SearchResultCellHelper.CellFunctions.PlaceOrder(cell.Token);
+            SearchResultCellHelper.CellFunctions.PlaceOrder(model.Token);
         }
         public void selectAgentButton_Clicked(object sender, EventArgs e)
         {
 
-            var cell = this.BindingContext as SearchResultModelV2;
+            var model = this.BindingContext as SearchResultModelV2;
             // Agent selection receives the whole model, while the other actions receive only its
             // Token (and the Name for reviews).
-            SearchResultCellHelper.CellFunctions.SelectAgent(cell);
+            SearchResultCellHelper.CellFunctions.SelectAgent(model);
         }
         public void rateReviewButton_Clicked(object sender, EventArgs e)
         {
 
-            var cell = this.BindingContext as SearchResultModelV2;
-            SearchResultCellHelper.CellFunctions.RateAndReview(cell.Token, cell.Name);
+            var model = this.BindingContext as SearchResultModelV2;
+            SearchResultCellHelper.CellFunctions.RateAndReview(model.Token, model.Name);
         }
 
     }
