@@ -76,20 +76,20 @@ namespace FenriRo.Cells
             // skipped.
             if (this.BindingContext == null)
                 return;
-            var sr = (SearchResultModelV2)this.BindingContext;
+            var model = (SearchResultModelV2)this.BindingContext;
 
             // RatingAverage is halved and rounded before being shown as stars. For example, 7
             // becomes 3.5, and Math.Round uses banker's rounding, so it shows 4 stars, while 5
             // becomes 2.5 and shows 2 stars. A value of 0 hides the rating instead. A negative
             // value does neither, so the layout keeps whatever state it had.
-            if (sr.RatingAverage > 0)
+            if (model.RatingAverage > 0)
             {
-                decimal ravg = sr.RatingAverage / 2;
-                ravg = Math.Round(ravg);
-                rating.SetStars(ravg);
+                decimal roundedRating = model.RatingAverage / 2;
+                roundedRating = Math.Round(roundedRating);
+                rating.SetStars(roundedRating);
                 rating.IsVisible = true;
             }
-            else if (sr.RatingAverage == 0) //If not rated, hide rating
+            else if (model.RatingAverage == 0) //If not rated, hide rating
             {
                 // Cells can be reused for other rows, so the rated branch above shows the rating
                 // again.
@@ -97,9 +97,9 @@ namespace FenriRo.Cells
             }
             // In compare mode an unticked row shows as unticked each time the binding context
             // changes; a ticked row keeps its tick, as CompareCount still counts it.
-            if (sr.CompareMode ==  true && sr.CheckImage != "checked.png")
+            if (model.CompareMode ==  true && model.CheckImage != "checked.png")
             {
-                sr.CheckImage = "unchecked.png";
+                model.CheckImage = "unchecked.png";
             } 
 
 
@@ -114,23 +114,23 @@ namespace FenriRo.Cells
         protected override void OnTapped()
         {
             base.OnTapped();
-            var sr = (SearchResultModelV2)this.BindingContext;
-            if (sr.CompareMode == true)
+            var model = (SearchResultModelV2)this.BindingContext;
+            if (model.CompareMode == true)
             {
-                if(sr.CheckImage =="unchecked.png" || sr.CheckImage == null)
+                if(model.CheckImage =="unchecked.png" || model.CheckImage == null)
                 {
                     // The limit is a static count shared by all cells, not per row. A row whose
                     // image is already "checked.png" is not recounted.
                     if (SearchResultsPage.CompareCount < 3)
                     {
                     SearchResultsPage.CompareCount++;
-                    sr.CheckImage = "checked.png";
+                    model.CheckImage = "checked.png";
                     }
                 }
-                else if (sr.CheckImage == "checked.png")
+                else if (model.CheckImage == "checked.png")
                 {
                     SearchResultsPage.CompareCount--;
-                    sr.CheckImage = "unchecked.png";
+                    model.CheckImage = "unchecked.png";
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace FenriRo.Cells
         protected override void OnPropertyChanged(string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
-            var sr = (SearchResultModelV2)this.BindingContext;
+            var model = (SearchResultModelV2)this.BindingContext;
         }
 
         public StackLayout CreateNameLayout()
