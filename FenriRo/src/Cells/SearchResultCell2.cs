@@ -97,9 +97,9 @@ namespace FenriRo.Cells
             }
             // In compare mode an unticked row shows as unticked each time the binding context
             // changes; a ticked row keeps its tick, as CompareCount still counts it.
-            if (model.CompareMode ==  true && model.CheckImage != "checked.png")
+            if (model.CompareMode ==  true && model.CheckImage != SearchResultModelV2.CheckedImage)
             {
-                model.CheckImage = "unchecked.png";
+                model.CheckImage = SearchResultModelV2.UncheckedImage;
             } 
 
 
@@ -117,20 +117,20 @@ namespace FenriRo.Cells
             var model = (SearchResultModelV2)this.BindingContext;
             if (model.CompareMode == true)
             {
-                if(model.CheckImage =="unchecked.png" || model.CheckImage == null)
+                if(model.CheckImage ==SearchResultModelV2.UncheckedImage || model.CheckImage == null)
                 {
                     // The limit is a static count shared by all cells, not per row. A row whose
                     // image is already "checked.png" is not recounted.
                     if (SearchResultsPage.CompareCount < 3)
                     {
                     SearchResultsPage.CompareCount++;
-                    model.CheckImage = "checked.png";
+                    model.CheckImage = SearchResultModelV2.CheckedImage;
                     }
                 }
-                else if (model.CheckImage == "checked.png")
+                else if (model.CheckImage == SearchResultModelV2.CheckedImage)
                 {
                     SearchResultsPage.CompareCount--;
-                    model.CheckImage = "unchecked.png";
+                    model.CheckImage = SearchResultModelV2.UncheckedImage;
                 }
             }
         }

@@ -113,9 +113,9 @@ namespace FenriRo.Cells
             }
             // In compare mode every bind shows an unselected model as unchecked; a selection is
             // kept when this cell rebinds that model, as the shared count still holds it.
-            if (model.CompareMode && model.CheckImage != "checked.png")
+            if (model.CompareMode && model.CheckImage != SearchResultModelV2.CheckedImage)
             {
-                model.CheckImage = "unchecked.png";
+                model.CheckImage = SearchResultModelV2.UncheckedImage;
             }
         }
 
@@ -132,22 +132,22 @@ namespace FenriRo.Cells
             {
                 // Null counts as unchecked, so a model that never had its check image set can
                 // still be selected.
-                if (model.CheckImage == "unchecked.png" || model.CheckImage == null)
+                if (model.CheckImage == SearchResultModelV2.UncheckedImage || model.CheckImage == null)
                 {
                     // At the cap the tap is ignored with no feedback; the count only goes up when
                     // the image is set to checked.
                     if (SearchResultsPage.CompareCount < 3)
                     {
                         SearchResultsPage.CompareCount++;
-                        model.CheckImage = "checked.png";
+                        model.CheckImage = SearchResultModelV2.CheckedImage;
                     }
                 }
-                else if (model.CheckImage == "checked.png")
+                else if (model.CheckImage == SearchResultModelV2.CheckedImage)
                 {
                     // Decrementing only from the checked state keeps CompareCount equal to the
                     // number of checked models, as long as nothing else changes CheckImage.
                     SearchResultsPage.CompareCount--;
-                    model.CheckImage = "unchecked.png";
+                    model.CheckImage = SearchResultModelV2.UncheckedImage;
                 }
             }
         }
