@@ -97,7 +97,7 @@ namespace FenriRo.Cells
             // The average is halved and rounded, so a 10-point value maps to stars; for example 7
             // becomes 3.5, which Math.Round takes to 4 by banker's rounding, while 5 becomes 2.5,
             // which rounds to 2.
-            if (model.RatingAverage > (decimal)0)
+            if (model.RatingAverage > 0)
             {
                 decimal roundedRating = model.RatingAverage / 2;
                 roundedRating = Math.Round(roundedRating);
@@ -384,25 +384,25 @@ namespace FenriRo.Cells
         /// </summary>
         public void detailButton_Clicked(object sender, EventArgs e)
         {
-            SearchResultModelV2 model = (SearchResultModelV2)(this.BindingContext as SearchResultModelV2);
+            SearchResultModelV2 model = this.BindingContext as SearchResultModelV2;
             SearchResultCellHelper.CellFunctions.GetMoreDetails(model.Token);
         }
 
         public void orderButton_Clicked(object sender, EventArgs e)
         {
-            SearchResultModelV2 model = (SearchResultModelV2)(this.BindingContext as SearchResultModelV2);
+            SearchResultModelV2 model = this.BindingContext as SearchResultModelV2;
             SearchResultCellHelper.CellFunctions.PlaceOrder(model.Token);
         }
 
         public void selectAgentButton_Clicked(object sender, EventArgs e)
         {
-            SearchResultModelV2 model = (SearchResultModelV2)(this.BindingContext as SearchResultModelV2);
+            SearchResultModelV2 model = this.BindingContext as SearchResultModelV2;
             SearchResultCellHelper.CellFunctions.SelectAgent(model);
         }
 
         public void rateReviewButton_Clicked(object sender, EventArgs e)
         {
-            SearchResultModelV2 model = (SearchResultModelV2)(this.BindingContext as SearchResultModelV2);
+            SearchResultModelV2 model = this.BindingContext as SearchResultModelV2;
             SearchResultCellHelper.CellFunctions.RateAndReview(model.Token, model.Name);
         }
     }
