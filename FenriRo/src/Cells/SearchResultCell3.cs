@@ -173,7 +173,7 @@ namespace FenriRo.Cells
             };
             nameLabel.SetBinding(Label.TextProperty, "Name");
 
-            Label relOrderCountLabel = new Label()
+            Label totalLabel = new Label()
             {
                 FontSize = 15,
                 FontAttributes = FontAttributes.Bold,
@@ -182,7 +182,7 @@ namespace FenriRo.Cells
             };
             // "Total" is shown as currency with two decimals, for example 1234.5 becomes $1,234.50
             // under a US culture.
-            relOrderCountLabel.SetBinding(Label.TextProperty, new Binding("Total", stringFormat: "{0:C2}"));
+            totalLabel.SetBinding(Label.TextProperty, new Binding("Total", stringFormat: "{0:C2}"));
 
             CustomControls.TCLabel sloganLabel = new CustomControls.TCLabel()
             {
@@ -198,13 +198,13 @@ namespace FenriRo.Cells
             // checkImage uses End.
             checkImage.SetBinding(Image.SourceProperty, new Binding("CheckImage"));
 
-            StackLayout nameLayouTsack = new StackLayout
+            StackLayout totalLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 BackgroundColor = Color.White,
                 Children = {
-                    relOrderCountLabel,
+                    totalLabel,
                     checkImage
                 },
                 Padding = new Thickness(0, 0, 5, 0)
@@ -260,7 +260,7 @@ namespace FenriRo.Cells
                 BackgroundColor = Color.White,
                 Children = {
                     nameLabel,
-                    nameLayouTsack,
+                    totalLayout,
                     sloganLabel,
                     rating,
                     phoneLabel,
@@ -335,13 +335,13 @@ namespace FenriRo.Cells
             rateReviewButton.Clicked += rateReviewButton_Clicked;
 
 
-            TCButton compareButton = new TCButton("Select this Location", UIConstants.PrimaryButtonColor, false)
+            TCButton selectAgentButton = new TCButton("Select this Location", UIConstants.PrimaryButtonColor, false)
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 TextColor = UIConstants.PrimaryButtonColorText
             };
 
-            compareButton.Clicked += selectAgentButton_Clicked;
+            selectAgentButton.Clicked += selectAgentButton_Clicked;
 
             RelativeLayout buttons = new RelativeLayout
             {
@@ -374,7 +374,7 @@ namespace FenriRo.Cells
             // order, then select.
             viewStackLayout.Children.Add(buttons);
             viewStackLayout.Children.Add(orderButton);
-            viewStackLayout.Children.Add(compareButton);
+            viewStackLayout.Children.Add(selectAgentButton);
             return viewStackLayout;
         }
 
