@@ -40,16 +40,16 @@ namespace FenriRo.Cells
                 IsVisible = true,
             };          
 
-            Image ownerImage = new Image()
+            Image logoImage = new Image()
             {
                 HorizontalOptions = LayoutOptions.Start,
             };
 
-            ownerImage.SetBinding(Image.SourceProperty, new Binding("CompanyLogoPath"));
+            logoImage.SetBinding(Image.SourceProperty, new Binding("CompanyLogoPath"));
             // Logo is bound but hidden, so it takes no space in the header row until IsVisible is
             // set.
-            ownerImage.WidthRequest = ownerImage.HeightRequest = 90;
-            ownerImage.IsVisible = false;
+            logoImage.WidthRequest = logoImage.HeightRequest = 90;
+            logoImage.IsVisible = false;
 
             // Must run after checkImage and rating exist, because the name layout adds both as
             // children.
@@ -61,13 +61,13 @@ namespace FenriRo.Cells
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 BackgroundColor = Color.White,
                 Children = {
-                    ownerImage,
+                    logoImage,
                     nameLayout
                 },
                 Padding = new Thickness(5, 5, 5, 12)
             };
 
-            StackLayout layout = CreateButtonLayout();
+            StackLayout buttonLayout = CreateButtonLayout();
 
             StackLayout stackLayout = new StackLayout
             {
@@ -75,7 +75,7 @@ namespace FenriRo.Cells
                 BackgroundColor = Color.White,
                 Children = {
                     titleLayoutOuter,
-                    layout
+                    buttonLayout
                 }
             };
 
