@@ -378,7 +378,7 @@ namespace FenriRo
                 ItemsSource = _viewModel.OwnershipTypeOptions
             };
 
-            ownershipTypeList.ItemTapped += OwnershipTyeList_ItemTapped;
+            ownershipTypeList.ItemTapped += OwnershipTypeList_ItemTapped;
 
             panelLayout.Children.Add(ownershipTypeList);
 
@@ -420,7 +420,7 @@ namespace FenriRo
         /// <summary>
         /// A fresh list copy is assigned so the ListView redraws cells with the toggled state.
         /// </summary>
-        void OwnershipTyeList_ItemTapped(object sender, ItemTappedEventArgs e)
+        void OwnershipTypeList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             _viewModel.OwnershipTypeItemTapped(e.Item as FilterCellViewModel);
         
