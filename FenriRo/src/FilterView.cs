@@ -23,7 +23,7 @@ namespace FenriRo
         const int sectionFillerTop = 5;
         const int sectionFillerBottom = 5;
 
-        public SearchResultsViewModel _viewModel { get; private set; }
+        public SearchResultsViewModel ViewModel { get; private set; }
 
         private TCEntry languageEntry;
         private ListView languageList;
@@ -37,7 +37,7 @@ namespace FenriRo
         public FilterView(SearchResultsViewModel viewModel)
         {
             this.BindingContext = viewModel;
-            this._viewModel = viewModel;
+            this.ViewModel = viewModel;
 
             InitializeComponents();
 
@@ -219,11 +219,11 @@ namespace FenriRo
         /// </summary>
         async void ClearButton_Clicked(object sender, EventArgs e)
         {
-            _viewModel.RestoreToOriginalSearch();
+            ViewModel.RestoreToOriginalSearch();
 
-            await _viewModel.ApplyFilters(false);
+            await ViewModel.ApplyFilters(false);
 
-            _viewModel.IsFilterVisible = false;
+            ViewModel.IsFilterVisible = false;
         }
 
         View GetFilterPanelFooter()
@@ -247,9 +247,9 @@ namespace FenriRo
         /// </summary>
         async void ApplyButton_Clicked(object sender, EventArgs e)
         {
-            await _viewModel.ApplyFilters(false);
+            await ViewModel.ApplyFilters(false);
 
-            _viewModel.IsFilterVisible = false;
+            ViewModel.IsFilterVisible = false;
         }
 
         View GetSortSection()
@@ -287,13 +287,13 @@ namespace FenriRo
         /// </summary>
         void SortList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            _viewModel.SortItemTapped(e.Item as RadioCellViewModel);
+            ViewModel.SortItemTapped(e.Item as RadioCellViewModel);
 
             // A hard cast, unlike the "as" above. A tapped item that is not a RadioCellViewModel
             // throws here.
             var item = (RadioCellViewModel)e.Item;
 
-            List<RadioCellViewModel> options = _viewModel.GetSortOptions(item.SortOptionId);
+            List<RadioCellViewModel> options = ViewModel.GetSortOptions(item.SortOptionId);
 
             (sender as ListView).ItemsSource = new List<RadioCellViewModel>(options);
         }
@@ -315,7 +315,7 @@ namespace FenriRo
             languageEntry.TextChanged += (sender, e) =>
             {
                 // The list is re-narrowed on every keystroke using the entry's full current text.
-                languageList.ItemsSource = _viewModel.GetLanguagesFiltered(languageEntry.Text);
+                languageList.ItemsSource = ViewModel.GetLanguagesFiltered(languageEntry.Text);
             };
 
             // Rows reuse clearFilterHeight, so each row is as tall as the Clear Filters button.
@@ -325,7 +325,7 @@ namespace FenriRo
                 RowHeight = clearFilterHeight,
                 BackgroundColor = Device.RuntimePlatform == Device.iOS ? Color.White : Color.FromRgb(240, 240, 240),
                 SeparatorColor = Color.FromHex("eee"),
-                ItemsSource = _viewModel.GetLanguagesFiltered(null),
+                ItemsSource = ViewModel.GetLanguagesFiltered(null),
                 Header = null,
                 Footer = null
             };
@@ -352,7 +352,7 @@ namespace FenriRo
                 RowHeight = clearFilterHeight,
                 BackgroundColor = Device.RuntimePlatform == Device.iOS ? Color.White : Color.FromRgb(240,240,240),
                 SeparatorColor = Color.FromHex("eee"),
-                ItemsSource = _viewModel.LocationOptions
+                ItemsSource = ViewModel.LocationOptions
             };
             locationList.ItemTapped += LocationList_ItemTapped;
             panelLayout.Children.Add(locationList);
@@ -375,7 +375,7 @@ namespace FenriRo
                 RowHeight = clearFilterHeight,
                 BackgroundColor = Device.RuntimePlatform == Device.iOS ? Color.White : Color.FromRgb(240, 240, 240),
                 SeparatorColor = Color.FromHex("eee"),
-                ItemsSource = _viewModel.OwnershipTypeOptions
+                ItemsSource = ViewModel.OwnershipTypeOptions
             };
 
             ownershipTypeList.ItemTapped += OwnershipTypeList_ItemTapped;
@@ -398,11 +398,11 @@ namespace FenriRo
 
             TCEntryFunctions.CloseKeyboard();
    
-            _viewModel.LanguageItemTapped(e.Item as FilterCellViewModel);
+            ViewModel.LanguageItemTapped(e.Item as FilterCellViewModel);
 
             // The current entry text is reapplied so the narrowed list stays narrowed after the
             // tapped item's state changes.
-            var options = _viewModel.GetLanguagesFiltered(languageEntry.Text);
+            var options = ViewModel.GetLanguagesFiltered(languageEntry.Text);
 
             (sender as ListView).ItemsSource = new List<FilterCellViewModel>(options);
         }
@@ -412,9 +412,9 @@ namespace FenriRo
         /// </summary>
         void LocationList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            _viewModel.LocationItemTapped(e.Item as FilterCellViewModel);
+            ViewModel.LocationItemTapped(e.Item as FilterCellViewModel);
    
-            (sender as ListView).ItemsSource = new List<FilterCellViewModel>(_viewModel.LocationOptions);
+            (sender as ListView).ItemsSource = new List<FilterCellViewModel>(ViewModel.LocationOptions);
         }
         
         /// <summary>
@@ -422,9 +422,9 @@ namespace FenriRo
         /// </summary>
         void OwnershipTypeList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            _viewModel.OwnershipTypeItemTapped(e.Item as FilterCellViewModel);
+            ViewModel.OwnershipTypeItemTapped(e.Item as FilterCellViewModel);
         
-            (sender as ListView).ItemsSource = new List<FilterCellViewModel>(_viewModel.OwnershipTypeOptions);
+            (sender as ListView).ItemsSource = new List<FilterCellViewModel>(ViewModel.OwnershipTypeOptions);
         }
     }
 }
