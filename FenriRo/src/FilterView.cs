@@ -179,7 +179,7 @@ namespace FenriRo
 
             View locationSection = GetLocationSection();
 
-            View ownershipType = GetOwnershipTypeSection();
+            View ownershipTypeSection = GetOwnershipTypeSection();
 
             panel.Children.Add(topMargin);
 
@@ -189,7 +189,7 @@ namespace FenriRo
 
             panel.Children.Add(locationSection);
 
-            panel.Children.Add(ownershipType);
+            panel.Children.Add(ownershipTypeSection);
 
             filterBody.Content = panel;
 
@@ -200,7 +200,7 @@ namespace FenriRo
         View GetFilterPanelHeader()
         {
 
-            var row = new TCButton
+            var clearButton = new TCButton
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 BackgroundColor = UIConstants.PrimaryColor,
@@ -208,9 +208,9 @@ namespace FenriRo
                 Text = "Clear Filters",
                 CornerRadius = 0
             };
-            row.Clicked += ClearButton_Clicked;
+            clearButton.Clicked += ClearButton_Clicked;
 
-            return row;
+            return clearButton;
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace FenriRo
         View GetFilterPanelFooter()
         {
 
-            var row = new TCButton
+            var applyButton = new TCButton
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 BackgroundColor = UIConstants.PrimaryColor,
@@ -237,9 +237,9 @@ namespace FenriRo
                 Text = "Apply Filters",
                 CornerRadius = 0
             };
-            row.Clicked += ApplyButton_Clicked;
+            applyButton.Clicked += ApplyButton_Clicked;
 
-            return row;
+            return applyButton;
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace FenriRo
             var panelLayout = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand };
             panelLayout.Children.Add(new Label { HeightRequest = sectionFillerTop });
 
-            var panel = new ListView
+            var sortList = new ListView
             {
                 ItemTemplate = new DataTemplate(typeof(RadioOptionCell)),
                 HeightRequest = 220,
@@ -267,11 +267,11 @@ namespace FenriRo
                 SeparatorColor = Color.FromHex("eee")
             };
 
-            panel.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "SortOptions");
-            panel.SetBinding(ListView.SelectedItemProperty, "SortSelectedItem");
-            panel.ItemTapped += SortList_ItemTapped;
+            sortList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "SortOptions");
+            sortList.SetBinding(ListView.SelectedItemProperty, "SortSelectedItem");
+            sortList.ItemTapped += SortList_ItemTapped;
 
-            panelLayout.Children.Add(panel);
+            panelLayout.Children.Add(sortList);
             panelLayout.Children.Add(new Label { HeightRequest = sectionFillerBottom });
 
             // Sort content starts hidden. ExpandableSectionView receives it as its content view.
