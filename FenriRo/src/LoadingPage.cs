@@ -13,7 +13,7 @@ namespace FenriRo
 
 		public LoadingPage () : base (false, false, false)
 		{
-			var indicatorobj = new ActivityIndicator {
+			this.indicator = new ActivityIndicator {
 				IsRunning =  true,
 				BackgroundColor = Color.White,
 				HeightRequest = 50,
@@ -21,7 +21,6 @@ namespace FenriRo
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 				HorizontalOptions = LayoutOptions.Center
 			};
-			this.indicator = indicatorobj;
 
 			StackLayout stackLayout = new StackLayout ()
 			{ 
