@@ -12,16 +12,16 @@ namespace FenriRo
     /// </summary>
     public class PDFView : Pages.Base.BaseContentPage
     {
-        public PDFView(string documentType, Guid VenderToken) : base(false, true, false)
+        public PDFView(string documentType, Guid vendorToken) : base(false, true, false)
         {
             Content = MasterLayout;
 
             // The returned task is not awaited, so any exception thrown inside LoadData does not
             // reach the constructor.
-            LoadData(documentType, VenderToken);
+            LoadData(documentType, vendorToken);
         }
 
-        public async Task LoadData(string documentType, Guid venderToken)
+        public async Task LoadData(string documentType, Guid vendorToken)
         {
             await StartLoadingPage();
             string filePath;
@@ -33,15 +33,15 @@ namespace FenriRo
                 // null Payload, and that null is passed on to SavePDF.
                 if (documentType == "Loan Estimate")
                 {
-                    file = await SearchControl.GetLoanEstimate(venderToken.ToString());
+                    file = await SearchControl.GetLoanEstimate(vendorToken.ToString());
                 }
                 else if (documentType == "Closing Disclosure")
                 {
-                    file = await SearchControl.GetClosingDisclosure(venderToken.ToString());
+                    file = await SearchControl.GetClosingDisclosure(vendorToken.ToString());
                 }
                 else if (documentType == "Fee Estimate")
                 {
-                    file = await SearchControl.DownloadDocuments(venderToken.ToString(), "FeeEstimate");
+                    file = await SearchControl.DownloadDocuments(vendorToken.ToString(), "FeeEstimate");
                 }
 
                 // On iOS the saved path is not used afterwards; only the non-iOS branch passes it
@@ -53,7 +53,7 @@ namespace FenriRo
                 await StopLoadingPage();
             }
 
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 MainLayout.Children.Add(new PDFWebView(),
                   Constraint.Constant(0),
