@@ -56,7 +56,7 @@ namespace FenriRo.Pages
             };
             // NavigationBarView is placed inside the returned layout, so the base page's bar shows
             // here only through this content.
-            var scrollView = new StackLayout
+            return new StackLayout
             {
                 Padding = 0,
                 Spacing = 0,
@@ -70,8 +70,6 @@ namespace FenriRo.Pages
                     closeButtonStackLayout
                 }
             };
-
-            return scrollView;
         }
 
         private void closeButton_Clicked(object sender, EventArgs e)
