@@ -829,9 +829,9 @@ namespace FenriRo.Pages
 
         }
 
-        void HandleStateTouch(object SelectedItem)
+        void HandleStateTouch(object selectedItem)
         {
-            var item = SelectedItem as StateModel;
+            var item = selectedItem as StateModel;
 
             if (item != null)
             {
@@ -944,12 +944,12 @@ namespace FenriRo.Pages
             HandleCountyTouch(e.SelectedItem);
         }
 
-        void HandleCountyTouch(object SelectedItem)
+        void HandleCountyTouch(object selectedItem)
         {
-            if (SelectedItem == null)
+            if (selectedItem == null)
                 return;
             
-            CountyModel item = SelectedItem as CountyModel;
+            CountyModel item = selectedItem as CountyModel;
             County.Text = item.Name;
 
             CountyList.IsVisible = false;
@@ -1014,12 +1014,12 @@ namespace FenriRo.Pages
             HandleCityTouch(e.Item);
         }
 
-        void HandleCityTouch(object SelectedItem)
+        void HandleCityTouch(object selectedItem)
         {
-            if (SelectedItem == null)
+            if (selectedItem == null)
                 return;
 
-            CityModel item = SelectedItem as CityModel;
+            CityModel item = selectedItem as CityModel;
             DontTextChange = true;
             CityEntry.Text = item.Name;
             DontTextChange = false;
