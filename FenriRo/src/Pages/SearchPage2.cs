@@ -1120,7 +1120,7 @@ namespace FenriRo.Pages
             List<SearchNeedModel> list = (List<SearchNeedModel>)picker.ItemsSource;
             if (picker.SelectedIndex >= 0)
             {
-                SearchNeedModel item = (SearchNeedModel)list[picker.SelectedIndex];
+                SearchNeedModel item = list[picker.SelectedIndex];
 
                 // populates the view to show textboxes for the correct information when the chosen search need requires it.
                 ShowFieldsBasedOnSearchNeeds(item);
@@ -1528,7 +1528,7 @@ namespace FenriRo.Pages
 
                 if (SearchNeedsPicker.SelectedIndex > -1)
                 {
-                    searchNeed = ((TCPicker)SearchNeedsPicker).ItemsSource.Cast<SearchNeedModel>().ToList()[SearchNeedsPicker.SelectedIndex].TitleProductTypeId;
+                    searchNeed = SearchNeedsPicker.ItemsSource.Cast<SearchNeedModel>().ToList()[SearchNeedsPicker.SelectedIndex].TitleProductTypeId;
                     SearchNeedsValidLabel.IsVisible = false;
                 }
                 else
@@ -1568,7 +1568,7 @@ namespace FenriRo.Pages
 
 
                 //Search criteria validation
-                List<SearchNeedModel> itemsSource = ((TCPicker)SearchNeedsPicker).ItemsSource.Cast<SearchNeedModel>().ToList();
+                List<SearchNeedModel> itemsSource = SearchNeedsPicker.ItemsSource.Cast<SearchNeedModel>().ToList();
 
                 if (SearchNeedsPicker.SelectedIndex >= 0)
                 {
@@ -1769,7 +1769,7 @@ namespace FenriRo.Pages
         {
             if (SearchNeedsPicker.SelectedIndex >= 0)
             {
-				SearchNeedModel selectedItem = ((TCPicker)SearchNeedsPicker).ItemsSource.Cast<SearchNeedModel>().ToList()[SearchNeedsPicker.SelectedIndex];
+				SearchNeedModel selectedItem = SearchNeedsPicker.ItemsSource.Cast<SearchNeedModel>().ToList()[SearchNeedsPicker.SelectedIndex];
                 if (selectedItem != null && selectedItem.TitleProductTypeId == (int)SearchNeeds.HomeEquity)
                 {
                     if (state != null && taxStates.Contains(state.Abbreviation))
