@@ -1386,7 +1386,7 @@ namespace FenriRo.Pages
                 decimal considerationAmount = App.searchModel.ConsiderationAmount;
                 decimal loanAmount = Convert.ToDecimal(App.searchModel.LoanAmount);
 
-                var payload = await SearchControl.GetErnstQuestions(new ErnstRequestViewModel()
+                var ernstResponse = await SearchControl.GetErnstQuestions(new ErnstRequestViewModel()
                 {
                     ZipCode = zipCode,
                     StateAbbrev = stateAbbrev,
@@ -1399,7 +1399,7 @@ namespace FenriRo.Pages
                     LoanAmount = loanAmount
                 });
 
-				var ernstModel = payload.Payload ?? new ErnstViewModel();
+				var ernstModel = ernstResponse.Payload ?? new ErnstViewModel();
 
 				// determine if we are to display the closing date text box on ernst question page #2
 				// - if true, then display it
@@ -1423,11 +1423,11 @@ namespace FenriRo.Pages
                 App.searchModel.ErnstPageRec = ernstModel.ErnstPageRec;
                 App.searchModel.ErnstLocation = ernstModel.ErnstLocation;
 
-                var payload1 = await SearchControl.GetSearchResults(App.searchModel);
+                var resultsResponse = await SearchControl.GetSearchResults(App.searchModel);
                 SearchResultBase results = new SearchResultBase();
-                if (payload1.Errored == false)
+                if (resultsResponse.Errored == false)
                 {
-                    results = payload1.Payload;
+                    results = resultsResponse.Payload;
                 }
 
                 // if there are no search results, retry once with the default loan type
@@ -1437,10 +1437,10 @@ namespace FenriRo.Pages
 					{
                         App.searchModel.LoanType = 1;
 
-                        var payload2 = await SearchControl.GetSearchResults(App.searchModel);                        
-                        if (payload2.Errored == false)
+                        var retryResponse = await SearchControl.GetSearchResults(App.searchModel);                        
+                        if (retryResponse.Errored == false)
                         {
-                            results = payload2.Payload;
+                            results = retryResponse.Payload;
                         }					    
 					}
 					else
