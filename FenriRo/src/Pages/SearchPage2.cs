@@ -1433,9 +1433,9 @@ namespace FenriRo.Pages
                 // if there are no search results, retry once with the default loan type
                 if (results != null && results.Vendors != null && results.Vendors.Count == 0)
                 {
-					if (!(App.searchModel.LoanType == 1))
+					if (!(App.searchModel.LoanType == (int)MortgageType.ConvARM))
 					{
-                        App.searchModel.LoanType = 1;
+                        App.searchModel.LoanType = (int)MortgageType.ConvARM;
 
                         var retryResponse = await SearchControl.GetSearchResults(App.searchModel);                        
                         if (retryResponse.Errored == false)
@@ -1752,7 +1752,7 @@ namespace FenriRo.Pages
                 searchModel.UnpaidBalance = Convert.ToDecimal(UnpaidBalanceEntry.Text);
                 searchModel.IsDeedRequired = DeedRequiredSwitch.IsToggled;
                 searchModel.ConsiderationAmount = Convert.ToDecimal(ConsiderationAmountEntry.Text);
-                searchModel.LoanType = LoanTypePicker.SelectedIndex > -1 ? App.loanTypes[LoanTypePicker.SelectedIndex].Value : 1;
+                searchModel.LoanType = LoanTypePicker.SelectedIndex > -1 ? App.loanTypes[LoanTypePicker.SelectedIndex].Value : (int)MortgageType.ConvARM;
 
                 App.searchModel = searchModel;
 
