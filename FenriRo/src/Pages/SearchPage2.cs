@@ -1290,8 +1290,7 @@ namespace FenriRo.Pages
             if (city is null)
             {
                 var searchModelFromZip = await SearchControl.PopulateSearchModelByZip(zipCode);
-                searchModel = searchModelFromZip.Payload;
-                return searchModel;
+                return searchModelFromZip.Payload;
             }
             searchModel.StateAbbrev = state.Abbreviation;
             searchModel.StateName = state.Name;
