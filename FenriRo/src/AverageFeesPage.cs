@@ -107,8 +107,7 @@ namespace FenriRo
             {
                 var model = await SearchControl.GetAverageFees(searchID);
                 Model = model.Payload;
-                var l = CreateLayout();
-                content.Children.Add(l);
+                content.Children.Add(CreateLayout());
             }
             catch
             {
