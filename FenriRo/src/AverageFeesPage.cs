@@ -144,7 +144,7 @@ namespace FenriRo
         /// </summary>
         public List<StackLayout> CreateFeeGrid()
         {
-            var layout = new List<StackLayout>();
+            var rows = new List<StackLayout>();
             for (int i = 0; i < Model.Fees.Count; i++)
             {
                 var line = new StackLayout
@@ -159,7 +159,7 @@ namespace FenriRo
                 {
                     line.BackgroundColor = UIConstants.LightPurple;
                 }
-                var name = new TCLabel
+                var nameLabel = new TCLabel
                 {
                     Text = Model.Fees[i].FeeName,
                     LineBreakMode = LineBreakMode.WordWrap,
@@ -169,13 +169,13 @@ namespace FenriRo
                     TextColor = keyFontColor,
                     WidthRequest = 150
                 };
-                line.Children.Add(name);
-                var valuelayout = new StackLayout
+                line.Children.Add(nameLabel);
+                var valueLayout = new StackLayout
                 {
                     WidthRequest = 100,
                     HorizontalOptions = LayoutOptions.End
                 };
-                var vvalue = new TCLabel
+                var valueLabel = new TCLabel
                 {
                     Text = Model.Fees[i].FeeValue,
                     FontSize = keyFontSize,
@@ -184,19 +184,19 @@ namespace FenriRo
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.End
                 };
-                valuelayout.Children.Add(vvalue);
-                line.Children.Add(valuelayout);
+                valueLayout.Children.Add(valueLabel);
+                line.Children.Add(valueLayout);
                 // The last fee is styled as a total row: primary background with white text. With
                 // a single fee, that fee gets this style.
                 if (i == Model.Fees.Count - 1)
                 {
                     line.BackgroundColor = UIConstants.PrimaryColor;
-                    vvalue.TextColor = Color.White;
-                    name.TextColor = Color.White;
+                    valueLabel.TextColor = Color.White;
+                    nameLabel.TextColor = Color.White;
                 }
-                layout.Add(line);
+                rows.Add(line);
             }
-            return layout;
+            return rows;
         } 
     }
 }
