@@ -31,7 +31,7 @@ namespace FenriRo.Pages
         private StackLayout opQuestionLayout;
         private StackLayout DeedRequiredToggle;
         private StackLayout deedSwitchLayout;
-        private StackLayout ConsiderationAmount;
+        private StackLayout considerationAmountLayout;
         private StackLayout considerationAmountEntryLayout;
         private StackLayout propertyTypeLayout;
         private StackLayout residenceTypeLayout;
@@ -538,7 +538,7 @@ namespace FenriRo.Pages
                 HorizontalOptions = LayoutOptions.End
             };
 
-            ConsiderationAmount = new StackLayout
+            considerationAmountLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 IsVisible = false
@@ -650,8 +650,8 @@ namespace FenriRo.Pages
             considerationAmountEntryLayout.Children.Add(ConsiderationAmountEntry);
             considerationAmountEntryLayout.Children.Add(ConsiderationAmountValidLabel);
 
-            ConsiderationAmount.Children.Add(considerationAmountLabel);
-            ConsiderationAmount.Children.Add(considerationAmountEntryLayout);
+            considerationAmountLayout.Children.Add(considerationAmountLabel);
+            considerationAmountLayout.Children.Add(considerationAmountEntryLayout);
 
             loanTypeLayout.Children.Add(loanTypeLabel);
             loanTypeLayout.Children.Add(LoanTypePicker);
@@ -700,7 +700,7 @@ namespace FenriRo.Pages
             innerSecondSearchCriteriaStack.Children.Add(RefiValidLabel);
             innerSecondSearchCriteriaStack.Children.Add(RefiVAValidLabel);
             innerSecondSearchCriteriaStack.Children.Add(DeedRequiredToggle);
-            innerSecondSearchCriteriaStack.Children.Add(ConsiderationAmount);
+            innerSecondSearchCriteriaStack.Children.Add(considerationAmountLayout);
             innerSecondSearchCriteriaStack.Children.Add(loanTypeLayout);
             innerSecondSearchCriteriaStack.Children.Add(propertyTypeLayout);
             innerSecondSearchCriteriaStack.Children.Add(residenceTypeLayout);
@@ -846,13 +846,13 @@ namespace FenriRo.Pages
         {
             if (DeedRequiredSwitch.IsToggled)
             {
-                ConsiderationAmount.IsVisible = true;
+                considerationAmountLayout.IsVisible = true;
                 considerationAmountLabel.IsVisible = true;
                 considerationAmountEntryLayout.IsVisible = true;
             }
             else
             {
-                ConsiderationAmount.IsVisible = false;
+                considerationAmountLayout.IsVisible = false;
                 considerationAmountLabel.IsVisible = false;
                 considerationAmountEntryLayout.IsVisible = false;
             }
