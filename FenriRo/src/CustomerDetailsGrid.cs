@@ -23,7 +23,7 @@ namespace FenriRo
 		public ValidationLayout PhoneValidation { get; set; }
 
 		public Color entryBackground = Device.RuntimePlatform == "iOS" ? Color.White : Color.FromRgb(240, 240, 240);
-		private int FontSize = 14;
+		private int fontSize = 14;
 		private Color textColor = Color.Black;
 
 		/// <summary>
@@ -48,18 +48,18 @@ namespace FenriRo
 
 			// When mandatory, each label gets a trailing "*"; otherwise the label text is
 			// unchanged.
-			var Validationalidation = mandatory ? "*" : "";
+			var mandatoryMark = mandatory ? "*" : "";
 
-			this.Children.Add(new Label { Text = $"First Name{Validationalidation}", FontSize = FontSize, FontAttributes = FontAttributes.None, VerticalOptions = LayoutOptions.Center, TextColor = textColor }, 0, 0);
+			this.Children.Add(new Label { Text = $"First Name{mandatoryMark}", FontSize = fontSize, FontAttributes = FontAttributes.None, VerticalOptions = LayoutOptions.Center, TextColor = textColor }, 0, 0);
 			FirstNameEntry = new TCEntry { BackgroundColor = entryBackground, TextColor = textColor, Keyboard = Keyboard.Create(KeyboardFlags.Spellcheck), HorizontalOptions = LayoutOptions.FillAndExpand };
-			var FirstNameFrame = new Frame { HeightRequest = 25, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = FirstNameEntry };
+			var firstNameFrame = new Frame { HeightRequest = 25, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = FirstNameEntry };
 			FirstNameValidation = new ValidationLayout("Please enter a first name", false);
 			var firstNameStack = new StackLayout();
 			// On Android the entry is wrapped in a bordered Frame; on other platforms the bare
 			// entry is added, so the frame is never shown there.
 			if (Device.RuntimePlatform == Device.Android)
 			{
-				firstNameStack.Children.Add(FirstNameFrame);
+				firstNameStack.Children.Add(firstNameFrame);
 			}
 			else
 			{
@@ -68,7 +68,7 @@ namespace FenriRo
 			firstNameStack.Children.Add(FirstNameValidation);
 			this.Children.Add(firstNameStack, 1, 0);
 
-			this.Children.Add(new Label { Text = $"Last Name{Validationalidation}", FontSize = FontSize, FontAttributes = FontAttributes.None, VerticalOptions = LayoutOptions.Center, TextColor = textColor }, 0, 1);
+			this.Children.Add(new Label { Text = $"Last Name{mandatoryMark}", FontSize = fontSize, FontAttributes = FontAttributes.None, VerticalOptions = LayoutOptions.Center, TextColor = textColor }, 0, 1);
 			LastNameEntry = new TCEntry { BackgroundColor = entryBackground, TextColor = textColor, Keyboard = Keyboard.Create(KeyboardFlags.Spellcheck), HorizontalOptions = LayoutOptions.FillAndExpand };
 			var lastNameFrame = new Frame { HeightRequest = 25, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = LastNameEntry };
 			LastNameValidation = new ValidationLayout("Please enter a last name", false);
@@ -84,7 +84,7 @@ namespace FenriRo
 			lastNameStack.Children.Add(LastNameValidation);
 			this.Children.Add(lastNameStack, 1, 1);
 
-			this.Children.Add(new Label { Text = $"Email{Validationalidation}", FontAttributes = FontAttributes.None, TextColor = textColor, FontSize = FontSize, VerticalOptions = LayoutOptions.Center }, 0, 2);
+			this.Children.Add(new Label { Text = $"Email{mandatoryMark}", FontAttributes = FontAttributes.None, TextColor = textColor, FontSize = fontSize, VerticalOptions = LayoutOptions.Center }, 0, 2);
 			EmailEntry = new TCEntry { BackgroundColor = entryBackground, TextColor = textColor, HorizontalOptions = LayoutOptions.FillAndExpand, Keyboard = Keyboard.Email };
 			var emailFrame = new Frame { HeightRequest = 25, Padding = 1, BorderColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, Content = EmailEntry };
 			EmailValidation = new ValidationLayout("Please enter an email", false);
@@ -100,7 +100,7 @@ namespace FenriRo
 			emailStack.Children.Add(EmailValidation);
 			this.Children.Add(emailStack, 1, 2);
 
-			this.Children.Add(new Label { Text = $"Phone{Validationalidation}", TextColor = textColor, FontAttributes = FontAttributes.None, FontSize = FontSize, VerticalOptions = LayoutOptions.Center }, 0, 3);
+			this.Children.Add(new Label { Text = $"Phone{mandatoryMark}", TextColor = textColor, FontAttributes = FontAttributes.None, FontSize = fontSize, VerticalOptions = LayoutOptions.Center }, 0, 3);
 			// The phone entry keeps a white background on every platform, unlike the other entries
 			// that use entryBackground.
 			PhoneEntry = new MaskedEntry { BackgroundColor = Color.White, TextColor = textColor, HorizontalOptions = LayoutOptions.FillAndExpand, Keyboard = Keyboard.Telephone, MaxLength = 16, Mask = "XXX-XXX-XXXX" };
