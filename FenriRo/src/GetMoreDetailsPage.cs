@@ -148,16 +148,15 @@ namespace FenriRo
                     }
             };
 
-            Image fldrLogo = null;
+            Image logoImage = null;
             // The logo is fetched before any of it is added to the page, so the form waits on this
             // download. A CompanyLogoPath that is null or not an absolute web address gives no logo.
             Uri logoUri;
             var logoStream = Uri.TryCreate(model.CompanyLogoPath, UriKind.Absolute, out logoUri) && !logoUri.IsFile ? await SearchControl.GetImageAsync(logoUri) : null;
-            var imageStr = logoStream;
             // FromStream calls the factory whenever it needs the image and gets this one captured
             // stream each time.
-            ImageSource imageSource = imageStr == null ? null : ImageSource.FromStream(() => imageStr);
-            fldrLogo = new Image
+            ImageSource imageSource = logoStream == null ? null : ImageSource.FromStream(() => logoStream);
+            logoImage = new Image
             {
                 WidthRequest = 95,
                 HeightRequest = 90,
@@ -169,7 +168,7 @@ namespace FenriRo
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                    fldrLogo
+                    logoImage
                 }
             };  
 
@@ -209,7 +208,7 @@ namespace FenriRo
                 }
             };
 
-            Grid bottomDescritionGrid = CreateBottomDescriptionGrid(model);
+            Grid bottomDescriptionGrid = CreateBottomDescriptionGrid(model);
             Grid hourGrid = CreateHoursGrid(model);
 
             scrollableLayout.Children.Add(companyNameLabel);
@@ -224,7 +223,7 @@ namespace FenriRo
             scrollableLayout.Children.Add(companyInfoGrid);
             scrollableLayout.Children.Add(companyDescriptionLayout);
             scrollableLayout.Children.Add(feeLayout);
-            scrollableLayout.Children.Add(bottomDescritionGrid);
+            scrollableLayout.Children.Add(bottomDescriptionGrid);
             scrollableLayout.Children.Add(hourGrid);
             // iOS gets a larger top inset than other platforms.
             scrollableLayout.Padding = (Device.RuntimePlatform == "iOS") ? new Thickness(10, 25, 10, 10) : new Thickness(10);
@@ -636,10 +635,10 @@ namespace FenriRo
         /// arrives and exceptions here are not seen by the caller. Content is only replaced once
         /// the details are loaded and the form is built.
         /// </summary>
-        public async void LoadData(Guid Token)
+        public async void LoadData(Guid token)
         {
             await _baseLoadingPage.StartLoadingPage();
-            var data = await CompanyControl.GetCompanyDetailsV1(Token);
+            var data = await CompanyControl.GetCompanyDetailsV1(token);
             // On an error or empty payload the loading page is stopped, the user is told, and the
             // page is closed.
             if (data.Errored || data.Payload == null)
@@ -652,13 +651,11 @@ namespace FenriRo
 
             // The token is copied onto the payload so ContinueButton_Clicked can read it back from
             // BindingContext when placing the order.
-            data.Payload.Token = Token;
+            data.Payload.Token = token;
             // CreateDetailForm reads BindingContext to build the layout, and every SetBinding path
             // on the page resolves against it, so it must be assigned before the form is built.
             BindingContext = data.Payload;
-            var loadedContent = await CreateDetailForm();
-
-            Content = loadedContent;
+            Content = await CreateDetailForm();
             await _baseLoadingPage.StopLoadingPage();
         }
 
