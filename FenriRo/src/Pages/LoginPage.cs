@@ -31,7 +31,7 @@ namespace FenriRo.Pages
         readonly Button registerLoginButton;
         readonly Button registerLoginPromptButton;
         readonly Button continueAsGuestButton;
-        readonly Label OrContinueAsGuestLabel;
+        readonly Label orContinueAsGuestLabel;
 
         readonly Label nationalAccountsLabel;
         readonly Label retailCustomersLabel;
@@ -129,7 +129,7 @@ namespace FenriRo.Pages
                 BorderColor = UIConstants.SecondaryColorText,
                 BorderWidth = 1,
             };
-            OrContinueAsGuestLabel = new Label
+            orContinueAsGuestLabel = new Label
             {
                 Text = "OR",
                 HorizontalOptions= LayoutOptions.CenterAndExpand,
@@ -221,7 +221,7 @@ namespace FenriRo.Pages
                 }
                 else
                 {
-                    registerLoginStackLayout.Children.Add(OrContinueAsGuestLabel);
+                    registerLoginStackLayout.Children.Add(orContinueAsGuestLabel);
                 }
                 registerLoginStackLayout.Children.Add(continueAsGuestButton);
             }
