@@ -8,7 +8,7 @@ namespace FenriRo.Pages
     public class ResetPasswordPage : Pages.Base.BaseContentPage
     {
         private readonly Entry emailEntry;
-        private readonly Label ValidationLabelEmail;
+        private readonly Label emailValidationLabel;
 
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace FenriRo.Pages
 
 
             // Starts with empty text, so it shows nothing until validation writes a message.
-            ValidationLabelEmail = new Label() { Text = String.Empty, HorizontalTextAlignment = TextAlignment.Center, FontSize = FontSize(20, 20, 20) };
+            emailValidationLabel = new Label() { Text = String.Empty, HorizontalTextAlignment = TextAlignment.Center, FontSize = FontSize(20, 20, 20) };
 
             var stack = new StackLayout
             {
@@ -73,7 +73,7 @@ namespace FenriRo.Pages
 
             stack.Children.Add(NavigationBarView);
             stack.Children.Add(emailEntry);
-            stack.Children.Add(ValidationLabelEmail);
+            stack.Children.Add(emailValidationLabel);
             stack.Children.Add(buttonContainerStack);
 
             Content = stack;
@@ -95,16 +95,16 @@ namespace FenriRo.Pages
             {
                 // Blank or whitespace-only input stops here. No reset request is sent and the user
                 // stays on this page.
-                ValidationLabelEmail.IsVisible = true;
-                ValidationLabelEmail.Text = "Please enter an email address";
+                emailValidationLabel.IsVisible = true;
+                emailValidationLabel.Text = "Please enter an email address";
                 return;
             }
             else
             {
                 // Cleared on valid input so an earlier error does not stay on screen while the
                 // request runs.
-                ValidationLabelEmail.IsVisible = false;
-                ValidationLabelEmail.Text = String.Empty;
+                emailValidationLabel.IsVisible = false;
+                emailValidationLabel.Text = String.Empty;
             }
 
 
