@@ -11,7 +11,7 @@ namespace FenriRo.Pages
     public class ResetPasswordConfirmationPage : Pages.Base.BaseContentPage
     {
         private readonly StackLayout stack;
-        private readonly Label registrationLabel;
+        private readonly Label messageLabel;
         private readonly Button continueButton;
         private readonly StackLayout continueButtonContainer;
 
@@ -31,7 +31,7 @@ namespace FenriRo.Pages
                 Padding = new Thickness(10, 110, 10, 10)
             };
 
-            registrationLabel = new Label
+            messageLabel = new Label
             {
                 Margin = new Thickness(0, 0, 0, 10),
                 TextColor = Color.White,
@@ -56,13 +56,13 @@ namespace FenriRo.Pages
             };
 
             NavigationBarView.Title = App.Title;
-            registrationLabel.Text = "Please check your email for the link to change your password.";
+            messageLabel.Text = "Please check your email for the link to change your password.";
             continueButton.Clicked += ContinueButton_Clicked;
 
 
             continueButtonContainer.Children.Add(continueButton);
             stack.Children.Add(NavigationBarView);
-            stack.Children.Add(registrationLabel);
+            stack.Children.Add(messageLabel);
             stack.Children.Add(continueButtonContainer);
             // Hidden after NavigationBarView joins the stack, which leaves the Okay button as the
             // visible way to close the page.
