@@ -32,8 +32,7 @@ namespace FenriRo
             continueButton.BorderWidth = 1;
 
             NavigationBarView.Title = App.Title;
-            var labelText = "An email has been sent to you to complete your registration.   Please review the email and click the confirm button.";
-            registrationLabel.Text = labelText;
+            registrationLabel.Text = "An email has been sent to you to complete your registration.   Please review the email and click the confirm button.";
 
             continueButton.Clicked += ContinueButton_Clicked;
             // The close button is hidden so the continue button is the only way back.
