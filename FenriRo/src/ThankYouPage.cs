@@ -21,7 +21,7 @@ namespace FenriRo
             BackgroundColor = Color.FromRgb(245, 245, 245);
             // The page has no navigation bar, so the button below is the only way forward.
             NavigationPage.SetHasNavigationBar(this, false);
-            var titleLayout1 = new TitleLayout2("", false, false, true) { Title = "thank you" };
+            var titleLayout = new TitleLayout2("", false, false, true) { Title = "thank you" };
             if (App.SelectedAgent != null)
             {
                 // The agent's contact replaces the settings contact on this page.
@@ -29,9 +29,8 @@ namespace FenriRo
                 OrderPhone = App.SelectedAgent.Phone;
             }
 
-            // Despite the name this runs synchronously; it must come after the agent check so the
-            // contact label reads the chosen values.
-            var detailForm = CreateDetailFormAsync();
+            // This must come after the agent check so the contact label reads the chosen values.
+            var detailForm = CreateDetailForm();
             StackLayout content = new StackLayout()
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -48,14 +47,14 @@ namespace FenriRo
                Spacing = 0,
                Children =
                {
-                    titleLayout1,
+                    titleLayout,
                     content,
                },
             };
         }
 
 
-        public StackLayout CreateDetailFormAsync()
+        public StackLayout CreateDetailForm()
         {
             StackLayout stackLayout = new StackLayout()
             {
