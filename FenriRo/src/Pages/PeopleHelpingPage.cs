@@ -105,11 +105,11 @@ namespace FenriRo.Pages
         readonly StackLayout otherLayout;
         
         /// <summary>
-        /// IsOther only controls whether the "Other Information" header and section are added to
+        /// isOther only controls whether the "Other Information" header and section are added to
         /// the page. The other-section entries are created either way, so ContinueButton_Clicked
         /// can always read them.
         /// </summary>
-        public PeopleHelpingPage(bool IsOther) : base(false, true, false)
+        public PeopleHelpingPage(bool isOther) : base(false, true, false)
         {
             textColor = Color.Black;
             entryBackground = Color.White;
@@ -435,7 +435,7 @@ namespace FenriRo.Pages
             // This must run after the label layouts and section layouts above exist, because the
             // grid builders add those shared instances as children. It also assigns every entry
             // field this page later reads.
-            var scrollView = CreateAFewMoreThingsForm(IsOther);
+            var scrollView = CreateAFewMoreThingsForm(isOther);
 
             var topLayout = new StackLayout
             {
@@ -667,7 +667,7 @@ namespace FenriRo.Pages
                     otherPhoneLabelLayout.IsVisible = false;
                 }
 
-                // When IsOther was false, otherLayout was never added to the page, so making it
+                // When isOther was false, otherLayout was never added to the page, so making it
                 // visible here has no on-screen effect.
                 if (!success)
                 {
@@ -696,10 +696,10 @@ namespace FenriRo.Pages
 
 		/// <summary>
 		/// Builds the scrolling body in this order: title, lender header and section, realtor
-		/// header and section, the other header and section only when IsOther is true, and finally
+		/// header and section, the other header and section only when isOther is true, and finally
 		/// the terms block. The entries and section contents come from the three grid builders.
 		/// </summary>
-		public ScrollView CreateAFewMoreThingsForm(bool IsOther)
+		public ScrollView CreateAFewMoreThingsForm(bool isOther)
         {
             ScrollView scroll = new ScrollView();
 
@@ -729,12 +729,12 @@ namespace FenriRo.Pages
                 WidthRequest = 20,
                 TranslationX = 30
             };
-            var toggleLayout = new StackLayout
+            var titleLayout = new StackLayout
             {
                 Padding = new Thickness(0,0,0,10)
             };
 
-            toggleLayout.Children.Add(new Label
+            titleLayout.Children.Add(new Label
             {
                 Text = "JUST A FEW MORE THINGS...",
                 HorizontalOptions = LayoutOptions.Start,
@@ -772,20 +772,20 @@ namespace FenriRo.Pages
 
 
 
-            var buttonLayout = new StackLayout { BackgroundColor = UIConstants.PrimaryColor, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, HeightRequest = 40};
-            var buttonLayout2 = new StackLayout { BackgroundColor = UIConstants.PrimaryColor, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, HeightRequest = 40 };
-            var buttonLayout3 = new StackLayout { BackgroundColor = UIConstants.PrimaryColor, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, HeightRequest = 40 };
+            var lenderButtonLayout = new StackLayout { BackgroundColor = UIConstants.PrimaryColor, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, HeightRequest = 40};
+            var realtorButtonLayout = new StackLayout { BackgroundColor = UIConstants.PrimaryColor, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, HeightRequest = 40 };
+            var otherButtonLayout = new StackLayout { BackgroundColor = UIConstants.PrimaryColor, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, HeightRequest = 40 };
 
-            buttonLayout.Children.Add(toggleLenderImage);
-            buttonLayout.Children.Add(toggleLenderButton);
+            lenderButtonLayout.Children.Add(toggleLenderImage);
+            lenderButtonLayout.Children.Add(toggleLenderButton);
 
-            buttonLayout2.Children.Add(toggleRealtorImage);
-            buttonLayout2.Children.Add(toggleRealtorButton);
+            realtorButtonLayout.Children.Add(toggleRealtorImage);
+            realtorButtonLayout.Children.Add(toggleRealtorButton);
 
-            buttonLayout3.Children.Add(toggleOtherImage);
-            buttonLayout3.Children.Add(toggleOtherButton);
+            otherButtonLayout.Children.Add(toggleOtherImage);
+            otherButtonLayout.Children.Add(toggleOtherButton);
 
-            var lenderLogGrid = CreateLenderGrid();
+            var lenderGrid = CreateLenderGrid();
 
             // The image is read before IsVisible is flipped, so it shows the state the section is
             // about to take: a visible section collapses and gets "Expand.png". The icon only
@@ -800,7 +800,7 @@ namespace FenriRo.Pages
                 lenderLayout.IsVisible = !lenderLayout.IsVisible;
             };
 
-            var realtorLogGrid = CreateRealtorGrid();
+            var realtorGrid = CreateRealtorGrid();
 
             toggleRealtorButton.Clicked += (sender, e) =>
             {
@@ -811,7 +811,7 @@ namespace FenriRo.Pages
                 realtorLayout.IsVisible = !realtorLayout.IsVisible;
             };
 
-            var otherLogGrid = CreateOtherGrid();
+            var otherGrid = CreateOtherGrid();
 
             toggleOtherButton.Clicked += (sender, e) =>
             {
@@ -853,21 +853,21 @@ namespace FenriRo.Pages
 
             // The section containers are shared instance fields. ContinueButton_Clicked toggles
             // the same objects shown here.
-            lenderLayout.Children.Add(lenderLogGrid);
-            realtorLayout.Children.Add(realtorLogGrid);
-            otherLayout.Children.Add(otherLogGrid);
+            lenderLayout.Children.Add(lenderGrid);
+            realtorLayout.Children.Add(realtorGrid);
+            otherLayout.Children.Add(otherGrid);
 
-            justMoreThingsLayout.Children.Add(toggleLayout);
-            justMoreThingsLayout.Children.Add(buttonLayout);
+            justMoreThingsLayout.Children.Add(titleLayout);
+            justMoreThingsLayout.Children.Add(lenderButtonLayout);
             justMoreThingsLayout.Children.Add(lenderLayout);
-            justMoreThingsLayout.Children.Add(buttonLayout2);
+            justMoreThingsLayout.Children.Add(realtorButtonLayout);
             justMoreThingsLayout.Children.Add(realtorLayout);
 
-            // Without IsOther the other grid is still built and filled into otherLayout, but
+            // Without isOther the other grid is still built and filled into otherLayout, but
             // otherLayout is never attached.
-            if (IsOther)
+            if (isOther)
             { 
-                justMoreThingsLayout.Children.Add(buttonLayout3);
+                justMoreThingsLayout.Children.Add(otherButtonLayout);
                 justMoreThingsLayout.Children.Add(otherLayout);
             }
 
