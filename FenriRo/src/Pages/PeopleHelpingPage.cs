@@ -822,11 +822,11 @@ namespace FenriRo.Pages
                 otherLayout.IsVisible = !otherLayout.IsVisible;
             };
 
-            var termsText = new Label { Text = "To continue, please agree to our", FontSize = 14, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.Black };
+            var termsText = new Label { Text = "To continue, please agree to our", FontSize = fontSize, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.Black };
 
             // Height is 10 on iOS and 40 elsewhere, so the link sits compactly under its label on
             // iOS.
-            var termsButton = new TCButton { BorderWidth = 0, TextColor = Color.DarkBlue, FontSize = 14, BackgroundColor = Color.White,HeightRequest= Device.RuntimePlatform == Device.iOS ? 10 : 40, Text = "Terms and Conditions", HorizontalOptions = LayoutOptions.CenterAndExpand };
+            var termsButton = new TCButton { BorderWidth = 0, TextColor = Color.DarkBlue, FontSize = fontSize, BackgroundColor = Color.White,HeightRequest= Device.RuntimePlatform == Device.iOS ? 10 : 40, Text = "Terms and Conditions", HorizontalOptions = LayoutOptions.CenterAndExpand };
             termsButton.Clicked += (sender, e) =>
             {
                 // Shown modally, so closing it returns to this page with all entered values
