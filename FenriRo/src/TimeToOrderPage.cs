@@ -290,13 +290,13 @@ namespace FenriRo
             
             if (canContinue)
             {
-                // Consent is read from the last radio button: index 3 when the group has four
-                // options, and index 2 for any other count. This needs at least three options, or
-                // the index throws.
-                bool requiredConsent = radioGroup.rads.Count == 4 ? radioGroup.rads[3].Checked : radioGroup.rads[2].Checked;
+                // Whether the other parties option was chosen is read from the last radio button:
+                // index 3 when the group has four options, and index 2 for any other count. This
+                // needs at least three options, or the index throws.
+                bool isOther = radioGroup.rads.Count == 4 ? radioGroup.rads[3].Checked : radioGroup.rads[2].Checked;
                 // The page is pushed before the summary message is hidden, so the hide takes
                 // effect only when the user comes back here.
-                await Navigation.PushAsync(new PeopleHelpingPage(requiredConsent));
+                await Navigation.PushAsync(new PeopleHelpingPage(isOther));
 
                 // remove validation message
                 validationMessage.Hide();
