@@ -64,7 +64,7 @@ namespace FenriRo
             BindingContext = App.searchModel;
 
             //Initialize Details
-            ScrollView InfoLayout = CreateDetailForm();
+            ScrollView infoLayout = CreateDetailForm();
 
             // The content is capped at 600 wide and centred, so tablets do not stretch the form
             // edge to edge.
@@ -73,7 +73,7 @@ namespace FenriRo
                 WidthRequest = 600
             };
 
-            holder.Children.Add(InfoLayout);
+            holder.Children.Add(infoLayout);
             holder.Children.Add(bottomNavLayout);
             // Pinned at the origin with the parent's full width and height, so the scroll view,
             // not the page, handles overflow.
@@ -84,7 +84,7 @@ namespace FenriRo
 
         void InitializeComponent()
         {
-            List<string> items = new List<string> { "Text","Email", "Call" };
+            List<string> contactMethodItems = new List<string> { "Text","Email", "Call" };
             List<string> bestTimeItems = new List<string> { "Morning", "Afternoon", "Evening" };
             validationLabel = new Label { FontAttributes = FontAttributes.Bold, HorizontalTextAlignment = TextAlignment.Center, IsVisible = false };
             validationLayout = new StackLayout { Padding = 5, Orientation = StackOrientation.Vertical };
@@ -147,7 +147,7 @@ namespace FenriRo
                 Text = "The best time to reach me is:*"
             };
             infoIcon = new Image { Source = "info", WidthRequest = 20, HeightRequest = 20 };
-            preferredContactMethodPicker.ItemsSource = items;
+            preferredContactMethodPicker.ItemsSource = contactMethodItems;
             bestTimePicker.ItemsSource = bestTimeItems;
             validationLabel.FontSize = fontSize;
             
@@ -233,8 +233,8 @@ namespace FenriRo
             bool canContinue = true;
 
             // validation check
-            CustomRadioButton isSelected = radioGroup.rads.Where(x => x.Checked).FirstOrDefault();
-            if (isSelected == null)
+            CustomRadioButton selectedButton = radioGroup.rads.Where(x => x.Checked).FirstOrDefault();
+            if (selectedButton == null)
             {
                 iAmValidation.SetFailure("Please choose a customer type");
                 iAmValidation.Show();
@@ -242,7 +242,7 @@ namespace FenriRo
             }
             else
             {
-                int buyerBorrowerId = isSelected.PrimaryId;
+                int buyerBorrowerId = selectedButton.PrimaryId;
                 // The stored order type is the radio button's PrimaryId plus one, so PrimaryId 0
                 // is saved as 1 and PrimaryId 2 as 3.
                 App.searchModel.ConsumerOrderTypeId = ++buyerBorrowerId;
@@ -319,12 +319,11 @@ namespace FenriRo
         {
            validationLayout.Children.Add(validationLabel);          
 
-            ScrollView SV = new ScrollView() { };
+            ScrollView scrollView = new ScrollView() { };
 
-            StackLayout MainSLayout = new StackLayout { Orientation = StackOrientation.Vertical };
-            StackLayout TitleSLayout = new StackLayout { Orientation = StackOrientation.Vertical, Padding = 5 };
-            TitleSLayout.Children.Add(headerLabel);
-            StackLayout HeaderTitle = TitleSLayout;
+            StackLayout mainStackLayout = new StackLayout { Orientation = StackOrientation.Vertical };
+            StackLayout headerTitleLayout = new StackLayout { Orientation = StackOrientation.Vertical, Padding = 5 };
+            headerTitleLayout.Children.Add(headerLabel);
 
             RadioGroupViewModel rgvm = new RadioGroupViewModel(false);
             radioGroup.ItemsSource = rgvm.MyList.Values;
@@ -384,7 +383,7 @@ namespace FenriRo
                 Constraint.RelativeToParent(p => p.Width - 20));
             
             
-            TCLabel SubjectPropertyTitle = new TCLabel
+            TCLabel subjectPropertyTitle = new TCLabel
             {
                 Text = "PROPERTY DETAILS*",
                 FontAttributes = FontAttributes.None,
@@ -424,36 +423,32 @@ namespace FenriRo
             // CityStateZip.
             cityStateZipLabel.SetBinding(Label.TextProperty, "CityStateZip");
 
-            StackLayout prefLayout = new StackLayout();
+            StackLayout propertyLayout = new StackLayout();
 
             // Android wraps the entry in a bordered frame. iOS adds the bare entry.
             if (Device.RuntimePlatform == "Android")
             {
-                StackLayout iOSLayout = null;
-                iOSLayout = new StackLayout { Orientation = StackOrientation.Vertical };
-                iOSLayout.Padding = new Thickness(8, 10, 8, 8);
-                iOSLayout.BackgroundColor = Color.White;
-                iOSLayout.Children.Add(validationLayout);
-                iOSLayout.Children.Add(SubjectPropertyTitle);
-                iOSLayout.Children.Add(addressFrame);
-                iOSLayout.Children.Add(cityStateZipLabel);
-                prefLayout = iOSLayout;
+                propertyLayout = new StackLayout { Orientation = StackOrientation.Vertical };
+                propertyLayout.Padding = new Thickness(8, 10, 8, 8);
+                propertyLayout.BackgroundColor = Color.White;
+                propertyLayout.Children.Add(validationLayout);
+                propertyLayout.Children.Add(subjectPropertyTitle);
+                propertyLayout.Children.Add(addressFrame);
+                propertyLayout.Children.Add(cityStateZipLabel);
             }
             else
             {
-                StackLayout iOSLayout = null;
-                iOSLayout = new StackLayout { Orientation = StackOrientation.Vertical };
-                iOSLayout.Padding = new Thickness(8, 10, 8, 8);
-                iOSLayout.BackgroundColor = Color.White;
-                iOSLayout.Children.Add(validationLayout);
-                iOSLayout.Children.Add(SubjectPropertyTitle);
-                iOSLayout.Children.Add(addressEntry);
-                iOSLayout.Children.Add(cityStateZipLabel);
-                prefLayout = iOSLayout;
+                propertyLayout = new StackLayout { Orientation = StackOrientation.Vertical };
+                propertyLayout.Padding = new Thickness(8, 10, 8, 8);
+                propertyLayout.BackgroundColor = Color.White;
+                propertyLayout.Children.Add(validationLayout);
+                propertyLayout.Children.Add(subjectPropertyTitle);
+                propertyLayout.Children.Add(addressEntry);
+                propertyLayout.Children.Add(cityStateZipLabel);
             }
 
 
-            TCLabel BuyerTitle = new TCLabel()
+            TCLabel buyerTitle = new TCLabel()
             {
                 Text = App.searchModel.BuyerBorrower + " DETAILS",
                 FontSize = 14,
@@ -461,7 +456,7 @@ namespace FenriRo
                 TextColor = Color.Black,
             };
 
-            TCLabel SellerTitle = new TCLabel()
+            TCLabel sellerTitle = new TCLabel()
             {
                 Text = "SELLER DETAILS",
                 FontSize = 14,
@@ -469,25 +464,23 @@ namespace FenriRo
                 TextColor = Color.Black,
             };
 
-            StackLayout BuyerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
-            BuyerTitleLayout.Children.Add(BuyerTitle);
+            StackLayout buyerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            buyerTitleLayout.Children.Add(buyerTitle);
 
-            StackLayout BuyerTitleHolder = BuyerTitleLayout;
 
             sectionBuyerBorrowerLayout = new StackLayout { Orientation = StackOrientation.Vertical };
             sectionBuyerBorrowerLayout.Padding = new Thickness(8, 10, 8, 8);
             sectionBuyerBorrowerLayout.BackgroundColor = Color.White;
-            sectionBuyerBorrowerLayout.Children.Add(BuyerTitleHolder);
+            sectionBuyerBorrowerLayout.Children.Add(buyerTitleLayout);
 
-            StackLayout SellerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
-            SellerTitleLayout.Children.Add(SellerTitle);
+            StackLayout sellerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            sellerTitleLayout.Children.Add(sellerTitle);
 
-            StackLayout SellerTitleHolder = SellerTitleLayout;
 
             sectionSellerLayout = new StackLayout { Orientation = StackOrientation.Vertical };
             sectionSellerLayout.Padding = new Thickness(8, 10, 8, 8);
             sectionSellerLayout.BackgroundColor = Color.White;
-            sectionSellerLayout.Children.Add(SellerTitleHolder);
+            sectionSellerLayout.Children.Add(sellerTitleLayout);
 
             //buyer
             TCButton addBuyerButton = new TCButton("+ ADD MORE " + App.searchModel.BuyerBorrower + "(S)", UIConstants.PrimaryColor, false)
@@ -547,9 +540,9 @@ namespace FenriRo
             };
 
 
-            MainSLayout.Children.Add(HeaderTitle);
-            MainSLayout.Children.Add(rl);
-            MainSLayout.Children.Add(prefLayout);
+            mainStackLayout.Children.Add(headerTitleLayout);
+            mainStackLayout.Children.Add(rl);
+            mainStackLayout.Children.Add(propertyLayout);
 
             // On the SELLER flow the seller section comes first and is pre-filled with one form.
             // Otherwise the buyer or borrower section leads.
@@ -558,35 +551,35 @@ namespace FenriRo
                 // This runs after rl is built, because these form builders overwrite the infoLabel
                 // field.
                 CreateCustomerDetailForms(true);
-                MainSLayout.Children.Add(sectionBuyerBorrowerLayout);
-                MainSLayout.Children.Add(addBuyerButton);
+                mainStackLayout.Children.Add(sectionBuyerBorrowerLayout);
+                mainStackLayout.Children.Add(addBuyerButton);
                 // A borrower flow shows no seller section at all, so no seller forms exist and
                 // OrderSellers ends up empty.
                 if (App.searchModel.BuyerBorrower != "BORROWER")
                 {
-                    MainSLayout.Children.Add(sectionSellerLayout);
-                    MainSLayout.Children.Add(addSellerButton);
+                    mainStackLayout.Children.Add(sectionSellerLayout);
+                    mainStackLayout.Children.Add(addSellerButton);
                 }
             }
             else
             {
                 CreateSellerDetailForms(true);
-                MainSLayout.Children.Add(sectionSellerLayout);
-                MainSLayout.Children.Add(addSellerButton);
+                mainStackLayout.Children.Add(sectionSellerLayout);
+                mainStackLayout.Children.Add(addSellerButton);
                 // On the SELLER flow the buyer section starts with no form, so OrderBuyers stays
                 // empty unless the user adds one.
-                MainSLayout.Children.Add(sectionBuyerBorrowerLayout);
-                MainSLayout.Children.Add(addBuyerButton);
+                mainStackLayout.Children.Add(sectionBuyerBorrowerLayout);
+                mainStackLayout.Children.Add(addBuyerButton);
             }
 
-            MainSLayout.Children.Add(validationMessage);
+            mainStackLayout.Children.Add(validationMessage);
 
-            MainSLayout.Padding = Device.RuntimePlatform == "iOS" ? new Thickness(10, 25, 10, 10) : new Thickness(10);
-            SV.Padding = new Thickness(0, 0, 0, 20);
-            SV.BackgroundColor = UIConstants.PrimaryBackgroundHintColor;
+            mainStackLayout.Padding = Device.RuntimePlatform == "iOS" ? new Thickness(10, 25, 10, 10) : new Thickness(10);
+            scrollView.Padding = new Thickness(0, 0, 0, 20);
+            scrollView.BackgroundColor = UIConstants.PrimaryBackgroundHintColor;
 
-            SV.Content = MainSLayout;
-            return SV;
+            scrollView.Content = mainStackLayout;
+            return scrollView;
         }
 
 
