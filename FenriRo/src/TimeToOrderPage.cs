@@ -598,14 +598,14 @@ namespace FenriRo
 
         public void CreateCustomerDetailForms(bool first = false)
         {
-            TCLabel infoBBLabel = new TCLabel()
+            TCLabel buyerBorrowerLabel = new TCLabel()
             {
                 Text = App.searchModel.BuyerBorrower,
                 FontSize = 14,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
-            Button removeButt = new Button
+            Button removeButton = new Button
             {
                 BackgroundColor = Color.White,
                 BorderColor = UIConstants.ThirdColor,
@@ -620,9 +620,9 @@ namespace FenriRo
             // keeps at least that form.
             if (first)
             {
-                removeButt.IsVisible = false;
+                removeButton.IsVisible = false;
             }
-            removeButt.HorizontalOptions = LayoutOptions.EndAndExpand;
+            removeButton.HorizontalOptions = LayoutOptions.EndAndExpand;
             infoLabel = new TCLabel()
             {
                 FontSize = 14,
@@ -632,22 +632,20 @@ namespace FenriRo
             // The label is tracked in a list so every form can be renumbered after a removal.
             infoBuyerBorrowerList.Add(infoLabel);
             Label formInfoLabel = infoLabel;
-            StackLayout top = new StackLayout { Orientation = StackOrientation.Horizontal };
-            top.Children.Add(infoBBLabel);
-            top.Children.Add(infoBuyerBorrowerList.LastOrDefault());
-            top.Children.Add(removeButt);
-            StackLayout topLayout = top;
+            StackLayout topLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            topLayout.Children.Add(buyerBorrowerLabel);
+            topLayout.Children.Add(infoBuyerBorrowerList.LastOrDefault());
+            topLayout.Children.Add(removeButton);
             // Buyer or borrower grids are flagged as the customer unless this is the SELLER flow.
             bool isCustomer = (App.searchModel.ActualPage != "SELLER");
             CustomerDetailsGrid grid = new CustomerDetailsGrid(isCustomer);
             customerInfoList.Add(grid);
-            StackLayout all = new StackLayout { Orientation = StackOrientation.Vertical };
-            all.Children.Add(topLayout);
-            all.Children.Add(customerInfoList.LastOrDefault());
-            StackLayout layout = all;
+            StackLayout layout = new StackLayout { Orientation = StackOrientation.Vertical };
+            layout.Children.Add(topLayout);
+            layout.Children.Add(customerInfoList.LastOrDefault());
             // The handler captures this form's own layout, label and grid, so it removes exactly
             // that form from the screen and from both lists, then renumbers the rest.
-            removeButt.Clicked += (sender, e) =>
+            removeButton.Clicked += (sender, e) =>
             {
                 sectionBuyerBorrowerLayout.Children.Remove(layout);
                 infoBuyerBorrowerList.Remove(formInfoLabel);
@@ -669,7 +667,7 @@ namespace FenriRo
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
-            Button removeButt = new Button
+            Button removeButton = new Button
             {
                 BackgroundColor = Color.White,
                 BorderColor = UIConstants.ThirdColor,
@@ -682,9 +680,9 @@ namespace FenriRo
             };
             if (first)
             {
-                removeButt.IsVisible = false;
+                removeButton.IsVisible = false;
             }
-            removeButt.HorizontalOptions = LayoutOptions.EndAndExpand;
+            removeButton.HorizontalOptions = LayoutOptions.EndAndExpand;
             infoLabel = new TCLabel()
             {
                 FontSize = 14,
@@ -693,22 +691,20 @@ namespace FenriRo
             };
             infoSellerList.Add(infoLabel);
             Label formInfoLabel = infoLabel;
-            StackLayout top = new StackLayout { Orientation = StackOrientation.Horizontal };
-            top.Children.Add(sellerLabel);
-            top.Children.Add(infoSellerList.LastOrDefault());
-            top.Children.Add(removeButt);
-            StackLayout topLayout = top;
+            StackLayout topLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            topLayout.Children.Add(sellerLabel);
+            topLayout.Children.Add(infoSellerList.LastOrDefault());
+            topLayout.Children.Add(removeButton);
             // Seller grids are flagged as the customer only on the SELLER flow, the reverse of the
             // buyer forms.
             bool isCustomer = (App.searchModel.ActualPage == "SELLER");
             CustomerDetailsGrid grid = new CustomerDetailsGrid(isCustomer);
             sellerInfoList.Add(grid);
-            StackLayout all = new StackLayout { Orientation = StackOrientation.Vertical };
-            all.Children.Add(topLayout);
-            all.Children.Add(sellerInfoList.LastOrDefault());
-            StackLayout layout = all;
+            StackLayout layout = new StackLayout { Orientation = StackOrientation.Vertical };
+            layout.Children.Add(topLayout);
+            layout.Children.Add(sellerInfoList.LastOrDefault());
 
-            removeButt.Clicked += (sender, e) =>
+            removeButton.Clicked += (sender, e) =>
             {
                 sectionSellerLayout.Children.Remove(layout);
                 infoSellerList.Remove(formInfoLabel);
