@@ -22,7 +22,7 @@ namespace FenriRo
 		public ValidationLayout EmailValidation { get; set; }
 		public ValidationLayout PhoneValidation { get; set; }
 
-		public Color entryBackground = Device.RuntimePlatform == "iOS" ? Color.White : Color.FromRgb(240, 240, 240);
+		public Color entryBackground = Device.RuntimePlatform == Device.iOS ? Color.White : Color.FromRgb(240, 240, 240);
 		private int fontSize = 14;
 		private Color textColor = Color.Black;
 

@@ -88,7 +88,7 @@ namespace FenriRo
                 BackgroundColor = Color.Transparent,
                 BorderColor = Color.White,
                 BorderWidth = 1,
-                HeightRequest = (Device.RuntimePlatform == "iOS") ? 25 : 35,
+                HeightRequest = (Device.RuntimePlatform == Device.iOS) ? 25 : 35,
                 WidthRequest = 160,
                 Text = "+ See More Ratings",
                 TextColor = Color.White,
@@ -226,7 +226,7 @@ namespace FenriRo
             scrollableLayout.Children.Add(bottomDescriptionGrid);
             scrollableLayout.Children.Add(hourGrid);
             // iOS gets a larger top inset than other platforms.
-            scrollableLayout.Padding = (Device.RuntimePlatform == "iOS") ? new Thickness(10, 25, 10, 10) : new Thickness(10);
+            scrollableLayout.Padding = (Device.RuntimePlatform == Device.iOS) ? new Thickness(10, 25, 10, 10) : new Thickness(10);
             mainScrollView.Content = scrollableLayout;
             var bottomButtons = CreateBottomNavButtons();
 
@@ -292,7 +292,7 @@ namespace FenriRo
             Grid contactInfoGrid = new Grid
             {
                 VerticalOptions = LayoutOptions.Center,
-                Padding = (Device.RuntimePlatform == "iOS") ? new Thickness(10, 20, 10, 5) : new Thickness(10, 0, 10, 5),
+                Padding = (Device.RuntimePlatform == Device.iOS) ? new Thickness(10, 20, 10, 5) : new Thickness(10, 0, 10, 5),
                 RowDefinitions =
                 {
                     new RowDefinition {Height = GridLength.Auto},

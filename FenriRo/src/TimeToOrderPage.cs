@@ -35,7 +35,7 @@ namespace FenriRo
         /// iOS entries sit directly on the white card. Android entries are framed, so they get a
         /// light grey fill to stand apart.
         /// </summary>
-        private readonly Color entryBackground = Device.RuntimePlatform == "iOS" ? Color.White : Color.FromRgb(240, 240, 240);
+        private readonly Color entryBackground = Device.RuntimePlatform == Device.iOS ? Color.White : Color.FromRgb(240, 240, 240);
         TCLabel infoLabel, headerLabel;
         ValidationLayout validationMessage;
 
@@ -426,7 +426,7 @@ namespace FenriRo
             StackLayout propertyLayout = new StackLayout();
 
             // Android wraps the entry in a bordered frame. iOS adds the bare entry.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 propertyLayout = new StackLayout { Orientation = StackOrientation.Vertical };
                 propertyLayout.Padding = new Thickness(8, 10, 8, 8);
@@ -507,7 +507,7 @@ namespace FenriRo
 
             // Android frames each picker to draw a border, while iOS adds the pickers directly. On
             // any other platform this layout stays empty.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 prefContactPickerStackLayout = new StackLayout { Orientation = StackOrientation.Vertical };
                 prefContactPickerStackLayout.Children.Add(preferLabel);
@@ -517,7 +517,7 @@ namespace FenriRo
                 prefContactPickerStackLayout.Children.Add(bestTimePicker);
                 prefContactPickerStackLayout.Children.Add(contactTimeValidation);
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 prefContactPickerStackLayout = new StackLayout { Orientation = StackOrientation.Vertical };
                 prefContactPickerStackLayout.Children.Add(preferLabel);
@@ -574,7 +574,7 @@ namespace FenriRo
 
             mainStackLayout.Children.Add(validationMessage);
 
-            mainStackLayout.Padding = Device.RuntimePlatform == "iOS" ? new Thickness(10, 25, 10, 10) : new Thickness(10);
+            mainStackLayout.Padding = Device.RuntimePlatform == Device.iOS ? new Thickness(10, 25, 10, 10) : new Thickness(10);
             scrollView.Padding = new Thickness(0, 0, 0, 20);
             scrollView.BackgroundColor = UIConstants.PrimaryBackgroundHintColor;
 
