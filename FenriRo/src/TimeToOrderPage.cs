@@ -332,7 +332,7 @@ namespace FenriRo
             {
                 Text = "CLOSING DATE:",
                 FontAttributes = FontAttributes.None,
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = Color.Black
             };
 
@@ -387,7 +387,7 @@ namespace FenriRo
             {
                 Text = "PROPERTY DETAILS*",
                 FontAttributes = FontAttributes.None,
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = Color.Black
             };
             addressEntry = new TCEntry
@@ -416,7 +416,7 @@ namespace FenriRo
             TCLabel cityStateZipLabel = new TCLabel
             {
                 Text = "Loading...",
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = Color.Black
             };
             // The binding replaces the "Loading..." text once the bound context provides
@@ -451,7 +451,7 @@ namespace FenriRo
             TCLabel buyerTitle = new TCLabel()
             {
                 Text = App.searchModel.BuyerBorrower + " DETAILS",
-                FontSize = 14,
+                FontSize = fontSize,
                 FontAttributes = FontAttributes.None,
                 TextColor = Color.Black,
             };
@@ -459,7 +459,7 @@ namespace FenriRo
             TCLabel sellerTitle = new TCLabel()
             {
                 Text = "SELLER DETAILS",
-                FontSize = 14,
+                FontSize = fontSize,
                 FontAttributes = FontAttributes.None,
                 TextColor = Color.Black,
             };
@@ -601,7 +601,7 @@ namespace FenriRo
             TCLabel buyerBorrowerLabel = new TCLabel()
             {
                 Text = App.searchModel.BuyerBorrower,
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
@@ -625,7 +625,7 @@ namespace FenriRo
             removeButton.HorizontalOptions = LayoutOptions.EndAndExpand;
             infoLabel = new TCLabel()
             {
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
@@ -662,7 +662,7 @@ namespace FenriRo
         {
             TCLabel sellerLabel = new TCLabel()
             {
-                FontSize = 14,
+                FontSize = fontSize,
                 Text = "SELLER",
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
@@ -685,7 +685,7 @@ namespace FenriRo
             removeButton.HorizontalOptions = LayoutOptions.EndAndExpand;
             infoLabel = new TCLabel()
             {
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
