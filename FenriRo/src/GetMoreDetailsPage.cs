@@ -112,8 +112,8 @@ namespace FenriRo
             };
 
             // The average rating is halved before it becomes a decimal star count, so a rating of
-            // 8 shows as 4 stars. The division runs in the source type, before the cast.
-            var ratingStars = new RatingLayout((decimal)(model.ConsumerAverageRating/2), 25)
+            // 8 shows as 4 stars. The division is on whole numbers, so a rating of 7 shows 3.
+            var ratingStars = new RatingLayout(model.ConsumerAverageRating/2, 25)
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.Start,
