@@ -35,7 +35,7 @@ namespace FenriRo
         /// iOS entries sit directly on the white card. Android entries are framed, so they get a
         /// light grey fill to stand apart.
         /// </summary>
-        private readonly Color entryBackground = Device.RuntimePlatform == "iOS" ? Color.White : Color.FromRgb(240, 240, 240);
+        private readonly Color entryBackground = Device.RuntimePlatform == Device.iOS ? Color.White : Color.FromRgb(240, 240, 240);
         TCLabel infoLabel, headerLabel;
         ValidationLayout validationMessage;
 
@@ -64,7 +64,7 @@ namespace FenriRo
             BindingContext = App.searchModel;
 
             //Initialize Details
-            ScrollView InfoLayout = CreateDetailForm();
+            ScrollView infoLayout = CreateDetailForm();
 
             // The content is capped at 600 wide and centred, so tablets do not stretch the form
             // edge to edge.
@@ -73,7 +73,7 @@ namespace FenriRo
                 WidthRequest = 600
             };
 
-            holder.Children.Add(InfoLayout);
+            holder.Children.Add(infoLayout);
             holder.Children.Add(bottomNavLayout);
             // Pinned at the origin with the parent's full width and height, so the scroll view,
             // not the page, handles overflow.
@@ -84,7 +84,7 @@ namespace FenriRo
 
         void InitializeComponent()
         {
-            List<string> items = new List<string> { "Text","Email", "Call" };
+            List<string> contactMethodItems = new List<string> { "Text","Email", "Call" };
             List<string> bestTimeItems = new List<string> { "Morning", "Afternoon", "Evening" };
             validationLabel = new Label { FontAttributes = FontAttributes.Bold, HorizontalTextAlignment = TextAlignment.Center, IsVisible = false };
             validationLayout = new StackLayout { Padding = 5, Orientation = StackOrientation.Vertical };
@@ -147,7 +147,7 @@ namespace FenriRo
                 Text = "The best time to reach me is:*"
             };
             infoIcon = new Image { Source = "info", WidthRequest = 20, HeightRequest = 20 };
-            preferredContactMethodPicker.ItemsSource = items;
+            preferredContactMethodPicker.ItemsSource = contactMethodItems;
             bestTimePicker.ItemsSource = bestTimeItems;
             validationLabel.FontSize = fontSize;
             
@@ -233,8 +233,8 @@ namespace FenriRo
             bool canContinue = true;
 
             // validation check
-            CustomRadioButton isSelected = radioGroup.rads.Where(x => x.Checked).FirstOrDefault();
-            if (isSelected == null)
+            CustomRadioButton selectedButton = radioGroup.rads.Where(x => x.Checked).FirstOrDefault();
+            if (selectedButton == null)
             {
                 iAmValidation.SetFailure("Please choose a customer type");
                 iAmValidation.Show();
@@ -242,7 +242,7 @@ namespace FenriRo
             }
             else
             {
-                int buyerBorrowerId = isSelected.PrimaryId;
+                int buyerBorrowerId = selectedButton.PrimaryId;
                 // The stored order type is the radio button's PrimaryId plus one, so PrimaryId 0
                 // is saved as 1 and PrimaryId 2 as 3.
                 App.searchModel.ConsumerOrderTypeId = ++buyerBorrowerId;
@@ -290,13 +290,13 @@ namespace FenriRo
             
             if (canContinue)
             {
-                // Consent is read from the last radio button: index 3 when the group has four
-                // options, and index 2 for any other count. This needs at least three options, or
-                // the index throws.
-                bool requiredConsent = radioGroup.rads.Count == 4 ? radioGroup.rads[3].Checked : radioGroup.rads[2].Checked;
+                // Whether the other parties option was chosen is read from the last radio button:
+                // index 3 when the group has four options, and index 2 for any other count. This
+                // needs at least three options, or the index throws.
+                bool isOther = radioGroup.rads.Count == 4 ? radioGroup.rads[3].Checked : radioGroup.rads[2].Checked;
                 // The page is pushed before the summary message is hidden, so the hide takes
                 // effect only when the user comes back here.
-                await Navigation.PushAsync(new PeopleHelpingPage(requiredConsent));
+                await Navigation.PushAsync(new PeopleHelpingPage(isOther));
 
                 // remove validation message
                 validationMessage.Hide();
@@ -319,12 +319,11 @@ namespace FenriRo
         {
            validationLayout.Children.Add(validationLabel);          
 
-            ScrollView SV = new ScrollView() { };
+            ScrollView scrollView = new ScrollView() { };
 
-            StackLayout MainSLayout = new StackLayout { Orientation = StackOrientation.Vertical };
-            StackLayout TitleSLayout = new StackLayout { Orientation = StackOrientation.Vertical, Padding = 5 };
-            TitleSLayout.Children.Add(headerLabel);
-            StackLayout HeaderTitle = TitleSLayout;
+            StackLayout mainStackLayout = new StackLayout { Orientation = StackOrientation.Vertical };
+            StackLayout headerTitleLayout = new StackLayout { Orientation = StackOrientation.Vertical, Padding = 5 };
+            headerTitleLayout.Children.Add(headerLabel);
 
             RadioGroupViewModel rgvm = new RadioGroupViewModel(false);
             radioGroup.ItemsSource = rgvm.MyList.Values;
@@ -333,7 +332,7 @@ namespace FenriRo
             {
                 Text = "CLOSING DATE:",
                 FontAttributes = FontAttributes.None,
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = Color.Black
             };
 
@@ -384,11 +383,11 @@ namespace FenriRo
                 Constraint.RelativeToParent(p => p.Width - 20));
             
             
-            TCLabel SubjectPropertyTitle = new TCLabel
+            TCLabel subjectPropertyTitle = new TCLabel
             {
                 Text = "PROPERTY DETAILS*",
                 FontAttributes = FontAttributes.None,
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = Color.Black
             };
             addressEntry = new TCEntry
@@ -417,77 +416,71 @@ namespace FenriRo
             TCLabel cityStateZipLabel = new TCLabel
             {
                 Text = "Loading...",
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = Color.Black
             };
             // The binding replaces the "Loading..." text once the bound context provides
             // CityStateZip.
             cityStateZipLabel.SetBinding(Label.TextProperty, "CityStateZip");
 
-            StackLayout prefLayout = new StackLayout();
+            StackLayout propertyLayout = new StackLayout();
 
             // Android wraps the entry in a bordered frame. iOS adds the bare entry.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
-                StackLayout iOSLayout = null;
-                iOSLayout = new StackLayout { Orientation = StackOrientation.Vertical };
-                iOSLayout.Padding = new Thickness(8, 10, 8, 8);
-                iOSLayout.BackgroundColor = Color.White;
-                iOSLayout.Children.Add(validationLayout);
-                iOSLayout.Children.Add(SubjectPropertyTitle);
-                iOSLayout.Children.Add(addressFrame);
-                iOSLayout.Children.Add(cityStateZipLabel);
-                prefLayout = iOSLayout;
+                propertyLayout = new StackLayout { Orientation = StackOrientation.Vertical };
+                propertyLayout.Padding = new Thickness(8, 10, 8, 8);
+                propertyLayout.BackgroundColor = Color.White;
+                propertyLayout.Children.Add(validationLayout);
+                propertyLayout.Children.Add(subjectPropertyTitle);
+                propertyLayout.Children.Add(addressFrame);
+                propertyLayout.Children.Add(cityStateZipLabel);
             }
             else
             {
-                StackLayout iOSLayout = null;
-                iOSLayout = new StackLayout { Orientation = StackOrientation.Vertical };
-                iOSLayout.Padding = new Thickness(8, 10, 8, 8);
-                iOSLayout.BackgroundColor = Color.White;
-                iOSLayout.Children.Add(validationLayout);
-                iOSLayout.Children.Add(SubjectPropertyTitle);
-                iOSLayout.Children.Add(addressEntry);
-                iOSLayout.Children.Add(cityStateZipLabel);
-                prefLayout = iOSLayout;
+                propertyLayout = new StackLayout { Orientation = StackOrientation.Vertical };
+                propertyLayout.Padding = new Thickness(8, 10, 8, 8);
+                propertyLayout.BackgroundColor = Color.White;
+                propertyLayout.Children.Add(validationLayout);
+                propertyLayout.Children.Add(subjectPropertyTitle);
+                propertyLayout.Children.Add(addressEntry);
+                propertyLayout.Children.Add(cityStateZipLabel);
             }
 
 
-            TCLabel BuyerTitle = new TCLabel()
+            TCLabel buyerTitle = new TCLabel()
             {
                 Text = App.searchModel.BuyerBorrower + " DETAILS",
-                FontSize = 14,
+                FontSize = fontSize,
                 FontAttributes = FontAttributes.None,
                 TextColor = Color.Black,
             };
 
-            TCLabel SellerTitle = new TCLabel()
+            TCLabel sellerTitle = new TCLabel()
             {
                 Text = "SELLER DETAILS",
-                FontSize = 14,
+                FontSize = fontSize,
                 FontAttributes = FontAttributes.None,
                 TextColor = Color.Black,
             };
 
-            StackLayout BuyerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
-            BuyerTitleLayout.Children.Add(BuyerTitle);
+            StackLayout buyerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            buyerTitleLayout.Children.Add(buyerTitle);
 
-            StackLayout BuyerTitleHolder = BuyerTitleLayout;
 
             sectionBuyerBorrowerLayout = new StackLayout { Orientation = StackOrientation.Vertical };
             sectionBuyerBorrowerLayout.Padding = new Thickness(8, 10, 8, 8);
             sectionBuyerBorrowerLayout.BackgroundColor = Color.White;
-            sectionBuyerBorrowerLayout.Children.Add(BuyerTitleHolder);
+            sectionBuyerBorrowerLayout.Children.Add(buyerTitleLayout);
 
-            StackLayout SellerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
-            SellerTitleLayout.Children.Add(SellerTitle);
+            StackLayout sellerTitleLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            sellerTitleLayout.Children.Add(sellerTitle);
 
-            StackLayout SellerTitleHolder = SellerTitleLayout;
 
             sectionSellerLayout = new StackLayout { Orientation = StackOrientation.Vertical };
             sectionSellerLayout.Padding = new Thickness(8, 10, 8, 8);
             sectionSellerLayout.BackgroundColor = Color.White;
-            sectionSellerLayout.Children.Add(SellerTitleHolder);
+            sectionSellerLayout.Children.Add(sellerTitleLayout);
 
             //buyer
             TCButton addBuyerButton = new TCButton("+ ADD MORE " + App.searchModel.BuyerBorrower + "(S)", UIConstants.PrimaryColor, false)
@@ -514,7 +507,7 @@ namespace FenriRo
 
             // Android frames each picker to draw a border, while iOS adds the pickers directly. On
             // any other platform this layout stays empty.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 prefContactPickerStackLayout = new StackLayout { Orientation = StackOrientation.Vertical };
                 prefContactPickerStackLayout.Children.Add(preferLabel);
@@ -524,7 +517,7 @@ namespace FenriRo
                 prefContactPickerStackLayout.Children.Add(bestTimePicker);
                 prefContactPickerStackLayout.Children.Add(contactTimeValidation);
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 prefContactPickerStackLayout = new StackLayout { Orientation = StackOrientation.Vertical };
                 prefContactPickerStackLayout.Children.Add(preferLabel);
@@ -547,9 +540,9 @@ namespace FenriRo
             };
 
 
-            MainSLayout.Children.Add(HeaderTitle);
-            MainSLayout.Children.Add(rl);
-            MainSLayout.Children.Add(prefLayout);
+            mainStackLayout.Children.Add(headerTitleLayout);
+            mainStackLayout.Children.Add(rl);
+            mainStackLayout.Children.Add(propertyLayout);
 
             // On the SELLER flow the seller section comes first and is pre-filled with one form.
             // Otherwise the buyer or borrower section leads.
@@ -558,35 +551,35 @@ namespace FenriRo
                 // This runs after rl is built, because these form builders overwrite the infoLabel
                 // field.
                 CreateCustomerDetailForms(true);
-                MainSLayout.Children.Add(sectionBuyerBorrowerLayout);
-                MainSLayout.Children.Add(addBuyerButton);
+                mainStackLayout.Children.Add(sectionBuyerBorrowerLayout);
+                mainStackLayout.Children.Add(addBuyerButton);
                 // A borrower flow shows no seller section at all, so no seller forms exist and
                 // OrderSellers ends up empty.
                 if (App.searchModel.BuyerBorrower != "BORROWER")
                 {
-                    MainSLayout.Children.Add(sectionSellerLayout);
-                    MainSLayout.Children.Add(addSellerButton);
+                    mainStackLayout.Children.Add(sectionSellerLayout);
+                    mainStackLayout.Children.Add(addSellerButton);
                 }
             }
             else
             {
                 CreateSellerDetailForms(true);
-                MainSLayout.Children.Add(sectionSellerLayout);
-                MainSLayout.Children.Add(addSellerButton);
+                mainStackLayout.Children.Add(sectionSellerLayout);
+                mainStackLayout.Children.Add(addSellerButton);
                 // On the SELLER flow the buyer section starts with no form, so OrderBuyers stays
                 // empty unless the user adds one.
-                MainSLayout.Children.Add(sectionBuyerBorrowerLayout);
-                MainSLayout.Children.Add(addBuyerButton);
+                mainStackLayout.Children.Add(sectionBuyerBorrowerLayout);
+                mainStackLayout.Children.Add(addBuyerButton);
             }
 
-            MainSLayout.Children.Add(validationMessage);
+            mainStackLayout.Children.Add(validationMessage);
 
-            MainSLayout.Padding = Device.RuntimePlatform == "iOS" ? new Thickness(10, 25, 10, 10) : new Thickness(10);
-            SV.Padding = new Thickness(0, 0, 0, 20);
-            SV.BackgroundColor = UIConstants.PrimaryBackgroundHintColor;
+            mainStackLayout.Padding = Device.RuntimePlatform == Device.iOS ? new Thickness(10, 25, 10, 10) : new Thickness(10);
+            scrollView.Padding = new Thickness(0, 0, 0, 20);
+            scrollView.BackgroundColor = UIConstants.PrimaryBackgroundHintColor;
 
-            SV.Content = MainSLayout;
-            return SV;
+            scrollView.Content = mainStackLayout;
+            return scrollView;
         }
 
 
@@ -605,14 +598,14 @@ namespace FenriRo
 
         public void CreateCustomerDetailForms(bool first = false)
         {
-            TCLabel infoBBLabel = new TCLabel()
+            TCLabel buyerBorrowerLabel = new TCLabel()
             {
                 Text = App.searchModel.BuyerBorrower,
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
-            Button removeButt = new Button
+            Button removeButton = new Button
             {
                 BackgroundColor = Color.White,
                 BorderColor = UIConstants.ThirdColor,
@@ -627,34 +620,32 @@ namespace FenriRo
             // keeps at least that form.
             if (first)
             {
-                removeButt.IsVisible = false;
+                removeButton.IsVisible = false;
             }
-            removeButt.HorizontalOptions = LayoutOptions.EndAndExpand;
+            removeButton.HorizontalOptions = LayoutOptions.EndAndExpand;
             infoLabel = new TCLabel()
             {
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
             // The label is tracked in a list so every form can be renumbered after a removal.
             infoBuyerBorrowerList.Add(infoLabel);
             Label formInfoLabel = infoLabel;
-            StackLayout top = new StackLayout { Orientation = StackOrientation.Horizontal };
-            top.Children.Add(infoBBLabel);
-            top.Children.Add(infoBuyerBorrowerList.LastOrDefault());
-            top.Children.Add(removeButt);
-            StackLayout topLayout = top;
+            StackLayout topLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            topLayout.Children.Add(buyerBorrowerLabel);
+            topLayout.Children.Add(infoBuyerBorrowerList.LastOrDefault());
+            topLayout.Children.Add(removeButton);
             // Buyer or borrower grids are flagged as the customer unless this is the SELLER flow.
             bool isCustomer = (App.searchModel.ActualPage != "SELLER");
             CustomerDetailsGrid grid = new CustomerDetailsGrid(isCustomer);
             customerInfoList.Add(grid);
-            StackLayout all = new StackLayout { Orientation = StackOrientation.Vertical };
-            all.Children.Add(topLayout);
-            all.Children.Add(customerInfoList.LastOrDefault());
-            StackLayout layout = all;
+            StackLayout layout = new StackLayout { Orientation = StackOrientation.Vertical };
+            layout.Children.Add(topLayout);
+            layout.Children.Add(customerInfoList.LastOrDefault());
             // The handler captures this form's own layout, label and grid, so it removes exactly
             // that form from the screen and from both lists, then renumbers the rest.
-            removeButt.Clicked += (sender, e) =>
+            removeButton.Clicked += (sender, e) =>
             {
                 sectionBuyerBorrowerLayout.Children.Remove(layout);
                 infoBuyerBorrowerList.Remove(formInfoLabel);
@@ -671,12 +662,12 @@ namespace FenriRo
         {
             TCLabel sellerLabel = new TCLabel()
             {
-                FontSize = 14,
+                FontSize = fontSize,
                 Text = "SELLER",
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
-            Button removeButt = new Button
+            Button removeButton = new Button
             {
                 BackgroundColor = Color.White,
                 BorderColor = UIConstants.ThirdColor,
@@ -689,33 +680,31 @@ namespace FenriRo
             };
             if (first)
             {
-                removeButt.IsVisible = false;
+                removeButton.IsVisible = false;
             }
-            removeButt.HorizontalOptions = LayoutOptions.EndAndExpand;
+            removeButton.HorizontalOptions = LayoutOptions.EndAndExpand;
             infoLabel = new TCLabel()
             {
-                FontSize = 14,
+                FontSize = fontSize,
                 TextColor = UIConstants.TextColorDark,
                 FontAttributes = FontAttributes.None,
             };
             infoSellerList.Add(infoLabel);
             Label formInfoLabel = infoLabel;
-            StackLayout top = new StackLayout { Orientation = StackOrientation.Horizontal };
-            top.Children.Add(sellerLabel);
-            top.Children.Add(infoSellerList.LastOrDefault());
-            top.Children.Add(removeButt);
-            StackLayout topLayout = top;
+            StackLayout topLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            topLayout.Children.Add(sellerLabel);
+            topLayout.Children.Add(infoSellerList.LastOrDefault());
+            topLayout.Children.Add(removeButton);
             // Seller grids are flagged as the customer only on the SELLER flow, the reverse of the
             // buyer forms.
             bool isCustomer = (App.searchModel.ActualPage == "SELLER");
             CustomerDetailsGrid grid = new CustomerDetailsGrid(isCustomer);
             sellerInfoList.Add(grid);
-            StackLayout all = new StackLayout { Orientation = StackOrientation.Vertical };
-            all.Children.Add(topLayout);
-            all.Children.Add(sellerInfoList.LastOrDefault());
-            StackLayout layout = all;
+            StackLayout layout = new StackLayout { Orientation = StackOrientation.Vertical };
+            layout.Children.Add(topLayout);
+            layout.Children.Add(sellerInfoList.LastOrDefault());
 
-            removeButt.Clicked += (sender, e) =>
+            removeButton.Clicked += (sender, e) =>
             {
                 sectionSellerLayout.Children.Remove(layout);
                 infoSellerList.Remove(formInfoLabel);
