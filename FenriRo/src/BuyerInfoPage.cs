@@ -104,7 +104,7 @@ namespace FenriRo
             _isTapped = true;
             // Validation touches the labels, so it runs on the UI thread before the background
             // work starts.
-            if (!IsValidInputAsync())
+            if (!IsValidInput())
             {
                 _isTapped = false;
                 return;
@@ -167,7 +167,7 @@ namespace FenriRo
             });
         }
 
-        private bool IsValidInputAsync()
+        private bool IsValidInput()
         {
             var isValid = true;
 

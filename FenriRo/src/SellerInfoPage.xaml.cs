@@ -83,7 +83,7 @@ namespace FenriRo
             _isTapped = true;
             // Validation runs on the UI thread before the background task starts, because it
             // changes label visibility.
-            if (!IsValidInputAsync())
+            if (!IsValidInput())
             {
                 _isTapped = false;
                 return;
@@ -138,25 +138,25 @@ namespace FenriRo
             });
         }
 
-        private bool IsValidInputAsync()
+        private bool IsValidInput()
         {
-            bool ans = true;
+            bool isValid = true;
 
             ZipCodeValidLabel.IsVisible = false;
             if (string.IsNullOrEmpty(_propertyInfoPageModel.ZipCode))
             {
                 ZipCodeValidLabel.IsVisible = true;
-                ans = false;
+                isValid = false;
             }
 
             SalesAmountValidLabel.IsVisible = false;
             if (_propertyInfoPageModel.SalePriceAmount <= decimal.Zero)
             {
                 SalesAmountValidLabel.IsVisible = true;
-                ans = false;
+                isValid = false;
             }
 
-            return ans;
+            return isValid;
         }
 
         private async Task LoadErnstQuestions()
