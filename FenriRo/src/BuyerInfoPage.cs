@@ -352,7 +352,7 @@ namespace FenriRo
 
             // Assumes the fee detail always has a Misc fee; with none, FirstOrDefault returns null
             // and reading Details throws.
-            var vendorFeeDetails = vendorFeeDetail.Fees.Where(f => f.FeeTypeId == (int)FeeType.Misc).FirstOrDefault().Details;
+            var vendorFeeDetails = vendorFeeDetail.Fees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault().Details;
 
             // User-entered fees are rebuilt on each calculation, so values from earlier runs do
             // not pile up.
@@ -367,7 +367,7 @@ namespace FenriRo
 
                 var detailItem = new FeeDetail
                 {
-                    FeeType = (int)FeeType.Misc,
+                    FeeType = FeeType.Misc,
                     LookupCode = "N-OTH",
                     FeeMode = HUDMode.Buyer,
                     Name = "Homeowner's Insurance (14 mo. total)",
@@ -400,7 +400,7 @@ namespace FenriRo
 
                 var detailItem = new FeeDetail
                 {
-                    FeeType = (int)FeeType.Misc,
+                    FeeType = FeeType.Misc,
                     LookupCode = "N-OTH",
                     FeeMode = HUDMode.Buyer,
                     Name = "Property Taxes (2 mo. total)",
