@@ -146,7 +146,7 @@ namespace FenriRo
                 App.searchModel.LoanAmount = _propertyInfoPageModel.SalePriceAmount - _propertyInfoPageModel.DownPaymentAmount;
                 // A positive down payment sets search needs to 1, and zero (a cash purchase, per
                 // the down payment help text) sets it to 2.
-                App.searchModel.SearchNeeds = _propertyInfoPageModel.DownPaymentAmount > 0 ? 1 : 2;
+                App.searchModel.SearchNeeds = _propertyInfoPageModel.DownPaymentAmount > 0 ? (int)SearchNeeds.PurchaseWithLoan : (int)SearchNeeds.PurchaseWithoutLoan;
                 App.searchModel.OwnersTitleInsurance = true;
                 // The picker's selected item is cast to PickerModel without a null check, so each
                 // picker needs a selection before Calculate; both constructors set one.
@@ -247,9 +247,9 @@ namespace FenriRo
                 if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                 {
                     // change loan type to 1 and try again
-                    if (App.searchModel.LoanType != 1)
+                    if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                     {
-                        App.searchModel.LoanType = 1;
+                        App.searchModel.LoanType = (int)MortgageType.ConvARM;
                         searchResult = await SearchControl.GetSearchResults(App.searchModel);
                         searchResults = new SearchResultBase();
                         if (!searchResult.Errored)
@@ -286,9 +286,9 @@ namespace FenriRo
             if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
             {
                 // change loan type to 1 and try again
-                if (App.searchModel.LoanType != 1)
+                if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                 {
-                    App.searchModel.LoanType = 1;
+                    App.searchModel.LoanType = (int)MortgageType.ConvARM;
                     var searchResult1 = await SearchControl.GetSearchResults(App.searchModel);
                     if (!searchResult1.Errored)
                     {
