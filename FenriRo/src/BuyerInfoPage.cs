@@ -289,10 +289,10 @@ namespace FenriRo
                 if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                 {
                     App.searchModel.LoanType = (int)MortgageType.ConvARM;
-                    var searchResult1 = await SearchControl.GetSearchResults(App.searchModel);
-                    if (!searchResult1.Errored)
+                    var retryResult = await SearchControl.GetSearchResults(App.searchModel);
+                    if (!retryResult.Errored)
                     {
-                        searchResults = searchResult1.Payload;
+                        searchResults = retryResult.Payload;
                     }
                 }
                 if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
@@ -428,7 +428,7 @@ namespace FenriRo
             _propertyInfoPageModel.FenriRoVendorFeeDetail = vendorFeeDetail;
             App.vendor = vendorFeeDetail;
 
-            PCL.Helper.CalcTotals(App.vendor, out var estimatedTotalAmount, out var estimatedSellerTotalAmount, out var estimatedBuyerTotalAmount);
+            PCL.Helper.CalcTotals(App.vendor, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
 
             // Navigation happens before the estimate is saved, so the results page opens without
             // waiting for the save.
@@ -439,17 +439,17 @@ namespace FenriRo
 
             await _baseLoadingPage.StopLoadingPage();
 
-            var oldEstimatedEmail = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+            var saveResult = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
 
             // After saving, the fee detail is fetched again, and the results page's model gets the
             // saved version if the call succeeds.
-            var response1 = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
-            if (!response1.Errored)
+            var savedFeeDetailResponse = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
+            if (!savedFeeDetailResponse.Errored)
             {
-                var vendorFeeDetail1 = response1.Payload;
-                vendorFeeDetail1.SearchModel = App.searchModel;
-                _propertyInfoPageModel.FenriRoVendorFeeDetail = vendorFeeDetail1;
-                App.vendor = vendorFeeDetail1;
+                var savedVendorFeeDetail = savedFeeDetailResponse.Payload;
+                savedVendorFeeDetail.SearchModel = App.searchModel;
+                _propertyInfoPageModel.FenriRoVendorFeeDetail = savedVendorFeeDetail;
+                App.vendor = savedVendorFeeDetail;
             }
         }
 
