@@ -368,9 +368,9 @@ namespace FenriRo
                 var detailItem = new FeeDetail
                 {
                     FeeType = FeeType.Misc,
-                    LookupCode = "N-OTH",
+                    LookupCode = LookupCode.NewOtherCharges,
                     FeeMode = HUDMode.Buyer,
-                    Name = "Homeowner's Insurance (14 mo. total)",
+                    Name = PropertyInfoPageModel.HomeOwnersInsuranceFeeName,
                     HelpText = "Homeowner's Insurance (14 mo. total)",
                     BuyerPercent = 100,
                     BuyerAmount = amount
@@ -382,7 +382,7 @@ namespace FenriRo
 
                 var newUserFee = new UserInputFee
                 {
-                    LookupCode = "N-OTH",
+                    LookupCode = LookupCode.NewOtherCharges,
                     Name = detailItem.Name,
                     Amount = amount,
                     IsSellerFee = false,
@@ -401,9 +401,9 @@ namespace FenriRo
                 var detailItem = new FeeDetail
                 {
                     FeeType = FeeType.Misc,
-                    LookupCode = "N-OTH",
+                    LookupCode = LookupCode.NewOtherCharges,
                     FeeMode = HUDMode.Buyer,
-                    Name = "Property Taxes (2 mo. total)",
+                    Name = PropertyInfoPageModel.PropertyTaxesFeeName,
                     HelpText = "Property Taxes (2 mo. total)",
                     BuyerPercent = 100,
                     BuyerAmount = amount
@@ -413,7 +413,7 @@ namespace FenriRo
 
                 var newUserFee = new UserInputFee
                 {
-                    LookupCode = "N-OTH",
+                    LookupCode = LookupCode.NewOtherCharges,
                     Name = detailItem.Name,
                     Amount = amount,
                     IsSellerFee = false,
