@@ -163,22 +163,17 @@ namespace FenriRo
         {
             try
             {
-                var zipCode = App.searchModel.ZipCode;
-                var stateAbbrev = App.searchModel.StateAbbrev;
-                var residenceType = App.searchModel.ResidenceType;
-                var ownerOccupiedType = App.searchModel.OwnerOccupiedType;
-                var searchNeeds = App.searchModel.SearchNeeds;
                 var salesAmount = App.searchModel.ConsiderationAmount == decimal.Zero
                     ? App.searchModel.SalesAmount
                     : App.searchModel.ConsiderationAmount;
 
                 var ernstJson = await SearchControl.GetErnstQuestions(new ErnstRequestViewModel
                 {
-                    ZipCode = zipCode,
-                    StateAbbrev = stateAbbrev,
-                    ResidenceType = residenceType,
-                    OwnerOccupiedType = ownerOccupiedType,
-                    SearchNeeds = searchNeeds,
+                    ZipCode = App.searchModel.ZipCode,
+                    StateAbbrev = App.searchModel.StateAbbrev,
+                    ResidenceType = App.searchModel.ResidenceType,
+                    OwnerOccupiedType = App.searchModel.OwnerOccupiedType,
+                    SearchNeeds = App.searchModel.SearchNeeds,
                     SalesAmount = salesAmount.Value,
                     IsDeedRequired = App.searchModel.IsDeedRequired,
                     ConsiderationAmount = App.searchModel.ConsiderationAmount,
