@@ -348,13 +348,13 @@ namespace FenriRo
                 // 365 - 365 = 0 on the closing year's scale.
                 if (_propertyInfoPageModel.TaxesPaidThroughDate.Year <= _propertyInfoPageModel.ClosingDate.Year)
                 {
-                    var addDays = _propertyInfoPageModel.ClosingDate.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
-                    paidThrough -= 365 * addDays;
+                    var yearsBefore = _propertyInfoPageModel.ClosingDate.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
+                    paidThrough -= 365 * yearsBefore;
                 }
                 else
                 {
-                    var minDays = _propertyInfoPageModel.TaxesPaidThroughDate.Year - _propertyInfoPageModel.ClosingDate.Year;
-                    paidThrough += 365 * minDays;
+                    var yearsAfter = _propertyInfoPageModel.TaxesPaidThroughDate.Year - _propertyInfoPageModel.ClosingDate.Year;
+                    paidThrough += 365 * yearsAfter;
                 }
 
 
