@@ -415,7 +415,7 @@ namespace FenriRo
 
             // Totals are worked out only after every user-entered amount has been written into the
             // fee detail.
-            PCL.Helper.CalcTotals(fenriRoVendorFeeDetail, out var buyerTotal, out var sellerTotal, out var buyerSellerTotal);
+            PCL.Helper.CalcTotals(fenriRoVendorFeeDetail, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
 
             fenriRoVendorFeeDetail.SearchModel = App.searchModel;
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fenriRoVendorFeeDetail;
@@ -430,13 +430,13 @@ namespace FenriRo
             await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
 
             //Get new fee detail to use
-            var feeDetailJson1 = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
-            if (!feeDetailJson1.Errored)
+            var savedFeeDetailJson = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
+            if (!savedFeeDetailJson.Errored)
             {
-                var fenriRoVendorFeeDetail1 = feeDetailJson1.Payload;
-                fenriRoVendorFeeDetail1.SearchModel = App.searchModel;
-                _propertyInfoPageModel.FenriRoVendorFeeDetail = fenriRoVendorFeeDetail1;
-                App.vendor = fenriRoVendorFeeDetail1;
+                var savedFeeDetail = savedFeeDetailJson.Payload;
+                savedFeeDetail.SearchModel = App.searchModel;
+                _propertyInfoPageModel.FenriRoVendorFeeDetail = savedFeeDetail;
+                App.vendor = savedFeeDetail;
             }
         }
 
