@@ -279,7 +279,7 @@ namespace FenriRo
 
             //Calc seller fees
             var additionalFees =
-                fenriRoVendorFeeDetail.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault().Details;
+                fenriRoVendorFeeDetail.Fees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault().Details;
 
             App.UserInputFees.Clear();
 
@@ -372,7 +372,7 @@ namespace FenriRo
                     var amount = (closing - paidThrough) * perDiem;
                     var miscFee = new FeeDetail
                     {
-                        FeeType = 3,
+                        FeeType = FeeType.Misc,
                         LookupCode = "N-OTH",
                         FeeMode = HUDMode.Seller,
                         Name = "Property Taxes Due to Taxing Authority",
