@@ -288,12 +288,12 @@ namespace FenriRo
             // detail. A payoff of zero or less adds no line.
             if (_propertyInfoPageModel.MortgagePayoffAmount > decimal.Zero)
             {
-                var mortgagePayoffFee = additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-MP-P");
+                var mortgagePayoffFee = additionalFees.FirstOrDefault(f => f.LookupCode == LookupCode.MortgagePayoff);
                 mortgagePayoffFee.SellerAmount = _propertyInfoPageModel.MortgagePayoffAmount;
 
                 var userInputFee = new UserInputFee
                 {
-                    LookupCode = "OTH-MP-P",
+                    LookupCode = LookupCode.MortgagePayoff,
                     Name = mortgagePayoffFee.Name,
                     Amount = _propertyInfoPageModel.MortgagePayoffAmount,
                     IsSellerFee = true
@@ -309,11 +309,11 @@ namespace FenriRo
                 var commission = _propertyInfoPageModel.CommissionPercent / 100 *
                                  _propertyInfoPageModel.SalePriceAmount;
                 var commissionFee = additionalFees.FirstOrDefault(f =>
-                    f.LookupCode == "OTH-RF-P");
+                    f.LookupCode == LookupCode.CommissionPercent);
                 commissionFee.SellerAmount = commission;
                 var userInputFee = new UserInputFee
                 {
-                    LookupCode = "OTH-RF-P",
+                    LookupCode = LookupCode.CommissionPercent,
                     Name = commissionFee.Name,
                     Amount = commission,
                     IsSellerFee = true
@@ -323,11 +323,11 @@ namespace FenriRo
             else
             {
                 var commissionFeeFlat =
-                    additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-RFO-P");
+                    additionalFees.FirstOrDefault(f => f.LookupCode == LookupCode.CommissionFlatFee);
                 commissionFeeFlat.SellerAmount = _propertyInfoPageModel.CommissionFlatAmount;
                 var userInputFee = new UserInputFee
                 {
-                    LookupCode = "OTH-RFO-P",
+                    LookupCode = LookupCode.CommissionFlatFee,
                     Name = commissionFeeFlat.Name,
                     Amount = _propertyInfoPageModel.CommissionFlatAmount,
                     IsSellerFee = true
@@ -373,9 +373,9 @@ namespace FenriRo
                     var miscFee = new FeeDetail
                     {
                         FeeType = FeeType.Misc,
-                        LookupCode = "N-OTH",
+                        LookupCode = LookupCode.NewOtherCharges,
                         FeeMode = HUDMode.Seller,
-                        Name = "Property Taxes Due to Taxing Authority",
+                        Name = PropertyInfoPageModel.TaxAuthorityFeeName,
                         SellerPercent = 100,
                         SellerAmount = amount,
                         HelpText = "Property Taxes Due to Taxing Authority",
@@ -383,7 +383,7 @@ namespace FenriRo
                     additionalFees.Add(miscFee);
                     var userInputFee = new UserInputFee
                     {
-                        LookupCode = "N-OTH",
+                        LookupCode = LookupCode.NewOtherCharges,
                         Name = miscFee.Name,
                         Amount = amount,
                         IsSellerFee = true,
@@ -398,13 +398,13 @@ namespace FenriRo
                     // cancel.
                     _propertyInfoPageModel.CreditToSeller = (paidThrough - closing) * perDiem;
                     var taxCreditFee =
-                        additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-CB-P");
+                        additionalFees.FirstOrDefault(f => f.LookupCode == LookupCode.CreditsBuyerToSeller);
                     taxCreditFee.BuyerAmount = _propertyInfoPageModel.CreditToSeller;
                     taxCreditFee.SellerAmount = _propertyInfoPageModel.CreditToSeller * -1;
 
                     var userInputFee = new UserInputFee
                     {
-                        LookupCode = "OTH-CB-P",
+                        LookupCode = LookupCode.CreditsBuyerToSeller,
                         Name = taxCreditFee.Name,
                         Amount = _propertyInfoPageModel.CreditToSeller,
                         IsSellerFee = true
