@@ -222,10 +222,10 @@ namespace FenriRo
             // order match.
             CustomLegend = SetupCustomLegendHelper.SetupCustomLegend(orderedClosingFees, CustomLegend);
 
-            PCL.Helper.CalcTotals(vendor, out var agentPortion, out var govtPortion, out var otherFeesPortion);
+            PCL.Helper.CalcTotals(vendor, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
             // Sale price minus loan amount equals the down payment. Cash to close is the down
-            // payment plus the agent portion returned by CalcTotals.
-            _resultsPageModel.BuyerCashNeededToClose = ((salePrice - loanAmount) + agentPortion).ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
+            // payment plus the buyer total returned by CalcTotals.
+            _resultsPageModel.BuyerCashNeededToClose = ((salePrice - loanAmount) + buyerTotal).ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
 
             var donutChart = new DonutChart
             {
@@ -258,9 +258,9 @@ namespace FenriRo
 
             // PMI applies only when the down payment is under 20% of the sale price. For example,
             // 40,000 / 250,000 = 0.16, so PMI is charged.
-            var hasLowHomePaymentAmount = (_propertyInfoPageModel.DownPaymentAmount / _propertyInfoPageModel.SalePriceAmount) < 0.2m;
+            var hasLowDownPayment = (_propertyInfoPageModel.DownPaymentAmount / _propertyInfoPageModel.SalePriceAmount) < 0.2m;
             decimal monthlyPmiPayment = 0;
-            if (_propertyInfoPageModel.PrivateMortgageInsuranceRate > 0 && hasLowHomePaymentAmount)
+            if (_propertyInfoPageModel.PrivateMortgageInsuranceRate > 0 && hasLowDownPayment)
             {
                 // The rate is a yearly percent of the loan. For example, 0.5% of 200,000 / 12 ≈
                 // 83.33 per month.
@@ -372,7 +372,7 @@ namespace FenriRo
 
         private decimal SetupHomeOwnersInsuranceOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var homeOwnBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == "N-OTH" &&
+            var homeOwnersInsuranceBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == "N-OTH" &&
                         f.Name.Equals("Homeowner's Insurance (14 mo. total)"))?.BuyerAmount ?? 0;
 
             var userInputFee = App.UserInputFees.FirstOrDefault(f => f.LookupCode
@@ -381,15 +381,15 @@ namespace FenriRo
 
             if (userInputFee != null)
             {
-                userInputFee.Amount = homeOwnBuyerAmount;
+                userInputFee.Amount = homeOwnersInsuranceBuyerAmount;
             }
 
             // Seller will not have this value
-            if (homeOwnBuyerAmount > 0)
+            if (homeOwnersInsuranceBuyerAmount > 0)
             {
-                feesInChart.Add(new ChartEntry((float)(homeOwnBuyerAmount))
+                feesInChart.Add(new ChartEntry((float)(homeOwnersInsuranceBuyerAmount))
                     { Label = "Homeowner's Insurance (14 mo. total)" }); //other fees is 12 month 2 month etc
-                otherFeeAmountTotal -= homeOwnBuyerAmount; // this prevents us from double counting Prepaid Home Owner insurance
+                otherFeeAmountTotal -= homeOwnersInsuranceBuyerAmount; // this prevents us from double counting Prepaid Home Owner insurance
                 return otherFeeAmountTotal;
             }
 
