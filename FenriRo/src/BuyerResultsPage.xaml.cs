@@ -313,8 +313,7 @@ namespace FenriRo
             if (monthlyInterestRate == 0)
                 return loanAmount / totalNumberOfMonths;
             var factor = Math.Pow(1 + monthlyInterestRate, totalNumberOfMonths) - 1;
-            var monthlyPayment = (monthlyInterestRate + (monthlyInterestRate / factor)) * loanAmount;
-            return monthlyPayment;
+            return (monthlyInterestRate + (monthlyInterestRate / factor)) * loanAmount;
         }
 
         private void SetupAgentDetails(SearchResultModelV2 selectedAgent)
