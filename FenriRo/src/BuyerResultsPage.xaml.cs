@@ -352,8 +352,8 @@ namespace FenriRo
 
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == 3).Sum(f => f.Details.Sum(g => g.BuyerAmount));
-            var otherFees = vendorFees.FirstOrDefault(f => f.FeeTypeId == 3)?.Details ?? new List<FeeDetail>();
+            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var otherFees = vendorFees.FirstOrDefault(f => f.FeeTypeId == FeeType.Misc)?.Details ?? new List<FeeDetail>();
             var prepaidAmount = vendorFees.Where(f => f.FeeTypeId == 4).Sum(f => f.Details.Sum(g => g.BuyerAmount));
 
             // Insurance and tax proration are drawn as their own slices. Each helper returns the
