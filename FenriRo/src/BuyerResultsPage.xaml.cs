@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ImageFromXamarinUI;
 using System.IO;
+using FenriRo.CustomControls;
 using FenriRo.Helper;
 using FenriRo.Models;
 using FenriRo.Pages;
@@ -371,12 +372,12 @@ namespace FenriRo
 
         private decimal SetupHomeOwnersInsuranceOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var homeOwnersInsuranceBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == "N-OTH" &&
-                        f.Name.Equals("Homeowner's Insurance (14 mo. total)"))?.BuyerAmount ?? 0;
+            var homeOwnersInsuranceBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == LookupCode.NewOtherCharges &&
+                        f.Name.Equals(PropertyInfoPageModel.HomeOwnersInsuranceFeeName))?.BuyerAmount ?? 0;
 
             var userInputFee = App.UserInputFees.FirstOrDefault(f => f.LookupCode
-                        .Equals("N-OTH") && f.Name
-                        .Equals("Homeowner's Insurance (14 mo. total)"));
+                        .Equals(LookupCode.NewOtherCharges) && f.Name
+                        .Equals(PropertyInfoPageModel.HomeOwnersInsuranceFeeName));
 
             if (userInputFee != null)
             {
@@ -399,13 +400,13 @@ namespace FenriRo
         {
             // A proration row matches with either the N-OTH code or an empty lookup code.
             var taxProrationBuyerAmount = otherFees.FirstOrDefault(f =>
-                    f.LookupCode == "N-OTH" && f.Name.Equals("Property Taxes (2 mo. total)") ||
-                    string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals("Property Taxes (2 mo. total)"))
+                    f.LookupCode == LookupCode.NewOtherCharges && f.Name.Equals(PropertyInfoPageModel.PropertyTaxesFeeName) ||
+                    string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals(PropertyInfoPageModel.PropertyTaxesFeeName))
                 ?.BuyerAmount ?? 0;
 
             var userInputFee = App.UserInputFees.FirstOrDefault(f => f.LookupCode
-                        .Equals("N-OTH") && f.Name
-                        .Equals("Property Taxes (2 mo. total)"));
+                        .Equals(LookupCode.NewOtherCharges) && f.Name
+                        .Equals(PropertyInfoPageModel.PropertyTaxesFeeName));
 
             if (userInputFee != null)
             {
