@@ -184,8 +184,8 @@ namespace FenriRo
             }
 
             // The fees always come from App.vendor, which the results model constructor sets.
-            var rebateDetail = App.vendor;
-            var vendorFees = rebateDetail.Fees;
+            var vendor = App.vendor;
+            var vendorFees = vendor.Fees;
             var salePrice = _propertyInfoPageModel.SalePriceAmount;
 
             var feesInChart = new List<ChartEntry>();
@@ -200,7 +200,7 @@ namespace FenriRo
 
             // Only the total fees are used here. For example, a 300000 sale price with 21500 in
             // total fees shows $278,500.00 as cash at closing.
-            CalcTotals(rebateDetail, out _, out var totalFees, out _);
+            CalcTotals(vendor, out _, out var totalFees, out _);
             _resultsPageModel.SellerNetProceeds = (salePrice - totalFees).ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
 
             var chart = new DonutChart
@@ -288,29 +288,29 @@ namespace FenriRo
 
         private decimal SetupCommissionOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var commisionFlatFee = otherFees
+            var commissionFlatFee = otherFees
                 .FirstOrDefault(f => f.LookupCode == "OTH-RFO-P")?.SellerAmount ?? 0;
 
-            var commissionRate = otherFees
+            var commissionPercentFee = otherFees
                 .FirstOrDefault(f => f.LookupCode == "OTH-RF-P")?.SellerAmount ?? 0;
 
-            var userRealtorFeeRate = App.UserInputFees
+            var userCommissionFlatFee = App.UserInputFees
                 .FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"));
             // Each user input entry receives the amount of its own line: the flat fee OTH-RFO-P,
             // the percent OTH-RF-P.
-            if (userRealtorFeeRate != null) userRealtorFeeRate.Amount = commisionFlatFee;
+            if (userCommissionFlatFee != null) userCommissionFlatFee.Amount = commissionFlatFee;
 
-            var userBuyerRealtorFeeRate = App.UserInputFees
+            var userCommissionPercentFee = App.UserInputFees
                 .FirstOrDefault(f => f.LookupCode.Equals("OTH-RF-P"));
-            if (userBuyerRealtorFeeRate != null) userBuyerRealtorFeeRate.Amount = commissionRate;
+            if (userCommissionPercentFee != null) userCommissionPercentFee.Amount = commissionPercentFee;
 
-            if (commisionFlatFee > 0 || commissionRate > 0)
+            if (commissionFlatFee > 0 || commissionPercentFee > 0)
             {
-                var commission = commisionFlatFee;
+                var commission = commissionFlatFee;
                 // When the commission is a percent, the amount comes from the OTH-RF-P entry.
                 // Otherwise the OTH-RFO-P flat fee is charted.
                 if (_propertyInfoPageModel.IsCommissionPercent)
-                    commission = commissionRate;
+                    commission = commissionPercentFee;
 
                 feesInChart.Add(new ChartEntry((float)commission) { Label = "Commission" });
                 otherFeeAmountTotal -= commission;
