@@ -251,8 +251,8 @@ namespace FenriRo
 
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == 3).Sum(f => f.Details.Sum(g => g.SellerAmount));
-            var otherFees = vendorFees.Where(f => f.FeeTypeId == 3).FirstOrDefault()?.Details ?? new List<FeeDetail>();
+            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).Sum(f => f.Details.Sum(g => g.SellerAmount));
+            var otherFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault()?.Details ?? new List<FeeDetail>();
             var lenderFees = vendorFees.Where(f => f.FeeTypeId == 4).Sum(f => f.Details.Sum(g => g.SellerAmount));
 
             // Each step takes the amount it charts out of the type 3 total, so "Other Charges"
