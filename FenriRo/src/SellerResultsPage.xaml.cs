@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using ImageFromXamarinUI;
+using FenriRo.CustomControls;
 using FenriRo.Helper;
 using FenriRo.Models;
 using FenriRo.Pages;
@@ -270,11 +271,11 @@ namespace FenriRo
 
         private decimal SetupMortgageOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var mortgage = otherFees.FirstOrDefault(f => f.LookupCode == "OTH-MP-P")?.SellerAmount ?? 0;
+            var mortgage = otherFees.FirstOrDefault(f => f.LookupCode == LookupCode.MortgagePayoff)?.SellerAmount ?? 0;
 
             // The charted amount is written back into the matching user input fee, so later pages
             // see the same figure.
-            var userMortgage = App.UserInputFees.FirstOrDefault(f => f.LookupCode.Equals("OTH-MP-P"));
+            var userMortgage = App.UserInputFees.FirstOrDefault(f => f.LookupCode.Equals(LookupCode.MortgagePayoff));
             if (userMortgage != null) userMortgage.Amount = mortgage;
 
             if (mortgage > 0)
@@ -289,19 +290,19 @@ namespace FenriRo
         private decimal SetupCommissionOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
             var commissionFlatFee = otherFees
-                .FirstOrDefault(f => f.LookupCode == "OTH-RFO-P")?.SellerAmount ?? 0;
+                .FirstOrDefault(f => f.LookupCode == LookupCode.CommissionFlatFee)?.SellerAmount ?? 0;
 
             var commissionPercentFee = otherFees
-                .FirstOrDefault(f => f.LookupCode == "OTH-RF-P")?.SellerAmount ?? 0;
+                .FirstOrDefault(f => f.LookupCode == LookupCode.CommissionPercent)?.SellerAmount ?? 0;
 
             var userCommissionFlatFee = App.UserInputFees
-                .FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"));
+                .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.CommissionFlatFee));
             // Each user input entry receives the amount of its own line: the flat fee OTH-RFO-P,
             // the percent OTH-RF-P.
             if (userCommissionFlatFee != null) userCommissionFlatFee.Amount = commissionFlatFee;
 
             var userCommissionPercentFee = App.UserInputFees
-                .FirstOrDefault(f => f.LookupCode.Equals("OTH-RF-P"));
+                .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.CommissionPercent));
             if (userCommissionPercentFee != null) userCommissionPercentFee.Amount = commissionPercentFee;
 
             if (commissionFlatFee > 0 || commissionPercentFee > 0)
@@ -324,10 +325,10 @@ namespace FenriRo
             // A tax proration matches by this name together with either code N-OTH or an empty
             // code.
             var taxProration = otherFees
-                .FirstOrDefault(f => f.LookupCode == "N-OTH" && f.Name.Equals("Property Taxes Due to Taxing Authority")
-                || string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals("Property Taxes Due to Taxing Authority"))?.SellerAmount ?? 0;
+                .FirstOrDefault(f => f.LookupCode == LookupCode.NewOtherCharges && f.Name.Equals(PropertyInfoPageModel.TaxAuthorityFeeName)
+                || string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals(PropertyInfoPageModel.TaxAuthorityFeeName))?.SellerAmount ?? 0;
             var userTaxProration = App.UserInputFees
-                .FirstOrDefault(f => f.LookupCode.Equals("N-OTH") && f.Name.Equals("Property Taxes Due to Taxing Authority"));
+                .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.NewOtherCharges) && f.Name.Equals(PropertyInfoPageModel.TaxAuthorityFeeName));
             if (userTaxProration != null) userTaxProration.Amount = taxProration;
 
             // Other credits are written back to the user input only when there is no tax
@@ -340,9 +341,9 @@ namespace FenriRo
             else
             {
                 var otherCredits = otherFees
-                    .FirstOrDefault(f => f.LookupCode == "OTH-CB-P")?.SellerAmount ?? 0;
+                    .FirstOrDefault(f => f.LookupCode == LookupCode.CreditsBuyerToSeller)?.SellerAmount ?? 0;
                 var userOtherCredits = App.UserInputFees
-                    .FirstOrDefault(f => f.LookupCode.Equals("OTH-CB-P"));
+                    .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.CreditsBuyerToSeller));
                 if (userOtherCredits != null) userOtherCredits.Amount = otherCredits;
             }
             return otherFeeAmountTotal;
