@@ -111,7 +111,7 @@ namespace FenriRo
             _isTapped = false;
         }
 
-        void HandleAddingOffer(BuyerResultsPage obj, ResultsPageModel offer)
+        void HandleAddingOffer(BuyerResultsPage sender, ResultsPageModel offer)
         {
             if(offer != null)
             {

@@ -106,7 +106,7 @@ namespace FenriRo
         // --------------------------------------------
         // Message Subscribers
         // --------------------------------------------
-        private void HandleAddingOffer(SellerResultsPage obj, ResultsPageModel offer)
+        private void HandleAddingOffer(SellerResultsPage sender, ResultsPageModel offer)
         {
             if(offer != null)
             {
