@@ -48,20 +48,20 @@ namespace FenriRo
 
 			var detailsForm = CreateDetailForm();
 
-			var cancelButton = new TCButton("Close", UIConstants.PrimaryButtonColor, false)
+			var closeButton = new TCButton("Close", UIConstants.PrimaryButtonColor, false)
 			{
 				TextColor = UIConstants.PrimaryButtonColorText,
 				HorizontalOptions = LayoutOptions.End
 			};
 
-			cancelButton.Clicked += closeButton_Clicked;
+			closeButton.Clicked += closeButton_Clicked;
 
 			var buttonLayout = new StackLayout()
 			{
 				BackgroundColor = UIConstants.SecondaryColor,
 				Padding = 15
 			};
-			buttonLayout.Children.Add(cancelButton);
+			buttonLayout.Children.Add(closeButton);
 
 			var innerLayout = new StackLayout()
 			{
@@ -146,9 +146,9 @@ namespace FenriRo
 				VerticalOptions = LayoutOptions.StartAndExpand
 			}, 0, 0);
 
-			var PhoneLayout = new StackLayout();
+			var phoneLayout = new StackLayout();
 
-			PhoneLayout.Children.Add(
+			phoneLayout.Children.Add(
 				new Label
 				{
 					Text = phone,
@@ -168,9 +168,9 @@ namespace FenriRo
 				Device.OpenUri(new Uri(phoneUrl));
 			});
 
-            PhoneLayout.GestureRecognizers.Add(phoneRecognizer);
+            phoneLayout.GestureRecognizers.Add(phoneRecognizer);
 
-			layout.Children.Add(PhoneLayout, 1, 0);
+			layout.Children.Add(phoneLayout, 1, 0);
 
 			layout.Children.Add(
 			new Label
