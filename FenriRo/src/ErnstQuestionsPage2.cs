@@ -458,7 +458,7 @@ namespace FenriRo
         /// Each check that fails shows validLabel, stops the loading overlay and returns, leaving
         /// the page open for correction.
         /// </summary>
-        public async Task ValidateModel(ErnstViewModel ersntModel)
+        public async Task ValidateModel(ErnstViewModel ernstModel)
         {
             // Hidden first so a message from an earlier failed attempt does not linger after a
             // successful one.
@@ -466,7 +466,7 @@ namespace FenriRo
             await StartLoadingPage();
             // A question is unanswered when its answer is null, empty or whitespace. Checking
             // stops at the first one.
-            foreach (var question in ersntModel.ErnstQuestions)
+            foreach (var question in ernstModel.ErnstQuestions)
             {
                 if (string.IsNullOrWhiteSpace(question.Answer))
                 {
@@ -477,14 +477,14 @@ namespace FenriRo
             }
             // This must use the same "more than one" rule as LoadQuestions, because the picker
             // only exists on screen in that case.
-            if (ersntModel.ErnstAdditionalLocations.Count > 1)
+            if (ernstModel.ErnstAdditionalLocations.Count > 1)
             {
                 // -1 means nothing was picked, and the same message as for an unanswered question
                 // is shown.
                 if (additionalLocations.SelectedIndex > -1)
                 {
-                    App.searchModel.ErnstPageRec = ersntModel.ErnstAdditionalLocations[additionalLocations.SelectedIndex].PageRec;
-                    App.searchModel.ErnstLocation = ersntModel.ErnstAdditionalLocations[additionalLocations.SelectedIndex].DisplayName;
+                    App.searchModel.ErnstPageRec = ernstModel.ErnstAdditionalLocations[additionalLocations.SelectedIndex].PageRec;
+                    App.searchModel.ErnstLocation = ernstModel.ErnstAdditionalLocations[additionalLocations.SelectedIndex].DisplayName;
                 }
                 else
                 {
@@ -493,10 +493,10 @@ namespace FenriRo
                     return;
                 }
             }
-            else if (ersntModel.ErnstAdditionalLocations.Any())
+            else if (ernstModel.ErnstAdditionalLocations.Any())
             {
-                App.searchModel.ErnstPageRec = ersntModel.ErnstAdditionalLocations[0].PageRec;
-                App.searchModel.ErnstLocation = ersntModel.ErnstAdditionalLocations[0].DisplayName;
+                App.searchModel.ErnstPageRec = ernstModel.ErnstAdditionalLocations[0].PageRec;
+                App.searchModel.ErnstLocation = ernstModel.ErnstAdditionalLocations[0].DisplayName;
             }
             // With no signed-in user, the tenant is left as it already is on searchModel.
             if (App.User != null)
@@ -505,7 +505,7 @@ namespace FenriRo
             }
             // The answers travel with the shared search model, so the search sees exactly what was
             // validated.
-            App.searchModel.ErnstQuestions = ersntModel.ErnstQuestions;
+            App.searchModel.ErnstQuestions = ernstModel.ErnstQuestions;
             // This stays an empty result when no search runs or the search errors, and that empty
             // result is still passed on below.
             SearchResultBase results = new SearchResultBase();
