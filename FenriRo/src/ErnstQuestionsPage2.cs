@@ -280,7 +280,7 @@ namespace FenriRo
                 Padding = 10,
                 BackgroundColor = UIConstants.PrimaryColor
             };
-            var q = new TCLabel()
+            var questionLabel = new TCLabel()
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalTextAlignment = TextAlignment.Center,
@@ -288,7 +288,7 @@ namespace FenriRo
                 TextColor = UIConstants.PrimaryColorText,
                 Text = item.Question
             };
-            container.Children.Add(q);
+            container.Children.Add(questionLabel);
             if (item.IsYesNo)
             {
                 var yesButton = new TCButton("Yes", UIConstants.PrimaryColor, true)
