@@ -177,8 +177,7 @@ namespace FenriRo
 
                 foreach (var item in ernstModel.ErnstQuestions)
                 {
-                    var current = CreateErnstQuestion(item, ernstModel);
-                    questionsContainer.Children.Add(current);
+                    questionsContainer.Children.Add(CreateErnstQuestion(item, ernstModel));
                 }
 
                 mainContent.Children.Add(questionsContainer);
@@ -254,8 +253,7 @@ namespace FenriRo
                         // validation then fails.
                         App.searchModel.ClosingDate = closingDate.Date;
                     }
-                    var model = this.BindingContext as ErnstViewModel;
-                    await ValidateModel(model);
+                    await ValidateModel(this.BindingContext as ErnstViewModel);
                 }
                 catch (Exception)
                 {
