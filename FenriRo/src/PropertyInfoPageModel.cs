@@ -9,7 +9,7 @@ namespace FenriRo
     /// </summary>
     public class PropertyInfoPageModel : BaseViewModel
     {
-        private decimal _salesPriceAmount, _mortgagePayoffAmount, _annualTaxAmount, _commissionPercent, _commissionFlatAmount,
+        private decimal _salePriceAmount, _mortgagePayoffAmount, _annualTaxAmount, _commissionPercent, _commissionFlatAmount,
             _downPaymentAmount, _interestRate, _homeInsuranceRate, _privateMortgageInsuranceRate, _loanAmount, _originalLoanAmount,
             _unpaidBalanceAmount, _homeEquityLoanAmount, _considerationAmount;
 
@@ -34,12 +34,12 @@ namespace FenriRo
         {
             get
             {
-                return _salesPriceAmount;
+                return _salePriceAmount;
 
             }
             set
             {
-                _salesPriceAmount = value;
+                _salePriceAmount = value;
                 OnPropertyChanged(nameof(SalePriceAmount));
             }
         }
@@ -189,7 +189,7 @@ namespace FenriRo
                 // Shows mortgage insurance when the down payment is under 20% of the price, e.g.
                 // 30,000 on 200,000 is 0.15. A zero price is excluded first so the division never
                 // divides by zero, and a zero down payment hides it.
-                if (_salesPriceAmount > 0 && _downPaymentAmount > 0 && _downPaymentAmount / _salesPriceAmount < 0.20M)
+                if (_salePriceAmount > 0 && _downPaymentAmount > 0 && _downPaymentAmount / _salePriceAmount < 0.20M)
                 {
                     _isPrivateMortgageInsuranceVisible = true;
                     OnPropertyChanged(nameof(IsPrivateMortgageInsuranceVisible));
@@ -294,7 +294,7 @@ namespace FenriRo
                 // Same 20% rule worked from the loan side: 170,000 borrowed on 200,000 leaves 0.15
                 // equity, so the flag turns on. Whichever of DownPaymentAmount or LoanAmount is
                 // set last decides the flag.
-                if (_salesPriceAmount > 0 && _loanAmount > 0 && (_salesPriceAmount - _loanAmount) / _salesPriceAmount < 0.20M)
+                if (_salePriceAmount > 0 && _loanAmount > 0 && (_salePriceAmount - _loanAmount) / _salePriceAmount < 0.20M)
                 {
                     _isPrivateMortgageInsuranceVisible = true;
                     OnPropertyChanged(nameof(IsPrivateMortgageInsuranceVisible));
