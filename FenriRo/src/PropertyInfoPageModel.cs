@@ -464,7 +464,7 @@ namespace FenriRo
             // TaxesPaidThroughDate so its setter rebuilds the tax-authority flag from copied
             // values; IsPrivateMortgageInsuranceVisible comes after DownPaymentAmount so the
             // copied flag overrides the one recomputed there.
-            PropertyInfoPageModel clone = new PropertyInfoPageModel
+            return new PropertyInfoPageModel
             {
                 SalePriceAmount = this.SalePriceAmount,
                 MortgagePayoffAmount = this.MortgagePayoffAmount,
@@ -493,8 +493,6 @@ namespace FenriRo
                 OptionLoanSelectedIndex = this.OptionLoanSelectedIndex,
                 MultipleOfferSelectedAgentId = this.MultipleOfferSelectedAgentId
             };
-
-            return clone;
         }
     }
 }
