@@ -154,10 +154,10 @@ namespace FenriRo
                 App.searchModel.OwnerOccupiedType = ((PickerModel)OwnerOccupiedPicker.SelectedItem).Value;
                 _propertyInfoPageModel.PropertyTypeSelectedIndex = PropertyTypePicker.SelectedIndex;
                 _propertyInfoPageModel.OwnerTypeSelectedIndex = OwnerOccupiedPicker.SelectedIndex;
-                App.searchModel.OriginalAmount = Convert.ToDecimal(0);
-                App.searchModel.UnpaidBalance = Convert.ToDecimal(0);
+                App.searchModel.OriginalAmount = 0;
+                App.searchModel.UnpaidBalance = 0;
                 App.searchModel.IsDeedRequired = false;
-                App.searchModel.ConsiderationAmount = Convert.ToDecimal(0);
+                App.searchModel.ConsiderationAmount = 0;
                 App.searchModel.ClosingDate = _propertyInfoPageModel.ClosingDate;
                 App.searchModel.ConsumerStreetAddress = _propertyInfoPageModel.PropertyAddress;
                 App.searchModel.LoanType = (int)_propertyInfoPageModel.MortgageType;

@@ -127,10 +127,10 @@ namespace FenriRo
                 _propertyInfoPageModel.OwnerTypeSelectedIndex = OwnerOccupiedPicker.SelectedIndex;
                 // Loan and deed fields are set to zero or false, so the quote is for the sale
                 // only. Because ConsiderationAmount is zero, LoadErnstQuestions uses SalesAmount.
-                App.searchModel.OriginalAmount = Convert.ToDecimal(0);
-                App.searchModel.UnpaidBalance = Convert.ToDecimal(0);
+                App.searchModel.OriginalAmount = 0;
+                App.searchModel.UnpaidBalance = 0;
                 App.searchModel.IsDeedRequired = false;
-                App.searchModel.ConsiderationAmount = Convert.ToDecimal(0);
+                App.searchModel.ConsiderationAmount = 0;
                 App.searchModel.ClosingDate = _propertyInfoPageModel.ClosingDate;
                 App.searchModel.ConsumerStreetAddress = _propertyInfoPageModel.PropertyAddress;
                 await LoadErnstQuestions();
