@@ -56,9 +56,7 @@ namespace FenriRo
 
             _isTapped = true;
 
-            ResultsPageModel resultsPageModel = e.Item as ResultsPageModel;
-
-            await Navigation.PushAsync(new BuyerResultsPage(resultsPageModel));
+            await Navigation.PushAsync(new BuyerResultsPage(e.Item as ResultsPageModel));
 
             _isTapped = false;
         }

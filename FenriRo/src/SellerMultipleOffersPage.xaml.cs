@@ -57,8 +57,7 @@ namespace FenriRo
 
             _isTapped = true;
 
-            var item = e.Item as ResultsPageModel;
-            await Navigation.PushAsync(new SellerResultsPage(item));
+            await Navigation.PushAsync(new SellerResultsPage(e.Item as ResultsPageModel));
 
             _isTapped = false;
         }
