@@ -104,7 +104,7 @@ namespace FenriRo
             _isTapped = true;
             // Validation touches the labels, so it runs on the UI thread before the background
             // work starts.
-            if (!IsValidInputAsync())
+            if (!IsValidInput())
             {
                 _isTapped = false;
                 return;
@@ -146,7 +146,7 @@ namespace FenriRo
                 App.searchModel.LoanAmount = _propertyInfoPageModel.SalePriceAmount - _propertyInfoPageModel.DownPaymentAmount;
                 // A positive down payment sets search needs to 1, and zero (a cash purchase, per
                 // the down payment help text) sets it to 2.
-                App.searchModel.SearchNeeds = _propertyInfoPageModel.DownPaymentAmount > 0 ? 1 : 2;
+                App.searchModel.SearchNeeds = _propertyInfoPageModel.DownPaymentAmount > 0 ? (int)SearchNeeds.PurchaseWithLoan : (int)SearchNeeds.PurchaseWithoutLoan;
                 App.searchModel.OwnersTitleInsurance = true;
                 // The picker's selected item is cast to PickerModel without a null check, so each
                 // picker needs a selection before Calculate; both constructors set one.
@@ -154,10 +154,10 @@ namespace FenriRo
                 App.searchModel.OwnerOccupiedType = ((PickerModel)OwnerOccupiedPicker.SelectedItem).Value;
                 _propertyInfoPageModel.PropertyTypeSelectedIndex = PropertyTypePicker.SelectedIndex;
                 _propertyInfoPageModel.OwnerTypeSelectedIndex = OwnerOccupiedPicker.SelectedIndex;
-                App.searchModel.OriginalAmount = Convert.ToDecimal(0);
-                App.searchModel.UnpaidBalance = Convert.ToDecimal(0);
+                App.searchModel.OriginalAmount = 0;
+                App.searchModel.UnpaidBalance = 0;
                 App.searchModel.IsDeedRequired = false;
-                App.searchModel.ConsiderationAmount = Convert.ToDecimal(0);
+                App.searchModel.ConsiderationAmount = 0;
                 App.searchModel.ClosingDate = _propertyInfoPageModel.ClosingDate;
                 App.searchModel.ConsumerStreetAddress = _propertyInfoPageModel.PropertyAddress;
                 App.searchModel.LoanType = (int)_propertyInfoPageModel.MortgageType;
@@ -167,7 +167,7 @@ namespace FenriRo
             });
         }
 
-        private bool IsValidInputAsync()
+        private bool IsValidInput()
         {
             var isValid = true;
 
@@ -247,9 +247,9 @@ namespace FenriRo
                 if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
                 {
                     // change loan type to 1 and try again
-                    if (App.searchModel.LoanType != 1)
+                    if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                     {
-                        App.searchModel.LoanType = 1;
+                        App.searchModel.LoanType = (int)MortgageType.ConvARM;
                         searchResult = await SearchControl.GetSearchResults(App.searchModel);
                         searchResults = new SearchResultBase();
                         if (!searchResult.Errored)
@@ -286,13 +286,13 @@ namespace FenriRo
             if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
             {
                 // change loan type to 1 and try again
-                if (App.searchModel.LoanType != 1)
+                if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                 {
-                    App.searchModel.LoanType = 1;
-                    var searchResult1 = await SearchControl.GetSearchResults(App.searchModel);
-                    if (!searchResult1.Errored)
+                    App.searchModel.LoanType = (int)MortgageType.ConvARM;
+                    var retryResult = await SearchControl.GetSearchResults(App.searchModel);
+                    if (!retryResult.Errored)
                     {
-                        searchResults = searchResult1.Payload;
+                        searchResults = retryResult.Payload;
                     }
                 }
                 if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
@@ -352,7 +352,7 @@ namespace FenriRo
 
             // Assumes the fee detail always has a Misc fee; with none, FirstOrDefault returns null
             // and reading Details throws.
-            var vendorFeeDetails = vendorFeeDetail.Fees.Where(f => f.FeeTypeId == (int)FeeType.Misc).FirstOrDefault().Details;
+            var vendorFeeDetails = vendorFeeDetail.Fees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault().Details;
 
             // User-entered fees are rebuilt on each calculation, so values from earlier runs do
             // not pile up.
@@ -367,10 +367,10 @@ namespace FenriRo
 
                 var detailItem = new FeeDetail
                 {
-                    FeeType = (int)FeeType.Misc,
-                    LookupCode = "N-OTH",
+                    FeeType = FeeType.Misc,
+                    LookupCode = LookupCode.NewOtherCharges,
                     FeeMode = HUDMode.Buyer,
-                    Name = "Homeowner's Insurance (14 mo. total)",
+                    Name = PropertyInfoPageModel.HomeOwnersInsuranceFeeName,
                     HelpText = "Homeowner's Insurance (14 mo. total)",
                     BuyerPercent = 100,
                     BuyerAmount = amount
@@ -382,7 +382,7 @@ namespace FenriRo
 
                 var newUserFee = new UserInputFee
                 {
-                    LookupCode = "N-OTH",
+                    LookupCode = LookupCode.NewOtherCharges,
                     Name = detailItem.Name,
                     Amount = amount,
                     IsSellerFee = false,
@@ -400,10 +400,10 @@ namespace FenriRo
 
                 var detailItem = new FeeDetail
                 {
-                    FeeType = (int)FeeType.Misc,
-                    LookupCode = "N-OTH",
+                    FeeType = FeeType.Misc,
+                    LookupCode = LookupCode.NewOtherCharges,
                     FeeMode = HUDMode.Buyer,
-                    Name = "Property Taxes (2 mo. total)",
+                    Name = PropertyInfoPageModel.PropertyTaxesFeeName,
                     HelpText = "Property Taxes (2 mo. total)",
                     BuyerPercent = 100,
                     BuyerAmount = amount
@@ -413,7 +413,7 @@ namespace FenriRo
 
                 var newUserFee = new UserInputFee
                 {
-                    LookupCode = "N-OTH",
+                    LookupCode = LookupCode.NewOtherCharges,
                     Name = detailItem.Name,
                     Amount = amount,
                     IsSellerFee = false,
@@ -428,7 +428,7 @@ namespace FenriRo
             _propertyInfoPageModel.FenriRoVendorFeeDetail = vendorFeeDetail;
             App.vendor = vendorFeeDetail;
 
-            PCL.Helper.CalcTotals(App.vendor, out var estimatedTotalAmount, out var estimatedSellerTotalAmount, out var estimatedBuyerTotalAmount);
+            PCL.Helper.CalcTotals(App.vendor, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
 
             // Navigation happens before the estimate is saved, so the results page opens without
             // waiting for the save.
@@ -439,17 +439,17 @@ namespace FenriRo
 
             await _baseLoadingPage.StopLoadingPage();
 
-            var oldEstimatedEmail = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+            var saveResult = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
 
             // After saving, the fee detail is fetched again, and the results page's model gets the
             // saved version if the call succeeds.
-            var response1 = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
-            if (!response1.Errored)
+            var savedFeeDetailResponse = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
+            if (!savedFeeDetailResponse.Errored)
             {
-                var vendorFeeDetail1 = response1.Payload;
-                vendorFeeDetail1.SearchModel = App.searchModel;
-                _propertyInfoPageModel.FenriRoVendorFeeDetail = vendorFeeDetail1;
-                App.vendor = vendorFeeDetail1;
+                var savedVendorFeeDetail = savedFeeDetailResponse.Payload;
+                savedVendorFeeDetail.SearchModel = App.searchModel;
+                _propertyInfoPageModel.FenriRoVendorFeeDetail = savedVendorFeeDetail;
+                App.vendor = savedVendorFeeDetail;
             }
         }
 

@@ -56,9 +56,7 @@ namespace FenriRo
 
             _isTapped = true;
 
-            ResultsPageModel resultsPageModel = e.Item as ResultsPageModel;
-
-            await Navigation.PushAsync(new BuyerResultsPage(resultsPageModel));
+            await Navigation.PushAsync(new BuyerResultsPage(e.Item as ResultsPageModel));
 
             _isTapped = false;
         }
@@ -111,7 +109,7 @@ namespace FenriRo
             _isTapped = false;
         }
 
-        void HandleAddingOffer(BuyerResultsPage obj, ResultsPageModel offer)
+        void HandleAddingOffer(BuyerResultsPage sender, ResultsPageModel offer)
         {
             if(offer != null)
             {

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ImageFromXamarinUI;
 using System.IO;
+using FenriRo.CustomControls;
 using FenriRo.Helper;
 using FenriRo.Models;
 using FenriRo.Pages;
@@ -222,10 +223,10 @@ namespace FenriRo
             // order match.
             CustomLegend = SetupCustomLegendHelper.SetupCustomLegend(orderedClosingFees, CustomLegend);
 
-            PCL.Helper.CalcTotals(vendor, out var agentPortion, out var govtPortion, out var otherFeesPortion);
+            PCL.Helper.CalcTotals(vendor, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
             // Sale price minus loan amount equals the down payment. Cash to close is the down
-            // payment plus the agent portion returned by CalcTotals.
-            _resultsPageModel.BuyerCashNeededToClose = ((salePrice - loanAmount) + agentPortion).ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
+            // payment plus the buyer total returned by CalcTotals.
+            _resultsPageModel.BuyerCashNeededToClose = ((salePrice - loanAmount) + buyerTotal).ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
 
             var donutChart = new DonutChart
             {
@@ -258,9 +259,9 @@ namespace FenriRo
 
             // PMI applies only when the down payment is under 20% of the sale price. For example,
             // 40,000 / 250,000 = 0.16, so PMI is charged.
-            var hasLowHomePaymentAmount = (_propertyInfoPageModel.DownPaymentAmount / _propertyInfoPageModel.SalePriceAmount) < 0.2m;
+            var hasLowDownPayment = (_propertyInfoPageModel.DownPaymentAmount / _propertyInfoPageModel.SalePriceAmount) < 0.2m;
             decimal monthlyPmiPayment = 0;
-            if (_propertyInfoPageModel.PrivateMortgageInsuranceRate > 0 && hasLowHomePaymentAmount)
+            if (_propertyInfoPageModel.PrivateMortgageInsuranceRate > 0 && hasLowDownPayment)
             {
                 // The rate is a yearly percent of the loan. For example, 0.5% of 200,000 / 12 ≈
                 // 83.33 per month.
@@ -313,8 +314,7 @@ namespace FenriRo
             if (monthlyInterestRate == 0)
                 return loanAmount / totalNumberOfMonths;
             var factor = Math.Pow(1 + monthlyInterestRate, totalNumberOfMonths) - 1;
-            var monthlyPayment = (monthlyInterestRate + (monthlyInterestRate / factor)) * loanAmount;
-            return monthlyPayment;
+            return (monthlyInterestRate + (monthlyInterestRate / factor)) * loanAmount;
         }
 
         private void SetupAgentDetails(SearchResultModelV2 selectedAgent)
@@ -353,8 +353,8 @@ namespace FenriRo
 
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == 3).Sum(f => f.Details.Sum(g => g.BuyerAmount));
-            var otherFees = vendorFees.FirstOrDefault(f => f.FeeTypeId == 3)?.Details ?? new List<FeeDetail>();
+            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var otherFees = vendorFees.FirstOrDefault(f => f.FeeTypeId == FeeType.Misc)?.Details ?? new List<FeeDetail>();
             var prepaidAmount = vendorFees.Where(f => f.FeeTypeId == 4).Sum(f => f.Details.Sum(g => g.BuyerAmount));
 
             // Insurance and tax proration are drawn as their own slices. Each helper returns the
@@ -372,24 +372,24 @@ namespace FenriRo
 
         private decimal SetupHomeOwnersInsuranceOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var homeOwnBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == "N-OTH" &&
-                        f.Name.Equals("Homeowner's Insurance (14 mo. total)"))?.BuyerAmount ?? 0;
+            var homeOwnersInsuranceBuyerAmount = otherFees.FirstOrDefault(f => f.LookupCode == LookupCode.NewOtherCharges &&
+                        f.Name.Equals(PropertyInfoPageModel.HomeOwnersInsuranceFeeName))?.BuyerAmount ?? 0;
 
             var userInputFee = App.UserInputFees.FirstOrDefault(f => f.LookupCode
-                        .Equals("N-OTH") && f.Name
-                        .Equals("Homeowner's Insurance (14 mo. total)"));
+                        .Equals(LookupCode.NewOtherCharges) && f.Name
+                        .Equals(PropertyInfoPageModel.HomeOwnersInsuranceFeeName));
 
             if (userInputFee != null)
             {
-                userInputFee.Amount = homeOwnBuyerAmount;
+                userInputFee.Amount = homeOwnersInsuranceBuyerAmount;
             }
 
             // Seller will not have this value
-            if (homeOwnBuyerAmount > 0)
+            if (homeOwnersInsuranceBuyerAmount > 0)
             {
-                feesInChart.Add(new ChartEntry((float)(homeOwnBuyerAmount))
+                feesInChart.Add(new ChartEntry((float)(homeOwnersInsuranceBuyerAmount))
                     { Label = "Homeowner's Insurance (14 mo. total)" }); //other fees is 12 month 2 month etc
-                otherFeeAmountTotal -= homeOwnBuyerAmount; // this prevents us from double counting Prepaid Home Owner insurance
+                otherFeeAmountTotal -= homeOwnersInsuranceBuyerAmount; // this prevents us from double counting Prepaid Home Owner insurance
                 return otherFeeAmountTotal;
             }
 
@@ -400,13 +400,13 @@ namespace FenriRo
         {
             // A proration row matches with either the N-OTH code or an empty lookup code.
             var taxProrationBuyerAmount = otherFees.FirstOrDefault(f =>
-                    f.LookupCode == "N-OTH" && f.Name.Equals("Property Taxes (2 mo. total)") ||
-                    string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals("Property Taxes (2 mo. total)"))
+                    f.LookupCode == LookupCode.NewOtherCharges && f.Name.Equals(PropertyInfoPageModel.PropertyTaxesFeeName) ||
+                    string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals(PropertyInfoPageModel.PropertyTaxesFeeName))
                 ?.BuyerAmount ?? 0;
 
             var userInputFee = App.UserInputFees.FirstOrDefault(f => f.LookupCode
-                        .Equals("N-OTH") && f.Name
-                        .Equals("Property Taxes (2 mo. total)"));
+                        .Equals(LookupCode.NewOtherCharges) && f.Name
+                        .Equals(PropertyInfoPageModel.PropertyTaxesFeeName));
 
             if (userInputFee != null)
             {

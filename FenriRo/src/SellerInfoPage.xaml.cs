@@ -83,7 +83,7 @@ namespace FenriRo
             _isTapped = true;
             // Validation runs on the UI thread before the background task starts, because it
             // changes label visibility.
-            if (!IsValidInputAsync())
+            if (!IsValidInput())
             {
                 _isTapped = false;
                 return;
@@ -127,10 +127,10 @@ namespace FenriRo
                 _propertyInfoPageModel.OwnerTypeSelectedIndex = OwnerOccupiedPicker.SelectedIndex;
                 // Loan and deed fields are set to zero or false, so the quote is for the sale
                 // only. Because ConsiderationAmount is zero, LoadErnstQuestions uses SalesAmount.
-                App.searchModel.OriginalAmount = Convert.ToDecimal(0);
-                App.searchModel.UnpaidBalance = Convert.ToDecimal(0);
+                App.searchModel.OriginalAmount = 0;
+                App.searchModel.UnpaidBalance = 0;
                 App.searchModel.IsDeedRequired = false;
-                App.searchModel.ConsiderationAmount = Convert.ToDecimal(0);
+                App.searchModel.ConsiderationAmount = 0;
                 App.searchModel.ClosingDate = _propertyInfoPageModel.ClosingDate;
                 App.searchModel.ConsumerStreetAddress = _propertyInfoPageModel.PropertyAddress;
                 await LoadErnstQuestions();
@@ -138,47 +138,42 @@ namespace FenriRo
             });
         }
 
-        private bool IsValidInputAsync()
+        private bool IsValidInput()
         {
-            bool ans = true;
+            bool isValid = true;
 
             ZipCodeValidLabel.IsVisible = false;
             if (string.IsNullOrEmpty(_propertyInfoPageModel.ZipCode))
             {
                 ZipCodeValidLabel.IsVisible = true;
-                ans = false;
+                isValid = false;
             }
 
             SalesAmountValidLabel.IsVisible = false;
             if (_propertyInfoPageModel.SalePriceAmount <= decimal.Zero)
             {
                 SalesAmountValidLabel.IsVisible = true;
-                ans = false;
+                isValid = false;
             }
 
-            return ans;
+            return isValid;
         }
 
         private async Task LoadErnstQuestions()
         {
             try
             {
-                var zipCode = App.searchModel.ZipCode;
-                var stateAbbrev = App.searchModel.StateAbbrev;
-                var residenceType = App.searchModel.ResidenceType;
-                var ownerOccupiedType = App.searchModel.OwnerOccupiedType;
-                var searchNeeds = App.searchModel.SearchNeeds;
                 var salesAmount = App.searchModel.ConsiderationAmount == decimal.Zero
                     ? App.searchModel.SalesAmount
                     : App.searchModel.ConsiderationAmount;
 
                 var ernstJson = await SearchControl.GetErnstQuestions(new ErnstRequestViewModel
                 {
-                    ZipCode = zipCode,
-                    StateAbbrev = stateAbbrev,
-                    ResidenceType = residenceType,
-                    OwnerOccupiedType = ownerOccupiedType,
-                    SearchNeeds = searchNeeds,
+                    ZipCode = App.searchModel.ZipCode,
+                    StateAbbrev = App.searchModel.StateAbbrev,
+                    ResidenceType = App.searchModel.ResidenceType,
+                    OwnerOccupiedType = App.searchModel.OwnerOccupiedType,
+                    SearchNeeds = App.searchModel.SearchNeeds,
                     SalesAmount = salesAmount.Value,
                     IsDeedRequired = App.searchModel.IsDeedRequired,
                     ConsiderationAmount = App.searchModel.ConsiderationAmount,
@@ -284,7 +279,7 @@ namespace FenriRo
 
             //Calc seller fees
             var additionalFees =
-                fenriRoVendorFeeDetail.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault().Details;
+                fenriRoVendorFeeDetail.Fees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault().Details;
 
             App.UserInputFees.Clear();
 
@@ -293,12 +288,12 @@ namespace FenriRo
             // detail. A payoff of zero or less adds no line.
             if (_propertyInfoPageModel.MortgagePayoffAmount > decimal.Zero)
             {
-                var mortgagePayoffFee = additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-MP-P");
+                var mortgagePayoffFee = additionalFees.FirstOrDefault(f => f.LookupCode == LookupCode.MortgagePayoff);
                 mortgagePayoffFee.SellerAmount = _propertyInfoPageModel.MortgagePayoffAmount;
 
                 var userInputFee = new UserInputFee
                 {
-                    LookupCode = "OTH-MP-P",
+                    LookupCode = LookupCode.MortgagePayoff,
                     Name = mortgagePayoffFee.Name,
                     Amount = _propertyInfoPageModel.MortgagePayoffAmount,
                     IsSellerFee = true
@@ -314,11 +309,11 @@ namespace FenriRo
                 var commission = _propertyInfoPageModel.CommissionPercent / 100 *
                                  _propertyInfoPageModel.SalePriceAmount;
                 var commissionFee = additionalFees.FirstOrDefault(f =>
-                    f.LookupCode == "OTH-RF-P");
+                    f.LookupCode == LookupCode.CommissionPercent);
                 commissionFee.SellerAmount = commission;
                 var userInputFee = new UserInputFee
                 {
-                    LookupCode = "OTH-RF-P",
+                    LookupCode = LookupCode.CommissionPercent,
                     Name = commissionFee.Name,
                     Amount = commission,
                     IsSellerFee = true
@@ -328,11 +323,11 @@ namespace FenriRo
             else
             {
                 var commissionFeeFlat =
-                    additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-RFO-P");
+                    additionalFees.FirstOrDefault(f => f.LookupCode == LookupCode.CommissionFlatFee);
                 commissionFeeFlat.SellerAmount = _propertyInfoPageModel.CommissionFlatAmount;
                 var userInputFee = new UserInputFee
                 {
-                    LookupCode = "OTH-RFO-P",
+                    LookupCode = LookupCode.CommissionFlatFee,
                     Name = commissionFeeFlat.Name,
                     Amount = _propertyInfoPageModel.CommissionFlatAmount,
                     IsSellerFee = true
@@ -353,13 +348,13 @@ namespace FenriRo
                 // 365 - 365 = 0 on the closing year's scale.
                 if (_propertyInfoPageModel.TaxesPaidThroughDate.Year <= _propertyInfoPageModel.ClosingDate.Year)
                 {
-                    var addDays = _propertyInfoPageModel.ClosingDate.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
-                    paidThrough -= 365 * addDays;
+                    var yearsBefore = _propertyInfoPageModel.ClosingDate.Year - _propertyInfoPageModel.TaxesPaidThroughDate.Year;
+                    paidThrough -= 365 * yearsBefore;
                 }
                 else
                 {
-                    var minDays = _propertyInfoPageModel.TaxesPaidThroughDate.Year - _propertyInfoPageModel.ClosingDate.Year;
-                    paidThrough += 365 * minDays;
+                    var yearsAfter = _propertyInfoPageModel.TaxesPaidThroughDate.Year - _propertyInfoPageModel.ClosingDate.Year;
+                    paidThrough += 365 * yearsAfter;
                 }
 
 
@@ -377,10 +372,10 @@ namespace FenriRo
                     var amount = (closing - paidThrough) * perDiem;
                     var miscFee = new FeeDetail
                     {
-                        FeeType = 3,
-                        LookupCode = "N-OTH",
+                        FeeType = FeeType.Misc,
+                        LookupCode = LookupCode.NewOtherCharges,
                         FeeMode = HUDMode.Seller,
-                        Name = "Property Taxes Due to Taxing Authority",
+                        Name = PropertyInfoPageModel.TaxAuthorityFeeName,
                         SellerPercent = 100,
                         SellerAmount = amount,
                         HelpText = "Property Taxes Due to Taxing Authority",
@@ -388,7 +383,7 @@ namespace FenriRo
                     additionalFees.Add(miscFee);
                     var userInputFee = new UserInputFee
                     {
-                        LookupCode = "N-OTH",
+                        LookupCode = LookupCode.NewOtherCharges,
                         Name = miscFee.Name,
                         Amount = amount,
                         IsSellerFee = true,
@@ -403,13 +398,13 @@ namespace FenriRo
                     // cancel.
                     _propertyInfoPageModel.CreditToSeller = (paidThrough - closing) * perDiem;
                     var taxCreditFee =
-                        additionalFees.FirstOrDefault(f => f.LookupCode == "OTH-CB-P");
+                        additionalFees.FirstOrDefault(f => f.LookupCode == LookupCode.CreditsBuyerToSeller);
                     taxCreditFee.BuyerAmount = _propertyInfoPageModel.CreditToSeller;
                     taxCreditFee.SellerAmount = _propertyInfoPageModel.CreditToSeller * -1;
 
                     var userInputFee = new UserInputFee
                     {
-                        LookupCode = "OTH-CB-P",
+                        LookupCode = LookupCode.CreditsBuyerToSeller,
                         Name = taxCreditFee.Name,
                         Amount = _propertyInfoPageModel.CreditToSeller,
                         IsSellerFee = true
@@ -420,7 +415,7 @@ namespace FenriRo
 
             // Totals are worked out only after every user-entered amount has been written into the
             // fee detail.
-            PCL.Helper.CalcTotals(fenriRoVendorFeeDetail, out var buyerTotal, out var sellerTotal, out var buyerSellerTotal);
+            PCL.Helper.CalcTotals(fenriRoVendorFeeDetail, out var buyerTotal, out var sellerTotal, out var borrowerTotal);
 
             fenriRoVendorFeeDetail.SearchModel = App.searchModel;
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fenriRoVendorFeeDetail;
@@ -435,13 +430,13 @@ namespace FenriRo
             await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
 
             //Get new fee detail to use
-            var feeDetailJson1 = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
-            if (!feeDetailJson1.Errored)
+            var savedFeeDetailJson = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
+            if (!savedFeeDetailJson.Errored)
             {
-                var fenriRoVendorFeeDetail1 = feeDetailJson1.Payload;
-                fenriRoVendorFeeDetail1.SearchModel = App.searchModel;
-                _propertyInfoPageModel.FenriRoVendorFeeDetail = fenriRoVendorFeeDetail1;
-                App.vendor = fenriRoVendorFeeDetail1;
+                var savedFeeDetail = savedFeeDetailJson.Payload;
+                savedFeeDetail.SearchModel = App.searchModel;
+                _propertyInfoPageModel.FenriRoVendorFeeDetail = savedFeeDetail;
+                App.vendor = savedFeeDetail;
             }
         }
 

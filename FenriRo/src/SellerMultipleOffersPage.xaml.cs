@@ -57,8 +57,7 @@ namespace FenriRo
 
             _isTapped = true;
 
-            var item = e.Item as ResultsPageModel;
-            await Navigation.PushAsync(new SellerResultsPage(item));
+            await Navigation.PushAsync(new SellerResultsPage(e.Item as ResultsPageModel));
 
             _isTapped = false;
         }
@@ -106,7 +105,7 @@ namespace FenriRo
         // --------------------------------------------
         // Message Subscribers
         // --------------------------------------------
-        private void HandleAddingOffer(SellerResultsPage obj, ResultsPageModel offer)
+        private void HandleAddingOffer(SellerResultsPage sender, ResultsPageModel offer)
         {
             if(offer != null)
             {

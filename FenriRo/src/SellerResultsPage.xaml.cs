@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using ImageFromXamarinUI;
+using FenriRo.CustomControls;
 using FenriRo.Helper;
 using FenriRo.Models;
 using FenriRo.Pages;
@@ -184,8 +185,8 @@ namespace FenriRo
             }
 
             // The fees always come from App.vendor, which the results model constructor sets.
-            var rebateDetail = App.vendor;
-            var vendorFees = rebateDetail.Fees;
+            var vendor = App.vendor;
+            var vendorFees = vendor.Fees;
             var salePrice = _propertyInfoPageModel.SalePriceAmount;
 
             var feesInChart = new List<ChartEntry>();
@@ -200,7 +201,7 @@ namespace FenriRo
 
             // Only the total fees are used here. For example, a 300000 sale price with 21500 in
             // total fees shows $278,500.00 as cash at closing.
-            CalcTotals(rebateDetail, out _, out var totalFees, out _);
+            CalcTotals(vendor, out _, out var totalFees, out _);
             _resultsPageModel.SellerNetProceeds = (salePrice - totalFees).ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
 
             var chart = new DonutChart
@@ -251,8 +252,8 @@ namespace FenriRo
 
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == 3).Sum(f => f.Details.Sum(g => g.SellerAmount));
-            var otherFees = vendorFees.Where(f => f.FeeTypeId == 3).FirstOrDefault()?.Details ?? new List<FeeDetail>();
+            var otherFeeAmountTotal = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).Sum(f => f.Details.Sum(g => g.SellerAmount));
+            var otherFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).FirstOrDefault()?.Details ?? new List<FeeDetail>();
             var lenderFees = vendorFees.Where(f => f.FeeTypeId == 4).Sum(f => f.Details.Sum(g => g.SellerAmount));
 
             // Each step takes the amount it charts out of the type 3 total, so "Other Charges"
@@ -270,11 +271,11 @@ namespace FenriRo
 
         private decimal SetupMortgageOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var mortgage = otherFees.FirstOrDefault(f => f.LookupCode == "OTH-MP-P")?.SellerAmount ?? 0;
+            var mortgage = otherFees.FirstOrDefault(f => f.LookupCode == LookupCode.MortgagePayoff)?.SellerAmount ?? 0;
 
             // The charted amount is written back into the matching user input fee, so later pages
             // see the same figure.
-            var userMortgage = App.UserInputFees.FirstOrDefault(f => f.LookupCode.Equals("OTH-MP-P"));
+            var userMortgage = App.UserInputFees.FirstOrDefault(f => f.LookupCode.Equals(LookupCode.MortgagePayoff));
             if (userMortgage != null) userMortgage.Amount = mortgage;
 
             if (mortgage > 0)
@@ -288,29 +289,29 @@ namespace FenriRo
 
         private decimal SetupCommissionOnGraph(List<FeeDetail> otherFees, List<ChartEntry> feesInChart, decimal otherFeeAmountTotal)
         {
-            var commisionFlatFee = otherFees
-                .FirstOrDefault(f => f.LookupCode == "OTH-RFO-P")?.SellerAmount ?? 0;
+            var commissionFlatFee = otherFees
+                .FirstOrDefault(f => f.LookupCode == LookupCode.CommissionFlatFee)?.SellerAmount ?? 0;
 
-            var commissionRate = otherFees
-                .FirstOrDefault(f => f.LookupCode == "OTH-RF-P")?.SellerAmount ?? 0;
+            var commissionPercentFee = otherFees
+                .FirstOrDefault(f => f.LookupCode == LookupCode.CommissionPercent)?.SellerAmount ?? 0;
 
-            var userRealtorFeeRate = App.UserInputFees
-                .FirstOrDefault(f => f.LookupCode.Equals("OTH-RFO-P"));
+            var userCommissionFlatFee = App.UserInputFees
+                .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.CommissionFlatFee));
             // Each user input entry receives the amount of its own line: the flat fee OTH-RFO-P,
             // the percent OTH-RF-P.
-            if (userRealtorFeeRate != null) userRealtorFeeRate.Amount = commisionFlatFee;
+            if (userCommissionFlatFee != null) userCommissionFlatFee.Amount = commissionFlatFee;
 
-            var userBuyerRealtorFeeRate = App.UserInputFees
-                .FirstOrDefault(f => f.LookupCode.Equals("OTH-RF-P"));
-            if (userBuyerRealtorFeeRate != null) userBuyerRealtorFeeRate.Amount = commissionRate;
+            var userCommissionPercentFee = App.UserInputFees
+                .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.CommissionPercent));
+            if (userCommissionPercentFee != null) userCommissionPercentFee.Amount = commissionPercentFee;
 
-            if (commisionFlatFee > 0 || commissionRate > 0)
+            if (commissionFlatFee > 0 || commissionPercentFee > 0)
             {
-                var commission = commisionFlatFee;
+                var commission = commissionFlatFee;
                 // When the commission is a percent, the amount comes from the OTH-RF-P entry.
                 // Otherwise the OTH-RFO-P flat fee is charted.
                 if (_propertyInfoPageModel.IsCommissionPercent)
-                    commission = commissionRate;
+                    commission = commissionPercentFee;
 
                 feesInChart.Add(new ChartEntry((float)commission) { Label = "Commission" });
                 otherFeeAmountTotal -= commission;
@@ -324,10 +325,10 @@ namespace FenriRo
             // A tax proration matches by this name together with either code N-OTH or an empty
             // code.
             var taxProration = otherFees
-                .FirstOrDefault(f => f.LookupCode == "N-OTH" && f.Name.Equals("Property Taxes Due to Taxing Authority")
-                || string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals("Property Taxes Due to Taxing Authority"))?.SellerAmount ?? 0;
+                .FirstOrDefault(f => f.LookupCode == LookupCode.NewOtherCharges && f.Name.Equals(PropertyInfoPageModel.TaxAuthorityFeeName)
+                || string.IsNullOrEmpty(f.LookupCode) && f.Name.Equals(PropertyInfoPageModel.TaxAuthorityFeeName))?.SellerAmount ?? 0;
             var userTaxProration = App.UserInputFees
-                .FirstOrDefault(f => f.LookupCode.Equals("N-OTH") && f.Name.Equals("Property Taxes Due to Taxing Authority"));
+                .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.NewOtherCharges) && f.Name.Equals(PropertyInfoPageModel.TaxAuthorityFeeName));
             if (userTaxProration != null) userTaxProration.Amount = taxProration;
 
             // Other credits are written back to the user input only when there is no tax
@@ -340,9 +341,9 @@ namespace FenriRo
             else
             {
                 var otherCredits = otherFees
-                    .FirstOrDefault(f => f.LookupCode == "OTH-CB-P")?.SellerAmount ?? 0;
+                    .FirstOrDefault(f => f.LookupCode == LookupCode.CreditsBuyerToSeller)?.SellerAmount ?? 0;
                 var userOtherCredits = App.UserInputFees
-                    .FirstOrDefault(f => f.LookupCode.Equals("OTH-CB-P"));
+                    .FirstOrDefault(f => f.LookupCode.Equals(LookupCode.CreditsBuyerToSeller));
                 if (userOtherCredits != null) userOtherCredits.Amount = otherCredits;
             }
             return otherFeeAmountTotal;
