@@ -43,7 +43,7 @@ namespace FenriRo
         /// <summary>
         /// Shows the age picker only while the substitution switch is on.
         /// </summary>
-        void IsSubstiutionEligibleSwitch_Toggled(object sender, ToggledEventArgs e)
+        void IsSubstitutionEligibleSwitch_Toggled(object sender, ToggledEventArgs e)
         {
             if (e.Value)
             {
