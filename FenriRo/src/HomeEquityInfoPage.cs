@@ -79,7 +79,7 @@ namespace FenriRo
 
 			// Validation runs on the UI thread before Task.Run because it sets label visibility
 			// directly.
-			if (!IsValidInputAsync())
+			if (!IsValidInput())
 			{
 				_isTapped = false;
 				return;
@@ -137,10 +137,10 @@ namespace FenriRo
 		}
 
 		/// <summary>
-		/// Synchronous despite its name. Shows one label per failing field and checks every field
-		/// instead of stopping at the first failure, so all errors show at once.
+		/// Shows one label per failing field and checks every field instead of stopping at the
+		/// first failure, so all errors show at once.
 		/// </summary>
-		private bool IsValidInputAsync()
+		private bool IsValidInput()
 		{
 			bool isValid = true;
 			ZipCodeValidLabel.IsVisible = false;

@@ -99,7 +99,7 @@ namespace FenriRo
 
             // Runs on the UI thread before the background task, because it toggles label
             // visibility directly.
-            bool isValid = IsValidInputAsync();
+            bool isValid = IsValidInput();
 
             if (!isValid)
             {
@@ -144,7 +144,7 @@ namespace FenriRo
             
         }
 
-        private bool IsValidInputAsync()
+        private bool IsValidInput()
         {
             bool isValid = true;
 
