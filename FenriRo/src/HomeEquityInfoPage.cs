@@ -347,7 +347,7 @@ namespace FenriRo
 
 
 			// The totals go into out variables that are never read afterwards.
-			PCL.Helper.CalcTotals(App.vendor, out decimal costsTotal, out decimal taxTotal, out decimal charityTotal);
+			PCL.Helper.CalcTotals(App.vendor, out decimal buyerTotal, out decimal sellerTotal, out decimal borrowerTotal);
 			Device.BeginInvokeOnMainThread(() =>
 			{
 				Navigation.PushAsync(new HomeEquityResultsPage(agentList, _propertyInfoPageModel));

@@ -173,7 +173,7 @@ namespace FenriRo
 
             PCL.Helper.CalcTotals(vendorFees,
                                                   out decimal totalBuyerPays,
-                                                  out decimal totalBuyerClosingFee,
+                                                  out decimal totalSellerPays,
                                                    out decimal estimatedTotal
                                                           );
 

@@ -466,7 +466,7 @@ namespace FenriRo
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fees;
             App.vendor = fees;
 
-            PCL.Helper.CalcTotals(App.vendor, out decimal fundamentalsTotal, out decimal pESTotal, out decimal miscellaneousTotal);
+            PCL.Helper.CalcTotals(App.vendor, out decimal buyerTotal, out decimal sellerTotal, out decimal borrowerTotal);
 
             // The results page opens before the estimate is saved. It holds
             // _propertyInfoPageModel, so the refreshed fee detail assigned below reaches it

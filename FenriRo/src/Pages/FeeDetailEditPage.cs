@@ -202,12 +202,12 @@ namespace FenriRo.Pages
 
 
 
-                decimal totalAmount = 0;
-                decimal sellerFeePercent;
-                decimal buyerFeePercent;
+                decimal buyerTotal = 0;
+                decimal sellerTotal;
+                decimal borrowerTotal;
                 // Totals are worked out on App.vendor, not on Model, before the save, so the
                 // server gets the recalculated figures.
-                PCL.Helper.CalcTotals(App.vendor, out totalAmount, out sellerFeePercent, out buyerFeePercent);
+                PCL.Helper.CalcTotals(App.vendor, out buyerTotal, out sellerTotal, out borrowerTotal);
 
                 //Save the fee estimate result
                 var result = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
