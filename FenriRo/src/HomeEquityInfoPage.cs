@@ -309,8 +309,7 @@ namespace FenriRo
 		/// </summary>
 		private async Task LoadSearchResults(SearchResultBase agentList)
 		{
-			var isUserLoggedIn = App.IsTitleAgent;
-			_propertyInfoPageModel.HasMultipleLocations = isUserLoggedIn && agentList.Vendors.Count > 1;
+			_propertyInfoPageModel.HasMultipleLocations = App.IsTitleAgent && agentList.Vendors.Count > 1;
 			// A positive MultipleOfferSelectedAgentId selects that company; if it is not among the
 			// vendors, the no-results message is shown. Otherwise the first vendor is used.
 			_propertyInfoPageModel.SelectedAgent = _propertyInfoPageModel.MultipleOfferSelectedAgentId > 0 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId) : agentList.Vendors.FirstOrDefault();
