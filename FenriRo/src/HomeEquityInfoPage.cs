@@ -356,16 +356,16 @@ namespace FenriRo
 			// the results page is already showing.
 			await _baseLoadingPage.StopLoadingPage();
 
-			bool success2 = (await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor)).Errored == false;
+			bool saved = (await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor)).Errored == false;
 
 			// call api get agents and relevant fees
-			JsonPayload<FenriRoVendorFeeDetail> vendorDetailsPayload1 = (await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token));
-			if (!vendorDetailsPayload1.Errored)
+			JsonPayload<FenriRoVendorFeeDetail> reloadedDetailsPayload = (await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token));
+			if (!reloadedDetailsPayload.Errored)
 			{
-				var vendorDetails1 = vendorDetailsPayload1.Payload;
-				vendorDetails1.SearchModel = App.searchModel;
-				_propertyInfoPageModel.FenriRoVendorFeeDetail = vendorDetails1;
-				App.vendor = vendorDetails1;
+				var reloadedDetails = reloadedDetailsPayload.Payload;
+				reloadedDetails.SearchModel = App.searchModel;
+				_propertyInfoPageModel.FenriRoVendorFeeDetail = reloadedDetails;
+				App.vendor = reloadedDetails;
 			}
 		}
 

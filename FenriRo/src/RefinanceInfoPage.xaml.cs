@@ -250,13 +250,13 @@ namespace FenriRo
                     // built from it.
                     SetRefinanceDiscountProperties();
 
-                    JsonPayload<SearchResultBase> jsonPayload1 = await SearchControl.GetSearchResultsV3(App.searchModel);
+                    JsonPayload<SearchResultBase> searchResultsPayload = await SearchControl.GetSearchResultsV3(App.searchModel);
 
                     SearchResultBase searchResults = new SearchResultBase();
 
-                    if (!jsonPayload1.Errored)
+                    if (!searchResultsPayload.Errored)
                     {
-                        searchResults = jsonPayload1.Payload;
+                        searchResults = searchResultsPayload.Payload;
                     }
 
                     if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
@@ -266,13 +266,13 @@ namespace FenriRo
                         if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                         {
                             App.searchModel.LoanType = (int)MortgageType.ConvARM;
-                            jsonPayload1 = await SearchControl.GetSearchResults(App.searchModel);
+                            searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
 
                             searchResults = new SearchResultBase();
 
-                            if (!jsonPayload1.Errored)
+                            if (!searchResultsPayload.Errored)
                             {
-                                searchResults = jsonPayload1.Payload;
+                                searchResults = searchResultsPayload.Payload;
                             }
                         }
                         if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
@@ -480,15 +480,15 @@ namespace FenriRo
             // detail stays in place.
             var feeEstimateResult = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
 
-            JsonPayload<FenriRoVendorFeeDetail> jsonPayload2 = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
+            JsonPayload<FenriRoVendorFeeDetail> reloadedPayload = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
 
-            if (!jsonPayload2.Errored)
+            if (!reloadedPayload.Errored)
             {
-                FenriRoVendorFeeDetail fees2 = jsonPayload2.Payload;
-                fees2.SearchModel = App.searchModel;
+                FenriRoVendorFeeDetail reloadedFees = reloadedPayload.Payload;
+                reloadedFees.SearchModel = App.searchModel;
 
-                _propertyInfoPageModel.FenriRoVendorFeeDetail = fees2;
-                App.vendor = fees2;
+                _propertyInfoPageModel.FenriRoVendorFeeDetail = reloadedFees;
+                App.vendor = reloadedFees;
             }
         }
 
