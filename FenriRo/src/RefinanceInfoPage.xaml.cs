@@ -364,56 +364,56 @@ namespace FenriRo
 
             if (_propertyInfoPageModel.RefinanceDiscountPageModel.IsEligibleForFLDiscountVisible)
             {
-                var rdpm = _propertyInfoPageModel.RefinanceDiscountPageModel;
-                App.searchModel.IsEligibleForReissue = rdpm.IsEligibleForReissue ? 1 : 0;
+                var discountModel = _propertyInfoPageModel.RefinanceDiscountPageModel;
+                App.searchModel.IsEligibleForReissue = discountModel.IsEligibleForReissue ? 1 : 0;
                 
                 // A null or non-positive age is sent as 0, and a null prior amount is sent as an
                 // empty string.
-                App.searchModel.AgeOfPriorPolicy = (rdpm.AgeOfPriorPolicy > 0) ? rdpm.AgeOfPriorPolicy.Value : 0;
-                App.searchModel.PriorPolicyAmount = (rdpm.PriorPolicyAmount == null) ? "" : rdpm.PriorPolicyAmount.ToString();
+                App.searchModel.AgeOfPriorPolicy = (discountModel.AgeOfPriorPolicy > 0) ? discountModel.AgeOfPriorPolicy.Value : 0;
+                App.searchModel.PriorPolicyAmount = (discountModel.PriorPolicyAmount == null) ? "" : discountModel.PriorPolicyAmount.ToString();
             }
             else if (_propertyInfoPageModel.RefinanceDiscountPageModel.IsEligibleForTXDiscountVisible)
             {
-                var rdpm = _propertyInfoPageModel.RefinanceDiscountPageModel;
+                var discountModel = _propertyInfoPageModel.RefinanceDiscountPageModel;
 
-                var rml = new List<RefinanceModel>();
+                var priorLoans = new List<RefinanceModel>();
                 // Only the first three loans produce entries. A NumOfLoans above 3 still yields
                 // three, and 0 yields an empty list.
-                for (var i = 0; i < rdpm.NumOfLoans; i++)
+                for (var i = 0; i < discountModel.NumOfLoans; i++)
                 {
                     if (i == 0)
                     {
-                        rml.Add(new RefinanceModel
+                        priorLoans.Add(new RefinanceModel
                         {
                             LoanNumber = 1,
-                            AgeOfPreviousLoan = rdpm.AgeOfPriorPolicy,
-                            OriginalLoanAmount = (rdpm.PriorPolicyAmount == null) ? "" : rdpm.PriorPolicyAmount.ToString(),
-                            UnpaidBalance = (rdpm.UnpaidBalanceAmount == null) ? "" : rdpm.UnpaidBalanceAmount.ToString()
+                            AgeOfPreviousLoan = discountModel.AgeOfPriorPolicy,
+                            OriginalLoanAmount = (discountModel.PriorPolicyAmount == null) ? "" : discountModel.PriorPolicyAmount.ToString(),
+                            UnpaidBalance = (discountModel.UnpaidBalanceAmount == null) ? "" : discountModel.UnpaidBalanceAmount.ToString()
                         });
                         
                     }
                     else if (i == 1)
                     {
-                        rml.Add(new RefinanceModel
+                        priorLoans.Add(new RefinanceModel
                         {
                             LoanNumber = 2,
-                            AgeOfPreviousLoan = rdpm.AgeOfPriorPolicy2,
-                            OriginalLoanAmount = (rdpm.PriorPolicyAmount2 == null) ? "" : rdpm.PriorPolicyAmount2.ToString(),
-                            UnpaidBalance = (rdpm.UnpaidBalanceAmount2 == null) ? "" : rdpm.UnpaidBalanceAmount2.ToString()
+                            AgeOfPreviousLoan = discountModel.AgeOfPriorPolicy2,
+                            OriginalLoanAmount = (discountModel.PriorPolicyAmount2 == null) ? "" : discountModel.PriorPolicyAmount2.ToString(),
+                            UnpaidBalance = (discountModel.UnpaidBalanceAmount2 == null) ? "" : discountModel.UnpaidBalanceAmount2.ToString()
                         });
                     }
                     else if (i == 2)
                     {
-                        rml.Add(new RefinanceModel
+                        priorLoans.Add(new RefinanceModel
                         {
                             LoanNumber = 3,
-                            AgeOfPreviousLoan = rdpm.AgeOfPriorPolicy3,
-                            OriginalLoanAmount = (rdpm.PriorPolicyAmount3 == null) ? "" : rdpm.PriorPolicyAmount3.ToString(),
-                            UnpaidBalance = (rdpm.UnpaidBalanceAmount3 == null) ? "" : rdpm.UnpaidBalanceAmount3.ToString()
+                            AgeOfPreviousLoan = discountModel.AgeOfPriorPolicy3,
+                            OriginalLoanAmount = (discountModel.PriorPolicyAmount3 == null) ? "" : discountModel.PriorPolicyAmount3.ToString(),
+                            UnpaidBalance = (discountModel.UnpaidBalanceAmount3 == null) ? "" : discountModel.UnpaidBalanceAmount3.ToString()
                         });
                     }
                 }
-                App.searchModel.Refinance = rml;
+                App.searchModel.Refinance = priorLoans;
             }
         }
 
