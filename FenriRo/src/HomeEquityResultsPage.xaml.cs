@@ -179,10 +179,10 @@ namespace FenriRo
 
             // Cash out is the loan amount minus the estimated total from CalcTotals. Example: a
             // 50000 loan with 4200 in fees shows $45,800.00. A negative result is shown as it is.
-            var estimatedAmountCashYouNeedToBringToClose = loanAmount - estimatedTotal;
+            var estimatedCashOut = loanAmount - estimatedTotal;
 
             _resultsPageModel.CashOutOrCashToBringToCloseLabel = "Estimated Cash Out";
-            _resultsPageModel.CashOutOrCashToBringAmount = estimatedAmountCashYouNeedToBringToClose.ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
+            _resultsPageModel.CashOutOrCashToBringAmount = estimatedCashOut.ToString("c", CultureInfo.CreateSpecificCulture("en-US"));
             DonutChart chart = new DonutChart { Entries = orderedChart, HoleRadius = .5f, Margin = 10};
             closingFeesChartView.Chart = chart;
 
@@ -253,29 +253,29 @@ namespace FenriRo
 
         private void SetupAgentAndGovtOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var titeFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Title).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var titleFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Title).Sum(f => f.Details.Sum(g => g.BuyerAmount));
             var closingFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Closing).Sum(f => f.Details.Sum(g => g.BuyerAmount));
             // Transfer fees count only the details flagged for the fee estimate. Title and closing
             // fees count every detail.
-            var partieFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Transfer).Sum(f => f.Details.Where(g => g.IncludeInFeeEstimate == true).Sum(g => g.BuyerAmount));
+            var transferFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Transfer).Sum(f => f.Details.Where(g => g.IncludeInFeeEstimate == true).Sum(g => g.BuyerAmount));
 
-            if (titeFees > 0 || closingFees > 0 || partieFees > 0)
+            if (titleFees > 0 || closingFees > 0 || transferFees > 0)
             {
                 // Title, closing and transfer fees are merged into one slice. It is added only
                 // when at least one of them is positive.
-                feesInChart.Add(new ChartEntry((float)titeFees + (float)closingFees + (float)partieFees) { Label = "Title, Closing, Govt Recording, and Transfer Taxes" });
+                feesInChart.Add(new ChartEntry((float)titleFees + (float)closingFees + (float)transferFees) { Label = "Title, Closing, Govt Recording, and Transfer Taxes" });
             }
         }
 
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var prepatoryFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Preparatory).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var preparatoryFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Preparatory).Sum(f => f.Details.Sum(g => g.BuyerAmount));
             var miscFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Misc).Sum(f => f.Details.Sum(g => g.BuyerAmount));
-            if (prepatoryFees > 0 || miscFees > 0)
+            if (preparatoryFees > 0 || miscFees > 0)
             {
                 // Preparatory and misc fees share the "Other Charges" slice, which is added only
                 // when one of them is positive.
-                feesInChart.Add(new ChartEntry((float)prepatoryFees + (float)miscFees) { Label = "Other Charges" });
+                feesInChart.Add(new ChartEntry((float)preparatoryFees + (float)miscFees) { Label = "Other Charges" });
             }
         }
 
