@@ -253,11 +253,11 @@ namespace FenriRo
 
         private void SetupAgentAndGovtOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var titleFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Title).Sum(f => f.Details.Sum(g => g.BuyerAmount));
-            var closingFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Closing).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var titleFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Title).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var closingFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Closing).Sum(f => f.Details.Sum(g => g.BuyerAmount));
             // Transfer fees count only the details flagged for the fee estimate. Title and closing
             // fees count every detail.
-            var transferFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Transfer).Sum(f => f.Details.Where(g => g.IncludeInFeeEstimate == true).Sum(g => g.BuyerAmount));
+            var transferFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Transfer).Sum(f => f.Details.Where(g => g.IncludeInFeeEstimate == true).Sum(g => g.BuyerAmount));
 
             if (titleFees > 0 || closingFees > 0 || transferFees > 0)
             {
@@ -269,8 +269,8 @@ namespace FenriRo
 
         private void SetupOtherChargesOnGraph(List<Fee> vendorFees, List<ChartEntry> feesInChart)
         {
-            var preparatoryFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Preparatory).Sum(f => f.Details.Sum(g => g.BuyerAmount));
-            var miscFees = vendorFees.Where(f => f.FeeTypeId == (int)FeeType.Misc).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var preparatoryFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Preparatory).Sum(f => f.Details.Sum(g => g.BuyerAmount));
+            var miscFees = vendorFees.Where(f => f.FeeTypeId == FeeType.Misc).Sum(f => f.Details.Sum(g => g.BuyerAmount));
             if (preparatoryFees > 0 || miscFees > 0)
             {
                 // Preparatory and misc fees share the "Other Charges" slice, which is added only
