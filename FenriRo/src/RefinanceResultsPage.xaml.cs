@@ -248,16 +248,16 @@ namespace FenriRo
             }
 
             // Check the homeowner's equity: true while it is below 20% of the home value.
-            bool percentPaid = false;
+            bool isEquityBelow20Percent = false;
             // SalePriceAmount of zero throws DivideByZeroException here in decimal arithmetic, so
             // the page needs a nonzero home value. Example: value 300,000 and loan 250,000 gives
             // 0.1667 equity, below 0.20, so PMI is charged.
-            percentPaid = ((_propertyInfoPageModel.SalePriceAmount - loanAmount) / _propertyInfoPageModel.SalePriceAmount) < .20m;
+            isEquityBelow20Percent = ((_propertyInfoPageModel.SalePriceAmount - loanAmount) / _propertyInfoPageModel.SalePriceAmount) < .20m;
 
             // PMI only applies while the equity is below 20%.
             decimal monthlyPmi = default(decimal);
 
-            if (_propertyInfoPageModel.PrivateMortgageInsuranceRate > 0 && percentPaid)
+            if (_propertyInfoPageModel.PrivateMortgageInsuranceRate > 0 && isEquityBelow20Percent)
             {
                 // The PMI rate is a yearly percentage of the loan. Example: 0.5 on 250,000 gives
                 // 104.17 a month.
