@@ -101,8 +101,8 @@ namespace FenriRo.Subviews.FeeEdit
 		#region Type Specific Create Methods
 		protected static Image GetHelpImage(FeeEditViewModel model)
 		{
-			var gr = new TapGestureRecognizer();
-			gr.Tapped += ( d, e ) =>
+			var tapGesture = new TapGestureRecognizer();
+			tapGesture.Tapped += ( d, e ) =>
 			{
 				model.IsHelpTextVisible = !model.IsHelpTextVisible;
 			};
@@ -110,7 +110,7 @@ namespace FenriRo.Subviews.FeeEdit
 			return new HelpImage()
 			{
 				HorizontalOptions = LayoutOptions.EndAndExpand,
-				GestureRecognizers = { gr }
+				GestureRecognizers = { tapGesture }
 			};
 		}
 
@@ -176,8 +176,8 @@ namespace FenriRo.Subviews.FeeEdit
 
       if( Device.RuntimePlatform == Device.Android )
       {
-        var abEntry = new Frame();
-        abEntry = new Frame
+        var borderFrame = new Frame();
+        borderFrame = new Frame
         {
           BorderColor = Color.Black,
           HeightRequest = 25,
@@ -186,7 +186,7 @@ namespace FenriRo.Subviews.FeeEdit
           Content = entry
         };
 
-        return abEntry;
+        return borderFrame;
       }
       else
       {
@@ -205,7 +205,7 @@ namespace FenriRo.Subviews.FeeEdit
 				FontSize = App.LabelFontSize
 			};
 
-			var abLabel = new StackLayout()
+			var amountLayout = new StackLayout()
 			{
 				WidthRequest = 75,
 				HorizontalOptions = LayoutOptions.End,
@@ -219,7 +219,7 @@ namespace FenriRo.Subviews.FeeEdit
 				amtLabel.SetBinding( Label.TextProperty, bindToProperty, stringFormat: "{0:C2}" );
 			}
 
-			return abLabel;
+			return amountLayout;
 		}
 
 		protected static View GetPercentEntry(string bindToProperty = null)
@@ -246,7 +246,7 @@ namespace FenriRo.Subviews.FeeEdit
 
       if( Device.RuntimePlatform == Device.Android )
       {
-        var abEntry = new Frame
+        var borderFrame = new Frame
         {
           HeightRequest = 25,
           WidthRequest = 50,
@@ -256,7 +256,7 @@ namespace FenriRo.Subviews.FeeEdit
           HorizontalOptions = LayoutOptions.End
         };
 
-        return abEntry;
+        return borderFrame;
       }
       else
       {
@@ -301,7 +301,7 @@ namespace FenriRo.Subviews.FeeEdit
 
 			if( Device.RuntimePlatform == Device.Android )
 			{
-				var abEntry = new Frame
+				var borderFrame = new Frame
 				{
 					Content = entry,
 					BorderColor = Color.Black,
@@ -311,7 +311,7 @@ namespace FenriRo.Subviews.FeeEdit
           WidthRequest = 25
 				};
 
-				return abEntry;
+				return borderFrame;
 			}
 			else
 			{
@@ -351,7 +351,7 @@ namespace FenriRo.Subviews.FeeEdit
 
 			if( Device.RuntimePlatform == Device.Android )
 			{
-				var abEntry = new Frame
+				var borderFrame = new Frame
 				{
 					Content = removeButton,
 					Padding = 1,
@@ -360,7 +360,7 @@ namespace FenriRo.Subviews.FeeEdit
 					HorizontalOptions = LayoutOptions.End
 				};
 
-				return abEntry;
+				return borderFrame;
 			}
 			else
 			{
