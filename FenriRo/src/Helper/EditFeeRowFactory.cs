@@ -56,14 +56,14 @@ namespace FenriRo.Helper
 			// On iOS the entry is wrapped in a 1-pixel black-bordered Frame of the same size, so
 			// callers get a Frame, not the entry.
 			if (Device.OS == TargetPlatform.iOS) {
-				Frame f = new Frame ();
-				f.HeightRequest = 25;
-				f.WidthRequest = 45;
-				f.Padding = 1;
-				f.OutlineColor = Color.Black;
-				f.Content = entry;
-				f.HorizontalOptions = LayoutOptions.End;
-				return f;
+				Frame frame = new Frame ();
+				frame.HeightRequest = 25;
+				frame.WidthRequest = 45;
+				frame.Padding = 1;
+				frame.OutlineColor = Color.Black;
+				frame.Content = entry;
+				frame.HorizontalOptions = LayoutOptions.End;
+				return frame;
 			}
 
 
@@ -117,9 +117,9 @@ namespace FenriRo.Helper
 
 		internal static Image CreateHelpImage(StackLayout helpRow)
 		{
-			var tapgest = new TapGestureRecognizer();
+			var tapGesture = new TapGestureRecognizer();
 			// Each tap flips visibility, so a second tap hides the help again.
-			tapgest.Tapped += (e,i)=>{
+			tapGesture.Tapped += (sender,args)=>{
 				helpRow.IsVisible = !helpRow.IsVisible;
 			};
 
@@ -127,7 +127,7 @@ namespace FenriRo.Helper
 				HorizontalOptions = LayoutOptions.EndAndExpand,
 			};
 
-			img.GestureRecognizers.Add (tapgest);
+			img.GestureRecognizers.Add (tapGesture);
 
 
 			return img;
@@ -135,14 +135,14 @@ namespace FenriRo.Helper
 
 		internal static StackLayout CreateHelpRow(string helpText)
 		{
-			var sl = new StackLayout { Spacing=0, Padding = new Thickness(0, 10, 0, 0), IsVisible = false };
+			var helpRow = new StackLayout { Spacing=0, Padding = new Thickness(0, 10, 0, 0), IsVisible = false };
 
 			var helpLabel = new TCLabel {  Text = helpText, TextColor = Color.Black, FontSize = App.LabelFontSize };
 
 
-			sl.Children.Add(helpLabel);
+			helpRow.Children.Add(helpLabel);
 
-			return sl;
+			return helpRow;
 		}
 		internal static Label GetDollarLabel()
 		{
@@ -160,7 +160,7 @@ namespace FenriRo.Helper
 		internal static View GetAmountEntry()
 		{
 			// This label and its layout are never added to what is returned.
-			var mt = new TCLabel{
+			var loadingLabel = new TCLabel{
 				TextColor = Color.Black,
 				Text ="Loading...",
 				HorizontalOptions =  LayoutOptions.End,
@@ -168,12 +168,12 @@ namespace FenriRo.Helper
 				FontSize = App.LabelFontSize
 			};
 
-			var ml = new StackLayout { 
+			var loadingLayout = new StackLayout { 
 				WidthRequest = 65,
 				HorizontalOptions = LayoutOptions.End,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
-			ml.Children.Add (mt);
+			loadingLayout.Children.Add (loadingLabel);
 
 			// Shows "Loading..." until a value is bound or set; focusing it clears that text.
 			var entry = new TCEntry{
@@ -192,13 +192,13 @@ namespace FenriRo.Helper
 			entry.Focused += Entry_Focused; 
 
 			if (Device.OS == TargetPlatform.iOS) {
-				Frame f = new Frame ();
-				f.OutlineColor = Color.Black;
-				f.HeightRequest = 25;
-				f.WidthRequest = 50;
-				f.Padding = 1;
-				f.Content = entry;
-				return f;
+				Frame frame = new Frame ();
+				frame.OutlineColor = Color.Black;
+				frame.HeightRequest = 25;
+				frame.WidthRequest = 50;
+				frame.Padding = 1;
+				frame.Content = entry;
+				return frame;
 			}
 
 
