@@ -146,15 +146,13 @@ namespace FenriRo.Helper
 		}
 		internal static Label GetDollarLabel()
 		{
-			var lbl = new TCLabel{
+			return new TCLabel{
 				Text = "$",
 				TextColor = Color.Black,
 				HorizontalOptions =  LayoutOptions.End,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 				FontSize = App.LabelFontSize
 			};
-
-			return lbl;
 		}
 
 		internal static View GetAmountEntry()
