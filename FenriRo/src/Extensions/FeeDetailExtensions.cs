@@ -59,7 +59,7 @@ namespace FenriRo.Extensions
             if (fee.LookupCode != null && fee.LookupCode.EndsWith(LookupCode.OtherCharges))
                 return borrower ? EditFeeRowType.EditNewOtherChargeRefiHomeEquity : EditFeeRowType.EditNewOtherCharge;
 
-            if (fee.FeeType == 4 || !fee.IncludeInFeeEstimate)
+            if (fee.FeeType == FeeType.Optional || !fee.IncludeInFeeEstimate)
                 return EditFeeRowType.None;
 
             // Borrower rows and payoff rows have no percent column on the fee sheet.

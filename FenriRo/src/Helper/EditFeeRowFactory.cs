@@ -18,7 +18,7 @@ namespace FenriRo.Helper
 
 			// Fee type 4 rows and fees left out of the estimate stay hidden whatever the view
 			// model says.
-			if (viewModel.FeeDetail.FeeType == 4) {
+			if (viewModel.FeeDetail.FeeType == FeeType.Optional) {
 				rowContainer.IsVisible = false;
 			}
 

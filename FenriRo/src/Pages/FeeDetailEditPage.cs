@@ -111,7 +111,7 @@ namespace FenriRo.Pages
 				CreateFeeRow(fee, feeType);
 			}
 
-            if (feeType == 3)
+            if (feeType == FeeType.Other)
             {
                 var separator = CreateOtherChargesSeparator();
                 rowContainer.Children.Add(separator);
@@ -249,7 +249,7 @@ namespace FenriRo.Pages
             // A new other charge starts at 0 percent for buyer and seller. It gets a fresh
             // OtherChargeId so it can be told apart from other added charges.
             FeeEditViewModel viewmodel = FeeEditViewModel.Create(new FeeDetail { IsPopulating = true, 
-                                                                                 FeeType = 3,
+                                                                                 FeeType = FeeType.Other,
 																				 LookupCode = "N-OTH",
 																				 FeeMode = HUDMode,
 																				 BuyerPercent = 0,
