@@ -76,7 +76,7 @@ namespace FenriRo.Pages
 			{
 				// These two codes are containers: their own line is never shown, only each child
 				// gets a row.
-				if (fee.LookupCode == "OTH-SSNO" || fee.LookupCode == "OTH-LF-P")
+				if (fee.LookupCode == LookupCode.ServicesYouCannotShopFor || fee.LookupCode == LookupCode.TotalLenderFees)
 				{
 					foreach (var child in fee.FeeDetails)
 					{
@@ -84,9 +84,9 @@ namespace FenriRo.Pages
 					}
 					continue;
 				}
-				else if (App.IsManualShowPremium && fee.LookupCode == "OTI" && fee.FeeDetails.Count > 0)
+				else if (App.IsManualShowPremium && fee.LookupCode == LookupCode.OwnersTitleInsurance && fee.FeeDetails.Count > 0)
 				{
-					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == "OTI-A");
+					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == LookupCode.OwnersCoveragePremiumLECD);
 					if (child != null)
 					{
 						child.IsEditable = false;
@@ -95,9 +95,9 @@ namespace FenriRo.Pages
 						continue;
 					}
 				}
-				else if (App.IsManualShowPremium && fee.LookupCode == "LTI" && fee.FeeDetails.Count > 0)
+				else if (App.IsManualShowPremium && fee.LookupCode == LookupCode.LendersTitleInsurance && fee.FeeDetails.Count > 0)
 				{
-					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == "LTI-A");
+					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == LookupCode.LendersCoveragePremiumLECD);
 					if (child != null)
 					{
 						child.IsEditable = false;
@@ -250,7 +250,7 @@ namespace FenriRo.Pages
             // OtherChargeId so it can be told apart from other added charges.
             FeeEditViewModel viewmodel = FeeEditViewModel.Create(new FeeDetail { IsPopulating = true, 
                                                                                  FeeType = FeeType.Other,
-																				 LookupCode = "N-OTH",
+																				 LookupCode = LookupCode.NewOtherCharges,
 																				 FeeMode = HUDMode,
 																				 BuyerPercent = 0,
 																				 SellerPercent = 0,

@@ -170,7 +170,7 @@ namespace FenriRo.ViewModels
     /// <summary>
     /// The credit codes decide whether the first line reads "Credit" or "Paid".
     /// </summary>
-    public bool IsCredit => fee.LookupCode == "OTH-CS-P" || fee.LookupCode == "OTH-CB-P";
+    public bool IsCredit => fee.LookupCode == LookupCode.CreditsSellerToBuyer || fee.LookupCode == LookupCode.CreditsBuyerToSeller;
 
     private bool? _isChild;
     public bool IsChild
