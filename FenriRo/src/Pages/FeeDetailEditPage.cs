@@ -301,7 +301,7 @@ namespace FenriRo.Pages
 
 			// Image paths differ by platform: iOS uses a folder path, other platforms use the bare
 			// resource name.
-			ImageSource imageSource = ImageSource.FromFile(Device.RuntimePlatform == "iOS" ? "Images/Add/add.png" : "add.png");
+			ImageSource imageSource = ImageSource.FromFile(Device.RuntimePlatform == Device.iOS ? "Images/Add/add.png" : "add.png");
 			Image image = new Image { Source = imageSource, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, HeightRequest = 35, WidthRequest = 35 };
 			image.GestureRecognizers.Add(tapGestureRecognizer);
 
@@ -314,7 +314,7 @@ namespace FenriRo.Pages
 
 			// On Android the add image is wrapped in a bordered Frame; on other platforms the
 			// image is added directly. The tap handler is attached to the image in both cases.
-			if (Device.RuntimePlatform == "Android")
+			if (Device.RuntimePlatform == Device.Android)
 			{
 				separatorLayout.Children.Add(layout);
 			}
