@@ -305,7 +305,7 @@ namespace FenriRo.Pages
 			Image image = new Image { Source = imageSource, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, HeightRequest = 35, WidthRequest = 35 };
 			image.GestureRecognizers.Add(tapGestureRecognizer);
 
-			Frame layout = new Frame { Padding = 1, HeightRequest = 35, WidthRequest = 35,
+			Frame imageFrame = new Frame { Padding = 1, HeightRequest = 35, WidthRequest = 35,
 				BackgroundColor = Color.Transparent, Content = image, HorizontalOptions = LayoutOptions.EndAndExpand,
 				VerticalOptions = LayoutOptions.CenterAndExpand, BorderColor = Color.Black
 			};
@@ -316,7 +316,7 @@ namespace FenriRo.Pages
 			// image is added directly. The tap handler is attached to the image in both cases.
 			if (Device.RuntimePlatform == Device.Android)
 			{
-				separatorLayout.Children.Add(layout);
+				separatorLayout.Children.Add(imageFrame);
 			}
 			else
 			{
