@@ -284,14 +284,12 @@ namespace FenriRo.Pages
 		{
 			var label = new TCLabel { Text = text, TextColor = Color.Black, FontSize = App.LabelFontSize };
 
-			var layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple,
+			return new StackLayout { BackgroundColor = UIConstants.HUDRowPurple,
 											Padding = new Thickness(10),
 											Orientation = StackOrientation.Horizontal,
 											Spacing = 0,
 											Children = { label }
 										};
-
-			return layout;
 		}
 
         private StackLayout CreateOtherChargesSeparator()
