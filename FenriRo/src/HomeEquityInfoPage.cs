@@ -79,7 +79,7 @@ namespace FenriRo
 
 			// Validation runs on the UI thread before Task.Run because it sets label visibility
 			// directly.
-			if (!IsValidInputAsync())
+			if (!IsValidInput())
 			{
 				_isTapped = false;
 				return;
@@ -137,10 +137,10 @@ namespace FenriRo
 		}
 
 		/// <summary>
-		/// Synchronous despite its name. Shows one label per failing field and checks every field
-		/// instead of stopping at the first failure, so all errors show at once.
+		/// Shows one label per failing field and checks every field instead of stopping at the
+		/// first failure, so all errors show at once.
 		/// </summary>
-		private bool IsValidInputAsync()
+		private bool IsValidInput()
 		{
 			bool isValid = true;
 			ZipCodeValidLabel.IsVisible = false;
@@ -309,8 +309,7 @@ namespace FenriRo
 		/// </summary>
 		private async Task LoadSearchResults(SearchResultBase agentList)
 		{
-			var isUserLoggedIn = App.IsTitleAgent;
-			_propertyInfoPageModel.HasMultipleLocations = isUserLoggedIn && agentList.Vendors.Count > 1;
+			_propertyInfoPageModel.HasMultipleLocations = App.IsTitleAgent && agentList.Vendors.Count > 1;
 			// A positive MultipleOfferSelectedAgentId selects that company; if it is not among the
 			// vendors, the no-results message is shown. Otherwise the first vendor is used.
 			_propertyInfoPageModel.SelectedAgent = _propertyInfoPageModel.MultipleOfferSelectedAgentId > 0 ? agentList.Vendors.FirstOrDefault(v => v.CompanyID == _propertyInfoPageModel.MultipleOfferSelectedAgentId) : agentList.Vendors.FirstOrDefault();
@@ -347,7 +346,7 @@ namespace FenriRo
 
 
 			// The totals go into out variables that are never read afterwards.
-			PCL.Helper.CalcTotals(App.vendor, out decimal costsTotal, out decimal taxTotal, out decimal charityTotal);
+			PCL.Helper.CalcTotals(App.vendor, out decimal buyerTotal, out decimal sellerTotal, out decimal borrowerTotal);
 			Device.BeginInvokeOnMainThread(() =>
 			{
 				Navigation.PushAsync(new HomeEquityResultsPage(agentList, _propertyInfoPageModel));
@@ -357,16 +356,16 @@ namespace FenriRo
 			// the results page is already showing.
 			await _baseLoadingPage.StopLoadingPage();
 
-			bool success2 = (await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor)).Errored == false;
+			bool saved = (await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor)).Errored == false;
 
 			// call api get agents and relevant fees
-			JsonPayload<FenriRoVendorFeeDetail> vendorDetailsPayload1 = (await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token));
-			if (!vendorDetailsPayload1.Errored)
+			JsonPayload<FenriRoVendorFeeDetail> reloadedDetailsPayload = (await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token));
+			if (!reloadedDetailsPayload.Errored)
 			{
-				var vendorDetails1 = vendorDetailsPayload1.Payload;
-				vendorDetails1.SearchModel = App.searchModel;
-				_propertyInfoPageModel.FenriRoVendorFeeDetail = vendorDetails1;
-				App.vendor = vendorDetails1;
+				var reloadedDetails = reloadedDetailsPayload.Payload;
+				reloadedDetails.SearchModel = App.searchModel;
+				_propertyInfoPageModel.FenriRoVendorFeeDetail = reloadedDetails;
+				App.vendor = reloadedDetails;
 			}
 		}
 

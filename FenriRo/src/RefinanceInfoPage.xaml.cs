@@ -99,7 +99,7 @@ namespace FenriRo
 
             // Runs on the UI thread before the background task, because it toggles label
             // visibility directly.
-            bool isValid = IsValidInputAsync();
+            bool isValid = IsValidInput();
 
             if (!isValid)
             {
@@ -144,7 +144,7 @@ namespace FenriRo
             
         }
 
-        private bool IsValidInputAsync()
+        private bool IsValidInput()
         {
             bool isValid = true;
 
@@ -250,13 +250,13 @@ namespace FenriRo
                     // built from it.
                     SetRefinanceDiscountProperties();
 
-                    JsonPayload<SearchResultBase> jsonPayload1 = await SearchControl.GetSearchResultsV3(App.searchModel);
+                    JsonPayload<SearchResultBase> searchResultsPayload = await SearchControl.GetSearchResultsV3(App.searchModel);
 
                     SearchResultBase searchResults = new SearchResultBase();
 
-                    if (!jsonPayload1.Errored)
+                    if (!searchResultsPayload.Errored)
                     {
-                        searchResults = jsonPayload1.Payload;
+                        searchResults = searchResultsPayload.Payload;
                     }
 
                     if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
@@ -266,13 +266,13 @@ namespace FenriRo
                         if (App.searchModel.LoanType != (int)MortgageType.ConvARM)
                         {
                             App.searchModel.LoanType = (int)MortgageType.ConvARM;
-                            jsonPayload1 = await SearchControl.GetSearchResults(App.searchModel);
+                            searchResultsPayload = await SearchControl.GetSearchResults(App.searchModel);
 
                             searchResults = new SearchResultBase();
 
-                            if (!jsonPayload1.Errored)
+                            if (!searchResultsPayload.Errored)
                             {
-                                searchResults = jsonPayload1.Payload;
+                                searchResults = searchResultsPayload.Payload;
                             }
                         }
                         if (searchResults.Vendors == null || searchResults.Vendors.Count == 0)
@@ -364,56 +364,56 @@ namespace FenriRo
 
             if (_propertyInfoPageModel.RefinanceDiscountPageModel.IsEligibleForFLDiscountVisible)
             {
-                var rdpm = _propertyInfoPageModel.RefinanceDiscountPageModel;
-                App.searchModel.IsEligibleForReissue = rdpm.IsEligibleForReissue ? 1 : 0;
+                var discountModel = _propertyInfoPageModel.RefinanceDiscountPageModel;
+                App.searchModel.IsEligibleForReissue = discountModel.IsEligibleForReissue ? 1 : 0;
                 
                 // A null or non-positive age is sent as 0, and a null prior amount is sent as an
                 // empty string.
-                App.searchModel.AgeOfPriorPolicy = (rdpm.AgeOfPriorPolicy > 0) ? rdpm.AgeOfPriorPolicy.Value : 0;
-                App.searchModel.PriorPolicyAmount = (rdpm.PriorPolicyAmount == null) ? "" : rdpm.PriorPolicyAmount.ToString();
+                App.searchModel.AgeOfPriorPolicy = (discountModel.AgeOfPriorPolicy > 0) ? discountModel.AgeOfPriorPolicy.Value : 0;
+                App.searchModel.PriorPolicyAmount = (discountModel.PriorPolicyAmount == null) ? "" : discountModel.PriorPolicyAmount.ToString();
             }
             else if (_propertyInfoPageModel.RefinanceDiscountPageModel.IsEligibleForTXDiscountVisible)
             {
-                var rdpm = _propertyInfoPageModel.RefinanceDiscountPageModel;
+                var discountModel = _propertyInfoPageModel.RefinanceDiscountPageModel;
 
-                var rml = new List<RefinanceModel>();
+                var priorLoans = new List<RefinanceModel>();
                 // Only the first three loans produce entries. A NumOfLoans above 3 still yields
                 // three, and 0 yields an empty list.
-                for (var i = 0; i < rdpm.NumOfLoans; i++)
+                for (var i = 0; i < discountModel.NumOfLoans; i++)
                 {
                     if (i == 0)
                     {
-                        rml.Add(new RefinanceModel
+                        priorLoans.Add(new RefinanceModel
                         {
                             LoanNumber = 1,
-                            AgeOfPreviousLoan = rdpm.AgeOfPriorPolicy,
-                            OriginalLoanAmount = (rdpm.PriorPolicyAmount == null) ? "" : rdpm.PriorPolicyAmount.ToString(),
-                            UnpaidBalance = (rdpm.UnpaidBalanceAmount == null) ? "" : rdpm.UnpaidBalanceAmount.ToString()
+                            AgeOfPreviousLoan = discountModel.AgeOfPriorPolicy,
+                            OriginalLoanAmount = (discountModel.PriorPolicyAmount == null) ? "" : discountModel.PriorPolicyAmount.ToString(),
+                            UnpaidBalance = (discountModel.UnpaidBalanceAmount == null) ? "" : discountModel.UnpaidBalanceAmount.ToString()
                         });
                         
                     }
                     else if (i == 1)
                     {
-                        rml.Add(new RefinanceModel
+                        priorLoans.Add(new RefinanceModel
                         {
                             LoanNumber = 2,
-                            AgeOfPreviousLoan = rdpm.AgeOfPriorPolicy2,
-                            OriginalLoanAmount = (rdpm.PriorPolicyAmount2 == null) ? "" : rdpm.PriorPolicyAmount2.ToString(),
-                            UnpaidBalance = (rdpm.UnpaidBalanceAmount2 == null) ? "" : rdpm.UnpaidBalanceAmount2.ToString()
+                            AgeOfPreviousLoan = discountModel.AgeOfPriorPolicy2,
+                            OriginalLoanAmount = (discountModel.PriorPolicyAmount2 == null) ? "" : discountModel.PriorPolicyAmount2.ToString(),
+                            UnpaidBalance = (discountModel.UnpaidBalanceAmount2 == null) ? "" : discountModel.UnpaidBalanceAmount2.ToString()
                         });
                     }
                     else if (i == 2)
                     {
-                        rml.Add(new RefinanceModel
+                        priorLoans.Add(new RefinanceModel
                         {
                             LoanNumber = 3,
-                            AgeOfPreviousLoan = rdpm.AgeOfPriorPolicy3,
-                            OriginalLoanAmount = (rdpm.PriorPolicyAmount3 == null) ? "" : rdpm.PriorPolicyAmount3.ToString(),
-                            UnpaidBalance = (rdpm.UnpaidBalanceAmount3 == null) ? "" : rdpm.UnpaidBalanceAmount3.ToString()
+                            AgeOfPreviousLoan = discountModel.AgeOfPriorPolicy3,
+                            OriginalLoanAmount = (discountModel.PriorPolicyAmount3 == null) ? "" : discountModel.PriorPolicyAmount3.ToString(),
+                            UnpaidBalance = (discountModel.UnpaidBalanceAmount3 == null) ? "" : discountModel.UnpaidBalanceAmount3.ToString()
                         });
                     }
                 }
-                App.searchModel.Refinance = rml;
+                App.searchModel.Refinance = priorLoans;
             }
         }
 
@@ -466,7 +466,7 @@ namespace FenriRo
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fees;
             App.vendor = fees;
 
-            PCL.Helper.CalcTotals(App.vendor, out decimal fundamentalsTotal, out decimal pESTotal, out decimal miscellaneousTotal);
+            PCL.Helper.CalcTotals(App.vendor, out decimal buyerTotal, out decimal sellerTotal, out decimal borrowerTotal);
 
             // The results page opens before the estimate is saved. It holds
             // _propertyInfoPageModel, so the refreshed fee detail assigned below reaches it
@@ -480,15 +480,15 @@ namespace FenriRo
             // detail stays in place.
             var feeEstimateResult = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
 
-            JsonPayload<FenriRoVendorFeeDetail> jsonPayload2 = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
+            JsonPayload<FenriRoVendorFeeDetail> reloadedPayload = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
 
-            if (!jsonPayload2.Errored)
+            if (!reloadedPayload.Errored)
             {
-                FenriRoVendorFeeDetail fees2 = jsonPayload2.Payload;
-                fees2.SearchModel = App.searchModel;
+                FenriRoVendorFeeDetail reloadedFees = reloadedPayload.Payload;
+                reloadedFees.SearchModel = App.searchModel;
 
-                _propertyInfoPageModel.FenriRoVendorFeeDetail = fees2;
-                App.vendor = fees2;
+                _propertyInfoPageModel.FenriRoVendorFeeDetail = reloadedFees;
+                App.vendor = reloadedFees;
             }
         }
 

@@ -76,7 +76,7 @@ namespace FenriRo.Pages
 			{
 				// These two codes are containers: their own line is never shown, only each child
 				// gets a row.
-				if (fee.LookupCode == "OTH-SSNO" || fee.LookupCode == "OTH-LF-P")
+				if (fee.LookupCode == LookupCode.ServicesYouCannotShopFor || fee.LookupCode == LookupCode.TotalLenderFees)
 				{
 					foreach (var child in fee.FeeDetails)
 					{
@@ -84,9 +84,9 @@ namespace FenriRo.Pages
 					}
 					continue;
 				}
-				else if (App.IsManualShowPremium && fee.LookupCode == "OTI" && fee.FeeDetails.Count > 0)
+				else if (App.IsManualShowPremium && fee.LookupCode == LookupCode.OwnersTitleInsurance && fee.FeeDetails.Count > 0)
 				{
-					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == "OTI-A");
+					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == LookupCode.OwnersCoveragePremiumLECD);
 					if (child != null)
 					{
 						child.IsEditable = false;
@@ -95,9 +95,9 @@ namespace FenriRo.Pages
 						continue;
 					}
 				}
-				else if (App.IsManualShowPremium && fee.LookupCode == "LTI" && fee.FeeDetails.Count > 0)
+				else if (App.IsManualShowPremium && fee.LookupCode == LookupCode.LendersTitleInsurance && fee.FeeDetails.Count > 0)
 				{
-					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == "LTI-A");
+					var child = fee.FeeDetails.FirstOrDefault(f => f.LookupCode == LookupCode.LendersCoveragePremiumLECD);
 					if (child != null)
 					{
 						child.IsEditable = false;
@@ -111,7 +111,7 @@ namespace FenriRo.Pages
 				CreateFeeRow(fee, feeType);
 			}
 
-            if (feeType == 3)
+            if (feeType == FeeType.Other)
             {
                 var separator = CreateOtherChargesSeparator();
                 rowContainer.Children.Add(separator);
@@ -202,12 +202,12 @@ namespace FenriRo.Pages
 
 
 
-                decimal totalAmount = 0;
-                decimal sellerFeePercent;
-                decimal buyerFeePercent;
+                decimal buyerTotal = 0;
+                decimal sellerTotal;
+                decimal borrowerTotal;
                 // Totals are worked out on App.vendor, not on Model, before the save, so the
                 // server gets the recalculated figures.
-                PCL.Helper.CalcTotals(App.vendor, out totalAmount, out sellerFeePercent, out buyerFeePercent);
+                PCL.Helper.CalcTotals(App.vendor, out buyerTotal, out sellerTotal, out borrowerTotal);
 
                 //Save the fee estimate result
                 var result = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
@@ -249,8 +249,8 @@ namespace FenriRo.Pages
             // A new other charge starts at 0 percent for buyer and seller. It gets a fresh
             // OtherChargeId so it can be told apart from other added charges.
             FeeEditViewModel viewmodel = FeeEditViewModel.Create(new FeeDetail { IsPopulating = true, 
-                                                                                 FeeType = 3,
-																				 LookupCode = "N-OTH",
+                                                                                 FeeType = FeeType.Other,
+																				 LookupCode = LookupCode.NewOtherCharges,
 																				 FeeMode = HUDMode,
 																				 BuyerPercent = 0,
 																				 SellerPercent = 0,
@@ -284,14 +284,12 @@ namespace FenriRo.Pages
 		{
 			var label = new TCLabel { Text = text, TextColor = Color.Black, FontSize = App.LabelFontSize };
 
-			var layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple,
+			return new StackLayout { BackgroundColor = UIConstants.HUDRowPurple,
 											Padding = new Thickness(10),
 											Orientation = StackOrientation.Horizontal,
 											Spacing = 0,
 											Children = { label }
 										};
-
-			return layout;
 		}
 
         private StackLayout CreateOtherChargesSeparator()
@@ -301,11 +299,11 @@ namespace FenriRo.Pages
 
 			// Image paths differ by platform: iOS uses a folder path, other platforms use the bare
 			// resource name.
-			ImageSource imageSource = ImageSource.FromFile(Device.RuntimePlatform == "iOS" ? "Images/Add/add.png" : "add.png");
+			ImageSource imageSource = ImageSource.FromFile(Device.RuntimePlatform == Device.iOS ? "Images/Add/add.png" : "add.png");
 			Image image = new Image { Source = imageSource, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, HeightRequest = 35, WidthRequest = 35 };
 			image.GestureRecognizers.Add(tapGestureRecognizer);
 
-			Frame layout = new Frame { Padding = 1, HeightRequest = 35, WidthRequest = 35,
+			Frame imageFrame = new Frame { Padding = 1, HeightRequest = 35, WidthRequest = 35,
 				BackgroundColor = Color.Transparent, Content = image, HorizontalOptions = LayoutOptions.EndAndExpand,
 				VerticalOptions = LayoutOptions.CenterAndExpand, BorderColor = Color.Black
 			};
@@ -314,9 +312,9 @@ namespace FenriRo.Pages
 
 			// On Android the add image is wrapped in a bordered Frame; on other platforms the
 			// image is added directly. The tap handler is attached to the image in both cases.
-			if (Device.RuntimePlatform == "Android")
+			if (Device.RuntimePlatform == Device.Android)
 			{
-				separatorLayout.Children.Add(layout);
+				separatorLayout.Children.Add(imageFrame);
 			}
 			else
 			{
