@@ -31,7 +31,7 @@ namespace FenriRo
 				{
 					// A solid background colour replaces the background image, so the image is
 					// hidden; otherwise the image shows.
-					MainBackgroudLayout.BackgroundColor = Color.FromHex(App.CustomizationSettings.MainScreenBackgroundColor);
+					MainBackgroundLayout.BackgroundColor = Color.FromHex(App.CustomizationSettings.MainScreenBackgroundColor);
 					MainBackgroundImage.IsVisible = false;
 				}
 				else
