@@ -18,7 +18,7 @@ public class TCButton : Button
 		Text = text;
         if (!setWidth)
             WidthRequest = 130;
-        HeightRequest = (Device.RuntimePlatform == "iOS" ? 35 : 40);
+        HeightRequest = (Device.RuntimePlatform == Device.iOS ? 35 : 40);
 		BackgroundColor = backgroundColor;
 		TextColor = Color.White;
         Font = UIConstants.HelveticaLight;

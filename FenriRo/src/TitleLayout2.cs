@@ -148,10 +148,10 @@ namespace FenriRo
                 var white = UIConstants.TitleBarTextColor != UIConstants.TextColorDark;
                 switch (Device.RuntimePlatform)
                 {
-                    case "Android": return white ? "menu.png" : "menublack.png";
+                    case Device.Android: return white ? "menu.png" : "menublack.png";
                     // iOS loads these icons from subfolders, while Android and other platforms use
                     // bare file names.
-                    case "iOS": return white ? "Images/Menu/menu.png" : "Images/Menu/menublack.png";
+                    case Device.iOS: return white ? "Images/Menu/menu.png" : "Images/Menu/menublack.png";
                     default: return white ? "menu.png" : "menublack.png";
                 }
             }
@@ -164,8 +164,8 @@ namespace FenriRo
                 var white = UIConstants.TitleBarTextColor != UIConstants.TextColorDark;
                 switch (Device.RuntimePlatform)
                 {
-                    case "Android": return white ? "back.png" : "backblack.png";
-                    case "iOS": return white ? "Images/Back/back.png" : "Images/Back/backblack.png";
+                    case Device.Android: return white ? "back.png" : "backblack.png";
+                    case Device.iOS: return white ? "Images/Back/back.png" : "Images/Back/backblack.png";
                     default: return white ? "back.png" : "backblack.png";
                 }
             }
@@ -178,8 +178,8 @@ namespace FenriRo
                 var white = UIConstants.TitleBarTextColor != UIConstants.TextColorDark;
                 switch (Device.RuntimePlatform)
                 {
-                    case "Android": return white ? "cancel.png" : "cancelblack.png";
-                    case "iOS": return white ? "Images/Cancel/cancel.png" : "Images/Cancel/cancelblack.png";
+                    case Device.Android: return white ? "cancel.png" : "cancelblack.png";
+                    case Device.iOS: return white ? "Images/Cancel/cancel.png" : "Images/Cancel/cancelblack.png";
                     default: return white ? "cancel.png" : "cancelblack.png";
                 }
             }

@@ -362,7 +362,7 @@ namespace FenriRo.CustomControls
 
             HUDSelectorRow.Spacing = 0;
             // On iOS the padding adds 30 at the top; elsewhere it is 10 on every side.
-            StackLayout layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple , Orientation = StackOrientation.Horizontal , Padding=Device.RuntimePlatform=="iOS" ? new Thickness(10,30,10,10) : new Thickness(10)};
+            StackLayout layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple , Orientation = StackOrientation.Horizontal , Padding=Device.RuntimePlatform==Device.iOS ? new Thickness(10,30,10,10) : new Thickness(10)};
 
             layout.Children.Add(new Label { Text = "Fee Details", TextColor = Color.Black, VerticalOptions = LayoutOptions.CenterAndExpand });
 
