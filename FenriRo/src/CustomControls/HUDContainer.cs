@@ -135,8 +135,8 @@ namespace FenriRo.CustomControls
 
                     if (isBorBuyer && App.IncludeOP)
                     {
-                        LookupToShow.AddRange(new[] { "OTI","LTI" });
-                        showTheseChildrenLookupCodes.AddRange(new[] { "OTI-A", "LTI-A" });
+                        LookupToShow.AddRange(new[] { LookupCode.OwnersTitleInsurance,LookupCode.LendersTitleInsurance });
+                        showTheseChildrenLookupCodes.AddRange(new[] { LookupCode.OwnersCoveragePremiumLECD, LookupCode.LendersCoveragePremiumLECD });
                     }
 
                     foreach (var feeDetail in allDetails.Details)
@@ -248,12 +248,12 @@ namespace FenriRo.CustomControls
                 {
                     // In buyer mode the "OTH-SPO" payoff detail is dropped completely, so no
                     // payoffRow exists for SwitchMode to show later.
-                    if (feeDetail.LookupCode == "OTH-SPO" && Mode == HUDMode.Buyer) //only for seller searches
+                    if (feeDetail.LookupCode == LookupCode.PayoffAmount && Mode == HUDMode.Buyer) //only for seller searches
                         continue;
 
                     // The payoff detail is held back so it is added as the last row in the main
                     // container instead of where it appears in the list.
-                    if (feeDetail.LookupCode == "OTH-SPO")
+                    if (feeDetail.LookupCode == LookupCode.PayoffAmount)
                         payoffFeeDetail = feeDetail;
                     else
                     {
