@@ -369,24 +369,24 @@ namespace FenriRo
 
             // Each null colour falls back to the same default used in the CompanyId 0 branch.
             UIConstants.TitleBarColor = Color.FromHex(settingsModel.TitleBarColor != null ? settingsModel.TitleBarColor : "ffffff");
-            // A TextColor of 0 selects light text; any other value selects dark text.
-            UIConstants.TitleBarTextColor = (int)settingsModel.TitleBarTextColor == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            // TextColor.Light selects light text; any other value selects dark text.
+            UIConstants.TitleBarTextColor = settingsModel.TitleBarTextColor == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.MenuBackgroundColor = Color.FromHex(settingsModel.MenuBackgroundColor != null ? settingsModel.MenuBackgroundColor : "ffffff");
-            UIConstants.MenuBackgroundColorText = (int)settingsModel.MenuBackgroundText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.MenuBackgroundColorText = settingsModel.MenuBackgroundText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.SearchPageContainerColor = Color.FromHex(settingsModel.SearchPageContainerColor != null ? settingsModel.SearchPageContainerColor : "d3d3d3");
-            UIConstants.SearchPageContainerColorText = (int)settingsModel.SearchPageContainerText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.SearchPageContainerColorText = settingsModel.SearchPageContainerText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.PrimaryColor = Color.FromHex(settingsModel.PrimaryColor != null ? settingsModel.PrimaryColor : "d3d3d3");
-            UIConstants.PrimaryColorText = (int)settingsModel.PrimaryColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.PrimaryColorText = settingsModel.PrimaryColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.SecondaryColor = Color.FromHex(settingsModel.SecondaryColor != null ? settingsModel.SecondaryColor : "72279B");
-            UIConstants.SecondaryColorText = (int)settingsModel.SecondaryColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.SecondaryColorText = settingsModel.SecondaryColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.ThirdColor = Color.FromHex(settingsModel.ThirdColor != null ? settingsModel.ThirdColor : "8dc63f");
-            UIConstants.ThirdColorText = (int)settingsModel.ThirdColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.ThirdColorText = settingsModel.ThirdColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.PrimaryButtonColor = Color.FromHex(settingsModel.PrimaryButtonColor != null ? settingsModel.PrimaryButtonColor : "d3d3d3");
-            UIConstants.PrimaryButtonColorText = (int)settingsModel.PrimaryButtonColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.PrimaryButtonColorText = settingsModel.PrimaryButtonColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.SecondaryButtonColor = Color.FromHex(settingsModel.SecondaryButtonColor != null ? settingsModel.SecondaryButtonColor : "d3d3d3");
-            UIConstants.SecondaryButtonColorText = (int)settingsModel.SecondaryButtonColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.SecondaryButtonColorText = settingsModel.SecondaryButtonColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.ContactUsBackgroundColor = Color.FromHex(settingsModel.ContactUsBackgroundColor != null ? settingsModel.ContactUsBackgroundColor : "ffffff");
-            UIConstants.ContactUsBackgroundText = (int)settingsModel.ContactUsBackgroundText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.ContactUsBackgroundText = settingsModel.ContactUsBackgroundText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.PrimaryTextColor = Color.FromHex(settingsModel.PrimaryTextColor != null ? settingsModel.PrimaryTextColor : "72279B");
             UIConstants.PrimaryBackgroundHintColor = Color.FromHex(settingsModel.PrimaryBackgroundHintColor != null ? settingsModel.PrimaryBackgroundHintColor : "f5f5f5");
             UIConstants.HintColor = Color.FromHex(settingsModel.HintColor != null ? settingsModel.HintColor : "515151");
