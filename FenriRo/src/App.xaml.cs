@@ -51,8 +51,7 @@ namespace FenriRo
             set
             {
                 // Does nothing on platforms that register no status bar service.
-                IStatusBarDependency dependency = DependencyService.Get<IStatusBarDependency>();
-                dependency?.Set(value);
+                DependencyService.Get<IStatusBarDependency>()?.Set(value);
             }
         }
 
@@ -243,15 +242,13 @@ namespace FenriRo
             }
             else
             {
-                RootPage rootPage = new RootPage();
-                MainPage = rootPage;
+                MainPage = new RootPage();
             }
         }
 
         public void SetMainPage()
         {
-            RootPage rootPage = new RootPage();
-            MainPage = rootPage;
+            MainPage = new RootPage();
         } 
         
         private void CreateSqliteDBTables()
