@@ -199,13 +199,13 @@ namespace FenriRo
         {
             // Customization is fetched only when no row is cached; once stored it is reused on
             // every later launch.
-            var customizSettings = SqliteDB.Table<CustomizationSettingsModel>().FirstOrDefault();
-            if (customizSettings == null)
+            var customization = SqliteDB.Table<CustomizationSettingsModel>().FirstOrDefault();
+            if (customization == null)
             {
-                customizSettings = InsertCustomizationSettingToCache();
+                customization = InsertCustomizationSettingToCache();
             }
 
-            CustomizationSettings = customizSettings;
+            CustomizationSettings = customization;
             Application.Current.Resources["showTextUppercase"] = CustomizationSettings.ShowAllTextUppercase ? TextTransform.Uppercase : TextTransform.Default;
 
         }
@@ -287,11 +287,11 @@ namespace FenriRo
 
             // PickerModel lists are copied into the table types because only those types have
             // SQLite tables.
-            List<PropertyTypeModel> tempPropertyTypes = settingsModel.PropertyTypes.ConvertAll(p => new PropertyTypeModel { Text = p.Text, Value = p.Value });
-            SqliteDB.InsertAll(tempPropertyTypes, true);
+            List<PropertyTypeModel> propertyTypeRows = settingsModel.PropertyTypes.ConvertAll(p => new PropertyTypeModel { Text = p.Text, Value = p.Value });
+            SqliteDB.InsertAll(propertyTypeRows, true);
 
-            List<OwnerOccupiedTypeModel> tempLivingHere = settingsModel.LivingHere.ConvertAll(p => new OwnerOccupiedTypeModel { Text = p.Text, Value = p.Value });
-            SqliteDB.InsertAll(tempLivingHere, true);
+            List<OwnerOccupiedTypeModel> livingHereRows = settingsModel.LivingHere.ConvertAll(p => new OwnerOccupiedTypeModel { Text = p.Text, Value = p.Value });
+            SqliteDB.InsertAll(livingHereRows, true);
 
             return settingsModel;
         }
@@ -301,25 +301,25 @@ namespace FenriRo
             string configurationFile = s3Control.DownloadConfigFile(Configuration.GetValue("BucketName"), Configuration.GetValue("ConfigFile"), Configuration.GetValue("AccessKey"), Configuration.GetValue("SecretKey"));
             if (!string.IsNullOrWhiteSpace(configurationFile))
             {
-                var customizSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomizationSettingsModel>(configurationFile);
-                if (customizSettings.ShowLogoMainScreen)
+                var customization = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomizationSettingsModel>(configurationFile);
+                if (customization.ShowLogoMainScreen)
                 {
                     // ConfigFile must have at least two path segments; the logo is looked up
                     // beside it, e.g. "a/b/config.json" gives "a/b/HomeScreenLogo.png".
-                    var arr = Configuration.GetValue("ConfigFile").Split('/');
-                    var fileName = arr[0] + "/" + arr[1] + "/HomeScreenLogo.png";
+                    var configFilePathParts = Configuration.GetValue("ConfigFile").Split('/');
+                    var fileName = configFilePathParts[0] + "/" + configFilePathParts[1] + "/HomeScreenLogo.png";
                     byte[] imageAsBytes = s3Control.DownloadLogo(Configuration.GetValue("BucketName"), fileName, Configuration.GetValue("AccessKey"), Configuration.GetValue("SecretKey"));
                     if (imageAsBytes != null)
                     {
                         // Stored as Base64 so the image fits in a text column of the cached row.
-                        customizSettings.Logo = Convert.ToBase64String(imageAsBytes);
+                        customization.Logo = Convert.ToBase64String(imageAsBytes);
                     }
                 }
                 // At most one customization row is kept, since readers take the first row.
                 SqliteDB.DeleteAll<CustomizationSettingsModel>();
-                SqliteDB.Insert(customizSettings);
+                SqliteDB.Insert(customization);
 
-                return customizSettings;
+                return customization;
             }
             // This fallback is not written to the cache, so the next launch tries the download
             // again.
