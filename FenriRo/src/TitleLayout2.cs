@@ -205,12 +205,12 @@ namespace FenriRo
         /// true the back icon wins, and ShowLogo (default true) overrides the logo hiding done for
         /// the back button.
         /// </summary>
-        public TitleLayout2(string _Title, bool _ShowBackButton = false, bool _IsModal = false, bool _ShowLogo = true)
+        public TitleLayout2(string title, bool showBackButton = false, bool isModal = false, bool showLogo = true)
         {
-            IsModal = _IsModal;
-            ShowBackButton = _ShowBackButton;
-            ShowLogo = _ShowLogo;
-            Title = _Title;
+            IsModal = isModal;
+            ShowBackButton = showBackButton;
+            ShowLogo = showLogo;
+            Title = title;
             
             TitleContainer.Children.Add(TitleLabel);
             TitleContainer.Children.Add(Logo);
@@ -248,19 +248,19 @@ namespace FenriRo
                 Logo.IsVisible = true;
             }
 
-            var BackButtonTapped = new TapGestureRecognizer();
-            BackButtonTapped.Tapped += BackButton_Clicked;
-            BackButton.GestureRecognizers.Add(BackButtonTapped);
+            var backButtonTapped = new TapGestureRecognizer();
+            backButtonTapped.Tapped += BackButton_Clicked;
+            BackButton.GestureRecognizers.Add(backButtonTapped);
 
-            var MenuButtonTapped = new TapGestureRecognizer();
-            MenuButtonTapped.Tapped += MenuButton_Clicked;
-            MenuButton.GestureRecognizers.Add(MenuButtonTapped);
+            var menuButtonTapped = new TapGestureRecognizer();
+            menuButtonTapped.Tapped += MenuButton_Clicked;
+            MenuButton.GestureRecognizers.Add(menuButtonTapped);
 
             // Close uses the same handler as back, so the custom action also runs when a modal is
             // closed.
-            var CloseButtonTapped = new TapGestureRecognizer();
-            CloseButtonTapped.Tapped += BackButton_Clicked;
-            CloseButton.GestureRecognizers.Add(CloseButtonTapped);
+            var closeButtonTapped = new TapGestureRecognizer();
+            closeButtonTapped.Tapped += BackButton_Clicked;
+            CloseButton.GestureRecognizers.Add(closeButtonTapped);
         }
 
         /// <summary>
