@@ -261,13 +261,13 @@ namespace FenriRo
 
         // A null total shows as a blank cell. "{0:C}" formats using the current culture, so 1234.5
         // shows as $1,234.50 under en-US.
-        string H1400FeeAmount = HudFees.H1400_FeeAmount != null ? string.Format("{0:C}", HudFees.H1400_FeeAmount.Value) : string.Empty;
+        string h1400Text = HudFees.H1400_FeeAmount != null ? string.Format("{0:C}", HudFees.H1400_FeeAmount.Value) : string.Empty;
 
-            var H1400_FeeAmount = new Label { Text = H1400FeeAmount, 
+            var h1400Label = new Label { Text = h1400Text, 
             TextColor = Color.White, BackgroundColor = UIConstants.PrimaryColor, FontSize = 12, HorizontalTextAlignment = TextAlignment.End};
 
             this.Children.Add(new StackLayout { Padding = new Thickness(5, 5, 5, 5),
-                BackgroundColor = UIConstants.PrimaryColor, Children = { H1400_FeeAmount }
+                BackgroundColor = UIConstants.PrimaryColor, Children = { h1400Label }
             }, 1, 29);
 
 
@@ -275,17 +275,17 @@ namespace FenriRo
         }
 
         /// <summary>
-        /// FormatAsCurrency only switches the text to right alignment. The text itself is never
+        /// formatAsCurrency only switches the text to right alignment. The text itself is never
         /// formatted as money.
         /// </summary>
-        public StackLayout CreateHudCell(string Text, Color backgroundColor, bool FormatAsCurrency = false)
+        public StackLayout CreateHudCell(string text, Color backgroundColor, bool formatAsCurrency = false)
         {
             var cellLabel = new Label
             {
-                Text = Text,
+                Text = text,
                 FontSize = 12,
                 TextColor = Color.Black,
-                HorizontalTextAlignment = FormatAsCurrency ? TextAlignment.End : TextAlignment.Start
+                HorizontalTextAlignment = formatAsCurrency ? TextAlignment.End : TextAlignment.Start
             };
 
             var cellStack = new StackLayout
@@ -302,16 +302,16 @@ namespace FenriRo
         }
 
         /// <summary>
-        /// FormatAsCurrency is ignored here; amounts are always right-aligned. A null amount gives
+        /// formatAsCurrency is ignored here; amounts are always right-aligned. A null amount gives
         /// an empty cell rather than $0.00.
         /// </summary>
-        public StackLayout CreateHudFeeCell(decimal? amount, Color backgroundColor, bool FormatAsCurrency = false)
+        public StackLayout CreateHudFeeCell(decimal? amount, Color backgroundColor, bool formatAsCurrency = false)
         {
-            var Text = amount != null ? string.Format("{0:C}", amount) : string.Empty;
+            var text = amount != null ? string.Format("{0:C}", amount) : string.Empty;
 
             var cellLabel = new Label
             {
-                Text = Text,
+                Text = text,
                 FontSize = 12,
                 TextColor = Color.Black,
                 HorizontalTextAlignment = TextAlignment.End
