@@ -288,7 +288,7 @@ namespace FenriRo
                 HorizontalTextAlignment = formatAsCurrency ? TextAlignment.End : TextAlignment.Start
             };
 
-            var cellStack = new StackLayout
+            return new StackLayout
             {
                 Padding = new Thickness(5, 5, 5, 5),
                 BackgroundColor = backgroundColor,
@@ -297,8 +297,6 @@ namespace FenriRo
                          cellLabel
                      }
             };
-
-            return cellStack;
         }
 
         /// <summary>
@@ -317,7 +315,7 @@ namespace FenriRo
                 HorizontalTextAlignment = TextAlignment.End
             };
 
-            var cellStack = new StackLayout
+            return new StackLayout
             {
                 Padding = new Thickness(5, 5, 5, 5),
                 BackgroundColor = backgroundColor,
@@ -326,8 +324,6 @@ namespace FenriRo
                          cellLabel
                      }
             };
-
-            return cellStack;
         }
     }
 }
