@@ -57,7 +57,7 @@ namespace FenriRo
                     // Header cells are labels, so they never receive the click handler.
                     if (i == 0)
                     {
-                        var Label = new Label
+                        var headerLabel = new Label
                         {
                             HeightRequest = 40,
                             WidthRequest = 40,
@@ -67,7 +67,7 @@ namespace FenriRo
                             VerticalTextAlignment = TextAlignment.Center,
                             Text = calendar[i, j]
                         };
-                        Children.Add(Label, j, i);
+                        Children.Add(headerLabel, j, i);
                     }
 
                     else
@@ -116,8 +116,8 @@ namespace FenriRo
         /// </summary>
         public void CalendarButton_Clicked(object sender, EventArgs e)
         {
-            Button temp = sender as Button;
-            var content = temp.Text;
+            Button clickedButton = sender as Button;
+            var content = clickedButton.Text;
 
             // Empty padding cells carry no day, so clicks on them do nothing.
             if (!string.IsNullOrWhiteSpace(content))
@@ -125,19 +125,19 @@ namespace FenriRo
                 // Year and month come from the current Date, so a pick never changes the month
                 // shown.
                 Date = new DateTime(Date.Value.Year, Date.Value.Month, int.Parse(content));
-                temp.BackgroundColor = UIConstants.ThirdColor;
+                clickedButton.BackgroundColor = UIConstants.ThirdColor;
 
                 if (previous != null)
                 {
                     // Only resets the old highlight when the same button was not clicked again, so
                     // a repeat click keeps its color.
-                    if (previous.Text != temp.Text)
+                    if (previous.Text != clickedButton.Text)
                     {
                         previous.BackgroundColor = UIConstants.PrimaryColor;
                     }
                 }
 
-                previous = temp;
+                previous = clickedButton;
 
                 // Throws if CalendarHelper.CalendarFunctions was never assigned.
                 CalendarHelper.CalendarFunctions.SetDate(Date.Value);

@@ -48,18 +48,18 @@ namespace FenriRo
 
             // The DayOfWeek number, 0 for Sunday, picks the starting column.
             DateTime firstOfMonth = new DateTime(year, month, 1);
-            int i2 = (int)firstOfMonth.DayOfWeek;
+            int cell = (int)firstOfMonth.DayOfWeek;
 
-            // Adds 7 so that i2 / 7 starts at row 1, below the header. For a Wednesday start, i2 =
-            // 10, which is row 1, column 3.
-            i2 += 7;
+            // Adds 7 so that cell / 7 starts at row 1, below the header. For a Wednesday start,
+            // cell = 10, which is row 1, column 3.
+            cell += 7;
 
             // setup calendar
             int dim = daysInMonth(year, (month - 1));
             for (int j = 0; j < dim; j++)
             {
-                calendar[i2 / 7, i2 % 7] = (j + 1).ToString();
-                i2++;
+                calendar[cell / 7, cell % 7] = (j + 1).ToString();
+                cell++;
             }
         }
         bool isLeapYear(int year)

@@ -95,7 +95,7 @@ namespace FenriRo
 				// The second flag passed to CalendarGrid is true only when the month being shown
 				// is the month of the date the page was opened with; anywhere else the grid is
 				// built with false.
-				bool currentAndRequestedYearEqual = (date.HasValue && grid.Date.Value.AddMonths(-1).Month == date.Value.Month && grid.Date.Value.AddMonths(-1).Year == date.Value.Year);
+				bool showsRequestedMonth = (date.HasValue && grid.Date.Value.AddMonths(-1).Month == date.Value.Month && grid.Date.Value.AddMonths(-1).Year == date.Value.Year);
 
 				// Going back stops at the current month, so the calendar never shows a month
 				// earlier than today's. Forwards has no such limit.
@@ -104,13 +104,13 @@ namespace FenriRo
 					return;
 				}
 
-				var _grid = new CalendarGrid(grid.Date.Value.AddMonths(-1), currentAndRequestedYearEqual);
+				var newGrid = new CalendarGrid(grid.Date.Value.AddMonths(-1), showsRequestedMonth);
 
 				// The old grid is removed before the new one is added so that calendarLayout keeps
 				// exactly one grid below the header row.
 				calendarLayout.Children.Remove(grid);
-				calendarLayout.Children.Add(_grid);
-				grid = _grid;
+				calendarLayout.Children.Add(newGrid);
+				grid = newGrid;
 
 				// Month is 1 to 12 and the list is zero-based, so March (3) maps to index 2,
 				// "MARCH".
@@ -126,12 +126,12 @@ namespace FenriRo
 
 			forwards.Clicked += (sender, e) =>
 			{
-				bool currentAndRequestedYearEqual = (date.HasValue && grid.Date.Value.AddMonths(1).Month == date.Value.Month && grid.Date.Value.AddMonths(1).Year == date.Value.Year);
-				var _grid = new CalendarGrid(grid.Date.Value.AddMonths(1), currentAndRequestedYearEqual);
+				bool showsRequestedMonth = (date.HasValue && grid.Date.Value.AddMonths(1).Month == date.Value.Month && grid.Date.Value.AddMonths(1).Year == date.Value.Year);
+				var newGrid = new CalendarGrid(grid.Date.Value.AddMonths(1), showsRequestedMonth);
 
 				calendarLayout.Children.Remove(grid);
-				calendarLayout.Children.Add(_grid);
-				grid = _grid;
+				calendarLayout.Children.Add(newGrid);
+				grid = newGrid;
 
 				monthLabel.Text = months[grid.Date.Value.Month - 1];
 				yearLabel.Text = grid.Date.Value.Year.ToString();
