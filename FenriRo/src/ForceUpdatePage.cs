@@ -17,20 +17,20 @@ namespace FenriRo
 
 		public StackLayout CreateLayout()
 		{
-			var img1 = new Xamarin.Forms.Image {
+			var logo = new Xamarin.Forms.Image {
 				Source =  "logo.png"
 			};
 			// Sets the page background as well, so no other colour shows around the centred
 			// layout.
 			BackgroundColor = UIConstants.PrimaryColor;
 
-			var SLayout = new StackLayout ();
-			SLayout.HorizontalOptions = LayoutOptions.CenterAndExpand;
-			SLayout.VerticalOptions = LayoutOptions.CenterAndExpand;
-			SLayout.BackgroundColor = UIConstants.PrimaryColor;
-			SLayout.Spacing = 100;
-			SLayout.Padding = 20;
-			SLayout.BackgroundColor = UIConstants.PrimaryColor;
+			var layout = new StackLayout ();
+			layout.HorizontalOptions = LayoutOptions.CenterAndExpand;
+			layout.VerticalOptions = LayoutOptions.CenterAndExpand;
+			layout.BackgroundColor = UIConstants.PrimaryColor;
+			layout.Spacing = 100;
+			layout.Padding = 20;
+			layout.BackgroundColor = UIConstants.PrimaryColor;
 
 			var lblwarning = new Label { HorizontalOptions = LayoutOptions.CenterAndExpand, HorizontalTextAlignment = TextAlignment.Center, FontSize = 24, TextColor = Xamarin.Forms.Color.White, Text = "There's a new version of FenriRo available!" };
 
@@ -53,11 +53,11 @@ namespace FenriRo
 				}
 			};
 
-			SLayout.Children.Add (img1);
-			SLayout.Children.Add (lblwarning);
-			SLayout.Children.Add (updateButton);
+			layout.Children.Add (logo);
+			layout.Children.Add (lblwarning);
+			layout.Children.Add (updateButton);
 
-			return SLayout;
+			return layout;
 		}
 	}
 }
