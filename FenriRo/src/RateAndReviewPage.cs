@@ -168,14 +168,14 @@ namespace FenriRo
         {
             bool valid = true;
 
-            string FirstName = FirstNameEntry.Text;
-            string LastName = LastNameEntry.Text;
-            string Email = EmailEntry.Text;
-            string Reason = ReviewEditor.Text;
+            string firstName = FirstNameEntry.Text;
+            string lastName = LastNameEntry.Text;
+            string email = EmailEntry.Text;
+            string reason = ReviewEditor.Text;
             // Rating is 0 when no star is picked, which fails validation below.
-            int Rating = stars.Rating; //The control actually calculates 1-5, but the server is 2-10 so that's why I'm multiplying
+            int rating = stars.Rating; //The control actually calculates 1-5, but the server is 2-10 so that's why I'm multiplying
 
-            if (string.IsNullOrWhiteSpace(FirstName))
+            if (string.IsNullOrWhiteSpace(firstName))
             {
                 firstNameValidation.Show();
                 valid = false;
@@ -185,7 +185,7 @@ namespace FenriRo
                 firstNameValidation.Hide();
             }
 
-            if (string.IsNullOrWhiteSpace(LastName))
+            if (string.IsNullOrWhiteSpace(lastName))
             {
                 lastNameValidation.Show();
                 valid = false;
@@ -196,14 +196,14 @@ namespace FenriRo
             }
 
             // Matches the whole text, so an address with other text around it fails.
-            Regex rMail = new Regex("^[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?$", RegexOptions.IgnoreCase);
-            if (string.IsNullOrWhiteSpace(Email))
+            Regex emailRegex = new Regex("^[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?$", RegexOptions.IgnoreCase);
+            if (string.IsNullOrWhiteSpace(email))
             {
                 valid = false;
                 emailValidation.Text = "Please enter an email address";
                 emailValidation.Show();
             }
-            else if (rMail.Matches(Email).Count == 0)
+            else if (emailRegex.Matches(email).Count == 0)
             {
                 valid = false;
                 emailValidation.Text = "Invalid email address";
@@ -214,7 +214,7 @@ namespace FenriRo
                 emailValidation.Hide();
             }
 
-            if (string.IsNullOrWhiteSpace(Reason))
+            if (string.IsNullOrWhiteSpace(reason))
             {
                 reasonValidation.Show();
                 valid = false;
@@ -225,7 +225,7 @@ namespace FenriRo
             }
 
             // Only 0 is rejected, so any non-zero rating from the star control is accepted.
-            if (Rating == 0)
+            if (rating == 0)
             {
                 starValidation.Show();
                 valid = false;
@@ -250,11 +250,11 @@ namespace FenriRo
             PostRateReviewModel data = new PostRateReviewModel
             {
                 CompanyName = CompanyName,
-                FirstName = FirstName,
-                LastName = LastName,
-                Reason = Reason,
-                Email = Email,
-                CompanyRatingValueID = Rating * 2,
+                FirstName = firstName,
+                LastName = lastName,
+                Reason = reason,
+                Email = email,
+                CompanyRatingValueID = rating * 2,
                 ReviewType = ReviewType.Vendor_Review.ToString(),
                 Token = Token
             };
