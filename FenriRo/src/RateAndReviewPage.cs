@@ -35,8 +35,7 @@ namespace FenriRo
             Title = "Details";
             Icon = ImageSource.FromFile("logo.png") as FileImageSource;
             BackgroundColor = UIConstants.SecondaryColor;
-            StackLayout forms = CreateDetailForm();
-            Content = forms;
+            Content = CreateDetailForm();
         }
 
         public StackLayout CreateDetailForm()
@@ -150,14 +149,12 @@ namespace FenriRo
             container.Children.Add(starValidation);
             container.Children.Add(errorLayout);
 
-            StackLayout globalLayout = new StackLayout
+            return new StackLayout
             {
                 Orientation = StackOrientation.Vertical,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Children = { container, bottomLayout }
             };
-
-            return globalLayout;
         }
 
         /// <summary>
@@ -264,10 +261,9 @@ namespace FenriRo
             // A request that got no answer has no payload and is a failure too.
             if (!rateNReviewResult.Errored && rateNReviewResult.Payload != null)
             {
-                StackLayout thankYouLayout = CreateThankYouLayout();
                 // On success the form is replaced by the thank-you view, so the errored branch can
                 // only run while the form is still shown.
-                Content = thankYouLayout;
+                Content = CreateThankYouLayout();
 
             }
             else
