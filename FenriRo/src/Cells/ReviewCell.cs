@@ -227,23 +227,23 @@ namespace FenriRo.Cells
                 BackgroundColor = Color.White,
                 Children = { priceLabel, checkImage}
             };
-            CustomControls.TCLabel localitycount = new CustomControls.TCLabel
+            CustomControls.TCLabel phoneLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000") ,
                 FontSize=13,
                 HorizontalOptions= LayoutOptions.FillAndExpand,
                 Text=""
             };
-            localitycount.SetBinding(Label.TextProperty, new Binding("Phone",stringFormat: "{0}"));
-             CustomControls.TCLabel sublocalitycount = new CustomControls.TCLabel
+            phoneLabel.SetBinding(Label.TextProperty, new Binding("Phone",stringFormat: "{0}"));
+             CustomControls.TCLabel emailLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000"),
                 FontSize=13,
                 HorizontalOptions= LayoutOptions.FillAndExpand,
                 Text =" "
             };
-            sublocalitycount.SetBinding(Label.TextProperty, new Binding("Email", stringFormat: "{0}"));
-            CustomControls.TCLabel adress = new CustomControls.TCLabel
+            emailLabel.SetBinding(Label.TextProperty, new Binding("Email", stringFormat: "{0}"));
+            CustomControls.TCLabel addressLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000"),
                 FontSize=13,
@@ -251,9 +251,9 @@ namespace FenriRo.Cells
                 Text="Address : "
             };
             // The binding overwrites the "Address : " default text with the converter output.
-            adress.SetBinding(Label.TextProperty, new Binding("Address", converter: new AddressConverter()));
+            addressLabel.SetBinding(Label.TextProperty, new Binding("Address", converter: new AddressConverter()));
             
-            CustomControls.TCLabel distance = new CustomControls.TCLabel
+            CustomControls.TCLabel distanceLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000"),
                 FontSize=13,
@@ -261,14 +261,14 @@ namespace FenriRo.Cells
                 Text = "Distance : "
             };
             // As with the address, the converter output replaces the "Distance : " default text.
-            distance.SetBinding(Label.TextProperty, new Binding("Address", converter: new DistanceConverter()));
+            distanceLabel.SetBinding(Label.TextProperty, new Binding("Address", converter: new DistanceConverter()));
             var pinnedWebsiteDetailsLayout = new StackLayout
             {
                 Margin = new Thickness(5, 5, 5, 5),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Vertical,
                 BackgroundColor = Color.White,
-                Children = { nameLabel, nameLayout, sloganLabel, rating, localitycount, sublocalitycount, adress,distance }
+                Children = { nameLabel, nameLayout, sloganLabel, rating, phoneLabel, emailLabel, addressLabel,distanceLabel }
             };
             return pinnedWebsiteDetailsLayout;
         }
