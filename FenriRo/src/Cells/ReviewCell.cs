@@ -106,14 +106,13 @@ namespace FenriRo.Cells
 
             StackLayout buttonLayout = CreateButtonLayout();
 
-            var stack = new StackLayout
+            View = new StackLayout
             {
                 Spacing = 0,
                 Orientation = StackOrientation.Vertical,
                 BackgroundColor = Color.White,
                 Children = { imageAndNameLabel, buttonLayout }
             };
-            View = stack;
         }
         protected override void OnBindingContextChanged()
         {
@@ -262,7 +261,7 @@ namespace FenriRo.Cells
             };
             // As with the address, the converter output replaces the "Distance : " default text.
             distanceLabel.SetBinding(Label.TextProperty, new Binding("Address", converter: new DistanceConverter()));
-            var pinnedWebsiteDetailsLayout = new StackLayout
+            return new StackLayout
             {
                 Margin = new Thickness(5, 5, 5, 5),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -270,7 +269,6 @@ namespace FenriRo.Cells
                 BackgroundColor = Color.White,
                 Children = { nameLabel, nameLayout, sloganLabel, rating, phoneLabel, emailLabel, addressLabel,distanceLabel }
             };
-            return pinnedWebsiteDetailsLayout;
         }
         public StackLayout CreateButtonLayout()
         {
