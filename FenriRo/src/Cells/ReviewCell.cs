@@ -155,7 +155,7 @@ namespace FenriRo.Cells
             if (result.CompareMode)
             {
                 // A null image counts as unchecked, so results not yet marked can still be ticked.
-                if (result.CheckImage == "unchecked.png" || result.CheckImage == (string)null)
+                if (result.CheckImage == "unchecked.png" || result.CheckImage == null)
                 {
                     // The shared count across all cells caps the comparison at three; a fourth tap
                     // is ignored.
