@@ -32,7 +32,7 @@ namespace FenriRo.CustomControls
         /// percentLayout and the labels must exist before CreateLayout runs, because
         /// InitializeComponent and Switch fill them and bind them.
         /// </summary>
-        public HUDRow(FeeDetail fee, HUDMode rowType, Color _BgColor)
+        public HUDRow(FeeDetail fee, HUDMode rowType, Color bgColor)
         {
             feePercentContainer = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End, VerticalOptions = LayoutOptions.CenterAndExpand, Padding = new Thickness(0, 0, 10, 0) };
             feeRow = new StackLayout { Spacing = 0 };
@@ -48,7 +48,7 @@ namespace FenriRo.CustomControls
             this.rowType = rowType;
 
             // CreateLayout reads BgColor, so it has to be set before that call.
-            BgColor = _BgColor;
+            BgColor = bgColor;
             CreateLayout(fee);
         }
 
