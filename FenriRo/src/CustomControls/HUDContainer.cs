@@ -33,17 +33,17 @@ namespace FenriRo.CustomControls
             CreateLayout();
         }
               
-        private bool _ShowToggles = false;
+        private bool _showToggles = false;
         public bool ShowToggles
         {
-            get { return _ShowToggles; }
+            get { return _showToggles; }
             set
             {
-                _ShowToggles = value;
+                _showToggles = value;
                 // Acts on whichever row BuyerSellerSelectorRow currently points to, so setting it
                 // before CreateLayout runs would affect the placeholder, not the row that is
                 // shown.
-                BuyerSellerSelectorRow.IsVisible = _ShowToggles;
+                BuyerSellerSelectorRow.IsVisible = _showToggles;
             }
         }
         private List<HUDRow> AllFeeRows;
@@ -117,7 +117,7 @@ namespace FenriRo.CustomControls
 
             // Rows go into this hidden container while they are built, and it is shown and
             // attached in one step once every main fee row is in place.
-            StackLayout FeeDetailcontainer = new StackLayout { IsVisible = false,Spacing = 0};
+            StackLayout feeDetailContainer = new StackLayout { IsVisible = false,Spacing = 0};
 
             var allDetails = feeModel.Fees.Where((x) => x.FeeTypeId == 1).FirstOrDefault();
             
@@ -130,22 +130,22 @@ namespace FenriRo.CustomControls
                     // Only SearchNeeds 1 and 3 count here, unlike the 1-2 / 3-4 grouping used for
                     // Mode.
                     bool isBorBuyer = searchNeeds == 1 || searchNeeds == 3;
-                    List<string> LookupToShow = new List<string>();
+                    List<string> lookupCodesToShow = new List<string>();
                     List<string> showTheseChildrenLookupCodes = new List<string>();
 
                     if (isBorBuyer && App.IncludeOP)
                     {
-                        LookupToShow.AddRange(new[] { LookupCode.OwnersTitleInsurance,LookupCode.LendersTitleInsurance });
+                        lookupCodesToShow.AddRange(new[] { LookupCode.OwnersTitleInsurance,LookupCode.LendersTitleInsurance });
                         showTheseChildrenLookupCodes.AddRange(new[] { LookupCode.OwnersCoveragePremiumLECD, LookupCode.LendersCoveragePremiumLECD });
                     }
 
                     foreach (var feeDetail in allDetails.Details)
                     {
-                        if (LookupToShow.Contains(feeDetail.LookupCode))
+                        if (lookupCodesToShow.Contains(feeDetail.LookupCode))
                         {
-                            // When a parent fee in LookupToShow has an "-A" child, the child takes
-                            // the parent's row. The new detail mixes values: BuyerPercent comes
-                            // from the parent and everything else from the child.
+                            // When a parent fee in lookupCodesToShow has an "-A" child, the child
+                            // takes the parent's row. The new detail mixes values: BuyerPercent
+                            // comes from the parent and everything else from the child.
                             var extraDetail = feeDetail.FeeDetails.FirstOrDefault(d => showTheseChildrenLookupCodes.Contains(d.LookupCode));
 
                             if (extraDetail != null)
@@ -168,7 +168,7 @@ namespace FenriRo.CustomControls
 
                                 var row = new HUDRow(newDetail, Mode, BgColor);
 
-                                FeeDetailcontainer.Children.Add(row);
+                                feeDetailContainer.Children.Add(row);
                                 AllFeeRows.Add(row);
 
                                 // Skips the shared code below, so a parent that was replaced gets
@@ -186,7 +186,7 @@ namespace FenriRo.CustomControls
 
                         var row2 = new HUDRow(feeDetail, Mode, BgColor);
 
-                        FeeDetailcontainer.Children.Add(row2);
+                        feeDetailContainer.Children.Add(row2);
                         AllFeeRows.Add(row2);
                     }
                 }
@@ -199,7 +199,7 @@ namespace FenriRo.CustomControls
 
                         var row = new HUDRow(feeDetail, Mode, BgColor);
 
-                        FeeDetailcontainer.Children.Add(row);
+                        feeDetailContainer.Children.Add(row);
                         AllFeeRows.Add(row);
                     }
                 }
@@ -219,7 +219,7 @@ namespace FenriRo.CustomControls
                        
                         var row = new HUDRow(feeDetail, Mode, BgColor);
 
-                        FeeDetailcontainer.Children.Add(row);
+                        feeDetailContainer.Children.Add(row);
                         AllFeeRows.Add(row);
                     }
                 }
@@ -236,7 +236,7 @@ namespace FenriRo.CustomControls
 
                     var row = new HUDRow(feeDetail, Mode, BgColor);
 
-                    FeeDetailcontainer.Children.Add(row);
+                    feeDetailContainer.Children.Add(row);
                     AllFeeRows.Add(row);
                 }
             }
@@ -262,7 +262,7 @@ namespace FenriRo.CustomControls
 
                         var row = new HUDRow(feeDetail, Mode, BgColor);
 
-                        FeeDetailcontainer.Children.Add(row);
+                        feeDetailContainer.Children.Add(row);
                         AllFeeRows.Add(row);
                     }
                 }
@@ -280,20 +280,20 @@ namespace FenriRo.CustomControls
 
                 // Added visible whatever the mode; SwitchMode is what hides it again for buyers.
                 payoffRow = new HUDRow(payoffFeeDetail, Mode, BgColor);
-                FeeDetailcontainer.Children.Add(payoffRow);
+                feeDetailContainer.Children.Add(payoffRow);
                 AllFeeRows.Add(payoffRow);
             }
 
 
 
-            FeeDetailcontainer.IsVisible = true;
-            Children.Add(FeeDetailcontainer);
+            feeDetailContainer.IsVisible = true;
+            Children.Add(feeDetailContainer);
 
 
 
             //ADD INFORMATIONAL FEES
             var infoLayout = BuildSeparator(5, "Additional fees which may apply", false);
-            StackLayout infoFeeDetailcontainer = new StackLayout { IsVisible = true, Spacing = 0 };
+            StackLayout infoFeeDetailContainer = new StackLayout { IsVisible = true, Spacing = 0 };
 
             // Picks the first type-5 entry that has at least one detail not included in the
             // estimate; a null result here means the section is left out.
@@ -309,7 +309,7 @@ namespace FenriRo.CustomControls
 
                         var row = new HUDRow(feeDetail, Mode, BgColor);
 
-                        infoFeeDetailcontainer.Children.Add(row);
+                        infoFeeDetailContainer.Children.Add(row);
                         AllFeeRows.Add(row);
                     }
                 }
@@ -319,14 +319,14 @@ namespace FenriRo.CustomControls
                 if (infoFees.Details.Count > 0)
                 {
                     Children.Add(infoLayout);
-                    Children.Add(infoFeeDetailcontainer);
+                    Children.Add(infoFeeDetailContainer);
                 }
             }
 
 
             //ADD misc
             var miscLayout = BuildSeparator(5, "Miscellaneous Fees", false);
-            StackLayout miscFeeDetailcontainer = new StackLayout { IsVisible = true, Spacing = 0 };
+            StackLayout miscFeeDetailContainer = new StackLayout { IsVisible = true, Spacing = 0 };
 
             var misc = feeModel.Fees.Where((x) => x.FeeTypeId == 4).FirstOrDefault();
             if (misc != null)
@@ -342,7 +342,7 @@ namespace FenriRo.CustomControls
 
                     var row = new HUDRow(feeDetail, Mode, BgColor);
 
-                    miscFeeDetailcontainer.Children.Add(row);
+                    miscFeeDetailContainer.Children.Add(row);
                     AllFeeRows.Add(row);
                 }
 
@@ -351,16 +351,16 @@ namespace FenriRo.CustomControls
                 if (misc.Details.Count > 0)
                 {
                     Children.Add(miscLayout);
-                    Children.Add(miscFeeDetailcontainer);
+                    Children.Add(miscFeeDetailContainer);
                 }
             }
         }
 
         private StackLayout BuildBuyerSellerSelectorRow()
         {
-            StackLayout HUDSelectorRow = new StackLayout { BackgroundColor = Color.White };
+            StackLayout selectorRow = new StackLayout { BackgroundColor = Color.White };
 
-            HUDSelectorRow.Spacing = 0;
+            selectorRow.Spacing = 0;
             // On iOS the padding adds 30 at the top; elsewhere it is 10 on every side.
             StackLayout layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple , Orientation = StackOrientation.Horizontal , Padding=Device.RuntimePlatform==Device.iOS ? new Thickness(10,30,10,10) : new Thickness(10)};
 
@@ -381,8 +381,8 @@ namespace FenriRo.CustomControls
 
             layout.Children.Add(sideLayout);
 
-            HUDSelectorRow.Children.Add(layout);
-            return HUDSelectorRow;
+            selectorRow.Children.Add(layout);
+            return selectorRow;
         }
         private StackLayout BuildHUDHeaderRow()
         {
@@ -447,11 +447,11 @@ namespace FenriRo.CustomControls
             return layout;
         }
 
-        private StackLayout BuildTotalRow(string TotalLabel)
+        private StackLayout BuildTotalRow(string totalLabel)
         {
             StackLayout layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple, Padding = new Thickness(10), Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
 
-            Label label = new Label { Text = TotalLabel, TextColor = Color.Black};
+            Label label = new Label { Text = totalLabel, TextColor = Color.Black};
             Label total = new Label { Text = "$0.00", TextColor = Color.Black, HorizontalOptions = LayoutOptions.EndAndExpand };
 
             layout.Children.Add(label);
@@ -459,7 +459,7 @@ namespace FenriRo.CustomControls
 
             return layout;
         }
-        private StackLayout BuildSeparator(int feeType, string separatorText=null, bool showcollapse=true)
+        private StackLayout BuildSeparator(int feeType, string separatorText=null, bool showCollapse=true)
         {
             Label label = new Label { TextColor = Color.Black, Text =  separatorText, LineBreakMode = LineBreakMode.WordWrap, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
             Image toggle = new Image { Source = "Collapse.png", HeightRequest = 25, WidthRequest = 25, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
@@ -476,7 +476,7 @@ namespace FenriRo.CustomControls
             StackLayout layout = new StackLayout { BackgroundColor = UIConstants.HUDRowPurple, Padding = new Thickness(10), Orientation = StackOrientation.Horizontal, GestureRecognizers = { tapped }, BindingContext = feeType };
 
             layout.Children.Add(label);
-            if (showcollapse)
+            if (showCollapse)
             {
                 layout.Children.Add(toggleContainer);
             }
@@ -487,18 +487,18 @@ namespace FenriRo.CustomControls
         #region Button Actions
         private void OnCheckedChanged(object sender, EventArgs<bool> e)
         {
-            CustomRadioButton checkBox = sender as CustomRadioButton;
+            CustomRadioButton radio = sender as CustomRadioButton;
 
             // Unchecking a radio also raises this event; only the radio that becomes checked
             // switches the mode.
-            if (!checkBox.Checked)
+            if (!radio.Checked)
                 return;
 
             // The mode is picked by matching the radio's visible text, so renaming "Buyer" or
             // "Seller" in the constructor would break it.
-            if (checkBox.Text == "Buyer")
+            if (radio.Text == "Buyer")
                 SwitchMode(HUDMode.Buyer);
-            if (checkBox.Text == "Seller")
+            if (radio.Text == "Seller")
                 SwitchMode(HUDMode.Seller);
         }
         private void button_Clicked(object sender, EventArgs e)
@@ -563,9 +563,9 @@ namespace FenriRo.CustomControls
 
                 // Every row tracked across all sections is updated, including the informational
                 // and misc rows.
-                foreach (var feerow in AllFeeRows)
+                foreach (var feeRow in AllFeeRows)
                 {
-                    feerow.Switch(this.Mode);
+                    feeRow.Switch(this.Mode);
                 }
 
            
