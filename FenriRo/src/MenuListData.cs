@@ -96,8 +96,7 @@ namespace FenriRo
                     return "starblack.png";
                 }
 
-                var fileNameSafe = Path.GetFileNameWithoutExtension(icon) + "black" + Path.GetExtension(icon);
-                return fileNameSafe;
+                return Path.GetFileNameWithoutExtension(icon) + "black" + Path.GetExtension(icon);
             }
             return icon;
         }

@@ -8,8 +8,7 @@ namespace FenriRo.Cells
     {
         public MenuCell()
         {
-            StackLayout nameLayout = CreateNameLayout();
-            View = nameLayout;
+            View = CreateNameLayout();
         }
 
         public StackLayout CreateNameLayout()
@@ -42,7 +41,7 @@ namespace FenriRo.Cells
             };
             nameLayout.Children.Add(icon);
             nameLayout.Children.Add(nameLabel);
-            return nameLayout; ;
+            return nameLayout;
         }
     }
 }
