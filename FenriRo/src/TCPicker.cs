@@ -39,7 +39,7 @@ namespace FenriRo
         {
             get
             {
-                return ((object)GetValue(SelectedItemProperty));
+                return GetValue(SelectedItemProperty);
             }
             set
             {
