@@ -73,8 +73,8 @@ namespace FenriRo
                 else if (typeof(List<SearchNeedModel>) == typeOfList)
                 {
                     // it is a List of <SearchNeedModel>
-                    List<SearchNeedModel> searchNeedModelModels = (List<SearchNeedModel>)newvalue;
-                    foreach (SearchNeedModel searchNeedModel in searchNeedModelModels)
+                    List<SearchNeedModel> searchNeedModels = (List<SearchNeedModel>)newvalue;
+                    foreach (SearchNeedModel searchNeedModel in searchNeedModels)
                     {
                         picker.Items.Add(searchNeedModel.TitleProductName);
                     }
@@ -113,9 +113,9 @@ namespace FenriRo
                     }
                 }else if(typeof(List<SelectListItem>) == typeOfList)
                 {
-                    foreach (SelectListItem selectList in (List<SelectListItem>)newvalue)
+                    foreach (SelectListItem selectListItem in (List<SelectListItem>)newvalue)
                     {
-                        picker.Items.Add(selectList.Text);
+                        picker.Items.Add(selectListItem.Text);
                     }
                 }
             }
