@@ -42,7 +42,7 @@ namespace FenriRo
                 };
 
                 // Captures this iteration's index, so each handler rates by its own star position.
-                var count = i;
+                var starIndex = i;
 
                 button.Clicked += (sender, e) =>
                 {
@@ -62,10 +62,10 @@ namespace FenriRo
                             StarButtonList[ii].Image = Xamarin.Forms.ImageSource.FromFile(StarGoldPath) as FileImageSource;
                         }
 
-                        if (ii == count)
+                        if (ii == starIndex)
                         {
                             stopTrigger = true;
-                            Rating = (count + 1);
+                            Rating = (starIndex + 1);
                         }
                     }
                 };
