@@ -9,7 +9,7 @@ namespace FenriRo
 	public class ValidationLayout : StackLayout
 	{
 		Label _messageLabel;
-		Color _textColor, _backGroundColor;
+		Color _textColor, _backgroundColor;
 
 		public string Text
 		{
@@ -30,12 +30,12 @@ namespace FenriRo
 			if (!isValid)
 			{
 				_textColor = UIConstants.FailTextRed;
-				_backGroundColor = UIConstants.FailBackgroundRed;
+				_backgroundColor = UIConstants.FailBackgroundRed;
 			}
 			else
 			{
 				_textColor = UIConstants.SuccessTextGreen;
-				_backGroundColor = UIConstants.SuccessBackgroundGreen;
+				_backgroundColor = UIConstants.SuccessBackgroundGreen;
 			}
 
 			_messageLabel = new Label()
@@ -51,7 +51,7 @@ namespace FenriRo
 			IsVisible = false;
 			Padding = 5;
 			Orientation = StackOrientation.Vertical;
-			BackgroundColor = _backGroundColor;
+			BackgroundColor = _backgroundColor;
 			Children.Add(_messageLabel);
 		}
 
@@ -62,7 +62,7 @@ namespace FenriRo
 		public void SetSuccess(string text)
 		{
 			_textColor = UIConstants.SuccessTextGreen;
-			_backGroundColor = UIConstants.SuccessBackgroundGreen;
+			_backgroundColor = UIConstants.SuccessBackgroundGreen;
 			Text = text;
 			ResetColors();
 		}
@@ -70,7 +70,7 @@ namespace FenriRo
 		public void SetFailure(string text)
 		{
 			_textColor = UIConstants.FailTextRed;
-			_backGroundColor = UIConstants.FailBackgroundRed;
+			_backgroundColor = UIConstants.FailBackgroundRed;
 			Text = text;
 			ResetColors();
 		}
@@ -81,7 +81,7 @@ namespace FenriRo
 		/// </summary>
 		void ResetColors()
 		{
-			BackgroundColor = _backGroundColor;
+			BackgroundColor = _backgroundColor;
 			_messageLabel.TextColor = _textColor;
 		}
 
