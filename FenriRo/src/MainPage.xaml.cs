@@ -55,23 +55,23 @@ namespace FenriRo
 				//Button Font Colors
 				if (!String.IsNullOrWhiteSpace(App.CustomizationSettings.MainScreenButtonFontColor))
 				{
-					var buttonColor = Color.FromHex(App.CustomizationSettings.MainScreenButtonFontColor.Replace("#", String.Empty));
-					SellerButton.TextColor = buttonColor;
-					BuyerButton.TextColor = buttonColor;
-					RefinanceButton.TextColor = buttonColor;
-					HomeEquityButton.TextColor = buttonColor;
-					LenderButton.TextColor = buttonColor;
+					var fontColor = Color.FromHex(App.CustomizationSettings.MainScreenButtonFontColor.Replace("#", String.Empty));
+					SellerButton.TextColor = fontColor;
+					BuyerButton.TextColor = fontColor;
+					RefinanceButton.TextColor = fontColor;
+					HomeEquityButton.TextColor = fontColor;
+					LenderButton.TextColor = fontColor;
 				}
 
 				//Button Border Colors
 				if (!String.IsNullOrWhiteSpace(App.CustomizationSettings.MainScreenBorderColor))
 				{
-					var buttonColor = Color.FromHex(App.CustomizationSettings.MainScreenBorderColor.Replace("#", String.Empty));
-					SellerButton.BorderColor = buttonColor;
-					BuyerButton.BorderColor = buttonColor;
-					RefinanceButton.BorderColor = buttonColor;
-					HomeEquityButton.BorderColor = buttonColor;
-					LenderButton.BorderColor = buttonColor;
+					var borderColor = Color.FromHex(App.CustomizationSettings.MainScreenBorderColor.Replace("#", String.Empty));
+					SellerButton.BorderColor = borderColor;
+					BuyerButton.BorderColor = borderColor;
+					RefinanceButton.BorderColor = borderColor;
+					HomeEquityButton.BorderColor = borderColor;
+					LenderButton.BorderColor = borderColor;
 
 					// Borders are only drawn when a border colour is configured; without one the
 					// width stays at its default.
