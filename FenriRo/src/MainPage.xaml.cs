@@ -106,8 +106,7 @@ namespace FenriRo
 					var imageBytes = Convert.FromBase64String(App.CustomizationSettings.Logo);
 					// A new stream over the bytes each time the source asks for it, since a
 					// stream that was read once is used up.
-					var imageFromStream = ImageSource.FromStream(() => new System.IO.MemoryStream(imageBytes));
-					MainLogo.Source = imageFromStream;
+					MainLogo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(imageBytes));
 					MainLogo.Aspect = Aspect.AspectFit;
 					MainLogo.IsVisible = true;
 					// A custom logo takes the place of the "Welcome Home" heading.
