@@ -99,7 +99,7 @@ namespace FenriRo
 
             Frame msgFrame = new Frame { BackgroundColor = Color.White, HasShadow = false, Content = ReviewEditor, Padding = 5 };
 
-            TCLabel additionLabel = new TCLabel()
+            TCLabel starsPromptLabel = new TCLabel()
             {
                 TextColor = UIConstants.SecondaryColorText,
                 HorizontalTextAlignment = TextAlignment.Center,
@@ -144,7 +144,7 @@ namespace FenriRo
             container.Children.Add(message);
             container.Children.Add(msgFrame);
             container.Children.Add(reasonValidation);
-            container.Children.Add(additionLabel);
+            container.Children.Add(starsPromptLabel);
             container.Children.Add(stars);
             container.Children.Add(starValidation);
             container.Children.Add(errorLayout);
