@@ -51,8 +51,7 @@ namespace FenriRo
             set
             {
                 // Does nothing on platforms that register no status bar service.
-                IStatusBarDependency dependency = DependencyService.Get<IStatusBarDependency>();
-                dependency?.Set(value);
+                DependencyService.Get<IStatusBarDependency>()?.Set(value);
             }
         }
 
@@ -200,13 +199,13 @@ namespace FenriRo
         {
             // Customization is fetched only when no row is cached; once stored it is reused on
             // every later launch.
-            var customizSettings = SqliteDB.Table<CustomizationSettingsModel>().FirstOrDefault();
-            if (customizSettings == null)
+            var customization = SqliteDB.Table<CustomizationSettingsModel>().FirstOrDefault();
+            if (customization == null)
             {
-                customizSettings = InsertCustomizationSettingToCache();
+                customization = InsertCustomizationSettingToCache();
             }
 
-            CustomizationSettings = customizSettings;
+            CustomizationSettings = customization;
             Application.Current.Resources["showTextUppercase"] = CustomizationSettings.ShowAllTextUppercase ? TextTransform.Uppercase : TextTransform.Default;
 
         }
@@ -243,15 +242,13 @@ namespace FenriRo
             }
             else
             {
-                RootPage rootPage = new RootPage();
-                MainPage = rootPage;
+                MainPage = new RootPage();
             }
         }
 
         public void SetMainPage()
         {
-            RootPage rootPage = new RootPage();
-            MainPage = rootPage;
+            MainPage = new RootPage();
         } 
         
         private void CreateSqliteDBTables()
@@ -290,11 +287,11 @@ namespace FenriRo
 
             // PickerModel lists are copied into the table types because only those types have
             // SQLite tables.
-            List<PropertyTypeModel> tempPropertyTypes = settingsModel.PropertyTypes.ConvertAll(p => new PropertyTypeModel { Text = p.Text, Value = p.Value });
-            SqliteDB.InsertAll(tempPropertyTypes, true);
+            List<PropertyTypeModel> propertyTypeRows = settingsModel.PropertyTypes.ConvertAll(p => new PropertyTypeModel { Text = p.Text, Value = p.Value });
+            SqliteDB.InsertAll(propertyTypeRows, true);
 
-            List<OwnerOccupiedTypeModel> tempLivingHere = settingsModel.LivingHere.ConvertAll(p => new OwnerOccupiedTypeModel { Text = p.Text, Value = p.Value });
-            SqliteDB.InsertAll(tempLivingHere, true);
+            List<OwnerOccupiedTypeModel> livingHereRows = settingsModel.LivingHere.ConvertAll(p => new OwnerOccupiedTypeModel { Text = p.Text, Value = p.Value });
+            SqliteDB.InsertAll(livingHereRows, true);
 
             return settingsModel;
         }
@@ -304,25 +301,25 @@ namespace FenriRo
             string configurationFile = s3Control.DownloadConfigFile(Configuration.GetValue("BucketName"), Configuration.GetValue("ConfigFile"), Configuration.GetValue("AccessKey"), Configuration.GetValue("SecretKey"));
             if (!string.IsNullOrWhiteSpace(configurationFile))
             {
-                var customizSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomizationSettingsModel>(configurationFile);
-                if (customizSettings.ShowLogoMainScreen)
+                var customization = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomizationSettingsModel>(configurationFile);
+                if (customization.ShowLogoMainScreen)
                 {
                     // ConfigFile must have at least two path segments; the logo is looked up
                     // beside it, e.g. "a/b/config.json" gives "a/b/HomeScreenLogo.png".
-                    var arr = Configuration.GetValue("ConfigFile").Split('/');
-                    var fileName = arr[0] + "/" + arr[1] + "/HomeScreenLogo.png";
+                    var configFilePathParts = Configuration.GetValue("ConfigFile").Split('/');
+                    var fileName = configFilePathParts[0] + "/" + configFilePathParts[1] + "/HomeScreenLogo.png";
                     byte[] imageAsBytes = s3Control.DownloadLogo(Configuration.GetValue("BucketName"), fileName, Configuration.GetValue("AccessKey"), Configuration.GetValue("SecretKey"));
                     if (imageAsBytes != null)
                     {
                         // Stored as Base64 so the image fits in a text column of the cached row.
-                        customizSettings.Logo = Convert.ToBase64String(imageAsBytes);
+                        customization.Logo = Convert.ToBase64String(imageAsBytes);
                     }
                 }
                 // At most one customization row is kept, since readers take the first row.
                 SqliteDB.DeleteAll<CustomizationSettingsModel>();
-                SqliteDB.Insert(customizSettings);
+                SqliteDB.Insert(customization);
 
-                return customizSettings;
+                return customization;
             }
             // This fallback is not written to the cache, so the next launch tries the download
             // again.
@@ -369,24 +366,24 @@ namespace FenriRo
 
             // Each null colour falls back to the same default used in the CompanyId 0 branch.
             UIConstants.TitleBarColor = Color.FromHex(settingsModel.TitleBarColor != null ? settingsModel.TitleBarColor : "ffffff");
-            // A TextColor of 0 selects light text; any other value selects dark text.
-            UIConstants.TitleBarTextColor = (int)settingsModel.TitleBarTextColor == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            // TextColor.Light selects light text; any other value selects dark text.
+            UIConstants.TitleBarTextColor = settingsModel.TitleBarTextColor == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.MenuBackgroundColor = Color.FromHex(settingsModel.MenuBackgroundColor != null ? settingsModel.MenuBackgroundColor : "ffffff");
-            UIConstants.MenuBackgroundColorText = (int)settingsModel.MenuBackgroundText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.MenuBackgroundColorText = settingsModel.MenuBackgroundText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.SearchPageContainerColor = Color.FromHex(settingsModel.SearchPageContainerColor != null ? settingsModel.SearchPageContainerColor : "d3d3d3");
-            UIConstants.SearchPageContainerColorText = (int)settingsModel.SearchPageContainerText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.SearchPageContainerColorText = settingsModel.SearchPageContainerText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.PrimaryColor = Color.FromHex(settingsModel.PrimaryColor != null ? settingsModel.PrimaryColor : "d3d3d3");
-            UIConstants.PrimaryColorText = (int)settingsModel.PrimaryColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.PrimaryColorText = settingsModel.PrimaryColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.SecondaryColor = Color.FromHex(settingsModel.SecondaryColor != null ? settingsModel.SecondaryColor : "72279B");
-            UIConstants.SecondaryColorText = (int)settingsModel.SecondaryColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.SecondaryColorText = settingsModel.SecondaryColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.ThirdColor = Color.FromHex(settingsModel.ThirdColor != null ? settingsModel.ThirdColor : "8dc63f");
-            UIConstants.ThirdColorText = (int)settingsModel.ThirdColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.ThirdColorText = settingsModel.ThirdColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.PrimaryButtonColor = Color.FromHex(settingsModel.PrimaryButtonColor != null ? settingsModel.PrimaryButtonColor : "d3d3d3");
-            UIConstants.PrimaryButtonColorText = (int)settingsModel.PrimaryButtonColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.PrimaryButtonColorText = settingsModel.PrimaryButtonColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.SecondaryButtonColor = Color.FromHex(settingsModel.SecondaryButtonColor != null ? settingsModel.SecondaryButtonColor : "d3d3d3");
-            UIConstants.SecondaryButtonColorText = (int)settingsModel.SecondaryButtonColorText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.SecondaryButtonColorText = settingsModel.SecondaryButtonColorText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.ContactUsBackgroundColor = Color.FromHex(settingsModel.ContactUsBackgroundColor != null ? settingsModel.ContactUsBackgroundColor : "ffffff");
-            UIConstants.ContactUsBackgroundText = (int)settingsModel.ContactUsBackgroundText == 0 ? UIConstants.TextColorLight : UIConstants.TextColorDark;
+            UIConstants.ContactUsBackgroundText = settingsModel.ContactUsBackgroundText == TextColor.Light ? UIConstants.TextColorLight : UIConstants.TextColorDark;
             UIConstants.PrimaryTextColor = Color.FromHex(settingsModel.PrimaryTextColor != null ? settingsModel.PrimaryTextColor : "72279B");
             UIConstants.PrimaryBackgroundHintColor = Color.FromHex(settingsModel.PrimaryBackgroundHintColor != null ? settingsModel.PrimaryBackgroundHintColor : "f5f5f5");
             UIConstants.HintColor = Color.FromHex(settingsModel.HintColor != null ? settingsModel.HintColor : "515151");

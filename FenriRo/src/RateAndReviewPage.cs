@@ -35,8 +35,7 @@ namespace FenriRo
             Title = "Details";
             Icon = ImageSource.FromFile("logo.png") as FileImageSource;
             BackgroundColor = UIConstants.SecondaryColor;
-            StackLayout forms = CreateDetailForm();
-            Content = forms;
+            Content = CreateDetailForm();
         }
 
         public StackLayout CreateDetailForm()
@@ -100,7 +99,7 @@ namespace FenriRo
 
             Frame msgFrame = new Frame { BackgroundColor = Color.White, HasShadow = false, Content = ReviewEditor, Padding = 5 };
 
-            TCLabel additionLabel = new TCLabel()
+            TCLabel starsPromptLabel = new TCLabel()
             {
                 TextColor = UIConstants.SecondaryColorText,
                 HorizontalTextAlignment = TextAlignment.Center,
@@ -145,19 +144,17 @@ namespace FenriRo
             container.Children.Add(message);
             container.Children.Add(msgFrame);
             container.Children.Add(reasonValidation);
-            container.Children.Add(additionLabel);
+            container.Children.Add(starsPromptLabel);
             container.Children.Add(stars);
             container.Children.Add(starValidation);
             container.Children.Add(errorLayout);
 
-            StackLayout globalLayout = new StackLayout
+            return new StackLayout
             {
                 Orientation = StackOrientation.Vertical,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Children = { container, bottomLayout }
             };
-
-            return globalLayout;
         }
 
         /// <summary>
@@ -168,14 +165,14 @@ namespace FenriRo
         {
             bool valid = true;
 
-            string FirstName = FirstNameEntry.Text;
-            string LastName = LastNameEntry.Text;
-            string Email = EmailEntry.Text;
-            string Reason = ReviewEditor.Text;
+            string firstName = FirstNameEntry.Text;
+            string lastName = LastNameEntry.Text;
+            string email = EmailEntry.Text;
+            string reason = ReviewEditor.Text;
             // Rating is 0 when no star is picked, which fails validation below.
-            int Rating = stars.Rating; //The control actually calculates 1-5, but the server is 2-10 so that's why I'm multiplying
+            int rating = stars.Rating; //The control actually calculates 1-5, but the server is 2-10 so that's why I'm multiplying
 
-            if (string.IsNullOrWhiteSpace(FirstName))
+            if (string.IsNullOrWhiteSpace(firstName))
             {
                 firstNameValidation.Show();
                 valid = false;
@@ -185,7 +182,7 @@ namespace FenriRo
                 firstNameValidation.Hide();
             }
 
-            if (string.IsNullOrWhiteSpace(LastName))
+            if (string.IsNullOrWhiteSpace(lastName))
             {
                 lastNameValidation.Show();
                 valid = false;
@@ -196,14 +193,14 @@ namespace FenriRo
             }
 
             // Matches the whole text, so an address with other text around it fails.
-            Regex rMail = new Regex("^[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?$", RegexOptions.IgnoreCase);
-            if (string.IsNullOrWhiteSpace(Email))
+            Regex emailRegex = new Regex("^[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?$", RegexOptions.IgnoreCase);
+            if (string.IsNullOrWhiteSpace(email))
             {
                 valid = false;
                 emailValidation.Text = "Please enter an email address";
                 emailValidation.Show();
             }
-            else if (rMail.Matches(Email).Count == 0)
+            else if (emailRegex.Matches(email).Count == 0)
             {
                 valid = false;
                 emailValidation.Text = "Invalid email address";
@@ -214,7 +211,7 @@ namespace FenriRo
                 emailValidation.Hide();
             }
 
-            if (string.IsNullOrWhiteSpace(Reason))
+            if (string.IsNullOrWhiteSpace(reason))
             {
                 reasonValidation.Show();
                 valid = false;
@@ -225,7 +222,7 @@ namespace FenriRo
             }
 
             // Only 0 is rejected, so any non-zero rating from the star control is accepted.
-            if (Rating == 0)
+            if (rating == 0)
             {
                 starValidation.Show();
                 valid = false;
@@ -250,11 +247,11 @@ namespace FenriRo
             PostRateReviewModel data = new PostRateReviewModel
             {
                 CompanyName = CompanyName,
-                FirstName = FirstName,
-                LastName = LastName,
-                Reason = Reason,
-                Email = Email,
-                CompanyRatingValueID = Rating * 2,
+                FirstName = firstName,
+                LastName = lastName,
+                Reason = reason,
+                Email = email,
+                CompanyRatingValueID = rating * 2,
                 ReviewType = ReviewType.Vendor_Review.ToString(),
                 Token = Token
             };
@@ -264,10 +261,9 @@ namespace FenriRo
             // A request that got no answer has no payload and is a failure too.
             if (!rateNReviewResult.Errored && rateNReviewResult.Payload != null)
             {
-                StackLayout thankYouLayout = CreateThankYouLayout();
                 // On success the form is replaced by the thank-you view, so the errored branch can
                 // only run while the form is still shown.
-                Content = thankYouLayout;
+                Content = CreateThankYouLayout();
 
             }
             else

@@ -106,14 +106,13 @@ namespace FenriRo.Cells
 
             StackLayout buttonLayout = CreateButtonLayout();
 
-            var stack = new StackLayout
+            View = new StackLayout
             {
                 Spacing = 0,
                 Orientation = StackOrientation.Vertical,
                 BackgroundColor = Color.White,
                 Children = { imageAndNameLabel, buttonLayout }
             };
-            View = stack;
         }
         protected override void OnBindingContextChanged()
         {
@@ -156,7 +155,7 @@ namespace FenriRo.Cells
             if (result.CompareMode)
             {
                 // A null image counts as unchecked, so results not yet marked can still be ticked.
-                if (result.CheckImage == "unchecked.png" || result.CheckImage == (string)null)
+                if (result.CheckImage == "unchecked.png" || result.CheckImage == null)
                 {
                     // The shared count across all cells caps the comparison at three; a fourth tap
                     // is ignored.
@@ -227,23 +226,23 @@ namespace FenriRo.Cells
                 BackgroundColor = Color.White,
                 Children = { priceLabel, checkImage}
             };
-            CustomControls.TCLabel localitycount = new CustomControls.TCLabel
+            CustomControls.TCLabel phoneLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000") ,
                 FontSize=13,
                 HorizontalOptions= LayoutOptions.FillAndExpand,
                 Text=""
             };
-            localitycount.SetBinding(Label.TextProperty, new Binding("Phone",stringFormat: "{0}"));
-             CustomControls.TCLabel sublocalitycount = new CustomControls.TCLabel
+            phoneLabel.SetBinding(Label.TextProperty, new Binding("Phone",stringFormat: "{0}"));
+             CustomControls.TCLabel emailLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000"),
                 FontSize=13,
                 HorizontalOptions= LayoutOptions.FillAndExpand,
                 Text =" "
             };
-            sublocalitycount.SetBinding(Label.TextProperty, new Binding("Email", stringFormat: "{0}"));
-            CustomControls.TCLabel adress = new CustomControls.TCLabel
+            emailLabel.SetBinding(Label.TextProperty, new Binding("Email", stringFormat: "{0}"));
+            CustomControls.TCLabel addressLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000"),
                 FontSize=13,
@@ -251,9 +250,9 @@ namespace FenriRo.Cells
                 Text="Address : "
             };
             // The binding overwrites the "Address : " default text with the converter output.
-            adress.SetBinding(Label.TextProperty, new Binding("Address", converter: new AddressConverter()));
+            addressLabel.SetBinding(Label.TextProperty, new Binding("Address", converter: new AddressConverter()));
             
-            CustomControls.TCLabel distance = new CustomControls.TCLabel
+            CustomControls.TCLabel distanceLabel = new CustomControls.TCLabel
             {
                 TextColor =Color.FromHex("#000000"),
                 FontSize=13,
@@ -261,16 +260,15 @@ namespace FenriRo.Cells
                 Text = "Distance : "
             };
             // As with the address, the converter output replaces the "Distance : " default text.
-            distance.SetBinding(Label.TextProperty, new Binding("Address", converter: new DistanceConverter()));
-            var pinnedWebsiteDetailsLayout = new StackLayout
+            distanceLabel.SetBinding(Label.TextProperty, new Binding("Address", converter: new DistanceConverter()));
+            return new StackLayout
             {
                 Margin = new Thickness(5, 5, 5, 5),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Vertical,
                 BackgroundColor = Color.White,
-                Children = { nameLabel, nameLayout, sloganLabel, rating, localitycount, sublocalitycount, adress,distance }
+                Children = { nameLabel, nameLayout, sloganLabel, rating, phoneLabel, emailLabel, addressLabel,distanceLabel }
             };
-            return pinnedWebsiteDetailsLayout;
         }
         public StackLayout CreateButtonLayout()
         {
