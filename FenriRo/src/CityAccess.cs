@@ -94,7 +94,7 @@ namespace FenriRo
             }
         }
 
-        public static CountyModel LookupCountyCountyName(string countyName)
+        public static CountyModel LookupCountyByCountyName(string countyName)
         {
             lock (locker)
             {
