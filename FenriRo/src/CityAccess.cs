@@ -29,10 +29,10 @@ namespace FenriRo
             }
         }
         /// <summary>
-        /// Case-insensitive prefix match on name, kept only for IDs in CityIds. Results stay in
+        /// Case-insensitive prefix match on name, kept only for IDs in cityIds. Results stay in
         /// name order. A null cityText throws.
         /// </summary>
-        public static List<CityModel> GetCityItems(List<int> CityIds, string cityText)
+        public static List<CityModel> GetCityItems(List<int> cityIds, string cityText)
         {
             lock (locker)
             {
@@ -45,9 +45,9 @@ namespace FenriRo
                 var rv = new List<CityModel>();
                 foreach(var nameMatch in cityItems)
                 {
-                    // Filtering happens in memory after the query. An empty CityIds list always
+                    // Filtering happens in memory after the query. An empty cityIds list always
                     // gives an empty result.
-                    if (CityIds.Exists(x => x == nameMatch.CityID))
+                    if (cityIds.Exists(x => x == nameMatch.CityID))
                     {
                         rv.Add(nameMatch);
                     }
