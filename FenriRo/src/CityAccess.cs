@@ -42,18 +42,18 @@ namespace FenriRo
                     .Where(x=> x.Name.ToUpper().StartsWith(cityText))
                     .OrderBy(x => x.Name).ToList();
                 
-                var rv = new List<CityModel>();
+                var citiesInList = new List<CityModel>();
                 foreach(var nameMatch in cityItems)
                 {
                     // Filtering happens in memory after the query. An empty cityIds list always
                     // gives an empty result.
                     if (cityIds.Exists(x => x == nameMatch.CityID))
                     {
-                        rv.Add(nameMatch);
+                        citiesInList.Add(nameMatch);
                     }
                 }
 
-                return rv;
+                return citiesInList;
             }
         }
     }
@@ -70,12 +70,12 @@ namespace FenriRo
             {
                 var cityCountyLinks = App.SqliteDB.Table<CityCountyModel>()
                     .Where(x => x.CountyID == countyId).ToList();
-                var rv = new List<int>();
+                var cityIds = new List<int>();
                 foreach(var record in cityCountyLinks)
                 {
-                    rv.Add(record.CityID);
+                    cityIds.Add(record.CityID);
                 }
-                return rv;
+                return cityIds;
             }
         }
     }
@@ -87,10 +87,9 @@ namespace FenriRo
         {
             lock(locker)
             {
-                var rv = App.SqliteDB.Table<CountyModel>()
+                return App.SqliteDB.Table<CountyModel>()
                     .Where(x => x.Name.ToUpper().StartsWith(countyText) && x.StateID == stateId)
                     .OrderBy(x => x.Name).ToList();
-                return rv;
             }
         }
 
@@ -164,11 +163,9 @@ namespace FenriRo
         {
             lock(locker)
             {
-                var rv = App.SqliteDB.Table<StateModel>()
+                return App.SqliteDB.Table<StateModel>()
                     .Where(x => x.Name.ToLower().StartsWith(stateName))
                     .OrderBy(x => x.Name).ToList();
-                
-                return rv;
             }
         }
 
