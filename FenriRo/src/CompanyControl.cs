@@ -40,9 +40,9 @@ namespace FenriRo
             return payload;
         }
 
-        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> GetFeeDetailsV1(Guid Token)
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> GetFeeDetailsV1(Guid token)
         {
-            var payload = await WebControl.GetAsyncPayload<FenriRoVendorFeeDetail>(string.Format(WebConstants.GetFeeDetailsV1, Token), null, null);
+            var payload = await WebControl.GetAsyncPayload<FenriRoVendorFeeDetail>(string.Format(WebConstants.GetFeeDetailsV1, token), null, null);
 
             // A failed request or an error answer is handed back as Errored, with no fees to
             // attach.
@@ -63,9 +63,9 @@ namespace FenriRo
         }
         
 
-        public static async Task<JsonPayload<CompanyDetailsModel>> GetCompanyDetailsV1(Guid SearchId)
+        public static async Task<JsonPayload<CompanyDetailsModel>> GetCompanyDetailsV1(Guid token)
         {
-            return await WebControl.GetAsync<CompanyDetailsModel>(string.Format(WebConstants.GetCompanyDetailsV1, SearchId), null);
+            return await WebControl.GetAsync<CompanyDetailsModel>(string.Format(WebConstants.GetCompanyDetailsV1, token), null);
         }
 
 
