@@ -16,11 +16,11 @@ namespace FenriRo
 
         }
 
-        public static async Task<JsonPayload<CompanyUserModel>> StartOrder(Guid SearchId, int CompanyId, int FeeScheduleId)
+        public static async Task<JsonPayload<CompanyUserModel>> StartOrder(Guid searchId, int companyId, int feeScheduleId)
         {
-            // The format arguments follow the URL template, not the parameter order: FeeScheduleId
-            // fills {1} and CompanyId fills {2}.
-            return await WebControl.GetAsync<CompanyUserModel>(string.Format(WebConstants.StartOrder, SearchId, FeeScheduleId, CompanyId), null);
+            // The format arguments follow the URL template, not the parameter order: feeScheduleId
+            // fills {1} and companyId fills {2}.
+            return await WebControl.GetAsync<CompanyUserModel>(string.Format(WebConstants.StartOrder, searchId, feeScheduleId, companyId), null);
         }
 
 
@@ -30,7 +30,7 @@ namespace FenriRo
         }
 
 
-        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate(Guid SearchId, FenriRoVendorFeeDetail feeDetail)
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate(Guid searchId, FenriRoVendorFeeDetail feeDetail)
         {
             return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV1), feeDetail, true, null);
         }
