@@ -35,11 +35,11 @@ namespace FenriRo
             return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV1), feeDetail, true, null);
         }
 
-        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate1(Guid SearchId, FenriRoVendorFeeDetail feeDetail)
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate1(Guid token, FenriRoVendorFeeDetail feeDetail)
         {
-            // Unlike SaveFeeEstimate, this endpoint puts SearchId in the URL and is sent to
-            // RealAPI.
-            return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV2, SearchId), feeDetail, true, WebConstants.RealAPI);
+            // Unlike SaveFeeEstimate, this endpoint puts the vendor's token in the URL and is sent
+            // to RealAPI.
+            return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV2, token), feeDetail, true, WebConstants.RealAPI);
         }
 
         public static async Task<AddressJsonPayLoad> ValidateAddress(string street, string city, string state, string zip)
