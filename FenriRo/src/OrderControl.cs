@@ -52,8 +52,7 @@ namespace FenriRo
             // is not thrown. It comes back as an errored model marked "Invalid address".
             try
             {
-                var returnResult = await client.GetStringAsync(url);
-                model = JsonConvert.DeserializeObject<AddressJsonPayLoad>(returnResult);
+                model = JsonConvert.DeserializeObject<AddressJsonPayLoad>(await client.GetStringAsync(url));
 
             } catch
             {
