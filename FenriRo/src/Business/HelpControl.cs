@@ -17,8 +17,7 @@ namespace FenriRo.Business
         public static async Task<JsonPayload<VersionModel>> GetAppVersion()
         {
             var url = string.Format(WebConstants.GetAppVersion);
-            var payload = await WebControl.GetAsync<VersionModel>(url);
-            return payload;
+            return await WebControl.GetAsync<VersionModel>(url);
         }
     }
 }

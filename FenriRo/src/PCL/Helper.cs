@@ -134,8 +134,7 @@ namespace FenriRo.PCL
 
         public static decimal ReCalcSearchTotal(SearchResultModelV2 item, bool IncludeOTI)
         {
-            var value = item.FeesTotal + item.TaxTotal;
-            return value;
+            return item.FeesTotal + item.TaxTotal;
         }
 
         public static string FormatShortDescription(SearchResultModel model)

@@ -231,9 +231,7 @@ namespace FenriRo.PCL
             // A new HttpClient per call, not disposed; GetByteArrayAsync throws on a non-success
             // status.
             HttpClient client = new HttpClient();
-            byte[] file = await client.GetByteArrayAsync(url);
-
-            return file;
+            return await client.GetByteArrayAsync(url);
         }
     }
 }
