@@ -132,7 +132,7 @@ namespace FenriRo.PCL
             }
         }
 
-        public static decimal ReCalcSearchTotal(SearchResultModelV2 item, bool IncludeOTI)
+        public static decimal ReCalcSearchTotal(SearchResultModelV2 item, bool includeOTI)
         {
             return item.FeesTotal + item.TaxTotal;
         }
