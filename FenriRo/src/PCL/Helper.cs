@@ -22,14 +22,14 @@ namespace FenriRo.PCL
             sellerTotal = 0.0M;
             borrowerTotal = 0.0M;
 
-            foreach (var sheet in feeSheet.Fees)
+            foreach (var fee in feeSheet.Fees)
             {
-                if (sheet.Details == null)
+                if (fee.Details == null)
                 {
                     continue;
                 }
 
-                foreach (var feeDetail in sheet.Details)
+                foreach (var feeDetail in fee.Details)
                 {
                     if (feeDetail.LookupCode == "OTH-LF-P" || feeDetail.LookupCode == "OTH-SSNO")
                     {
@@ -82,8 +82,8 @@ namespace FenriRo.PCL
                         }
                     }
 
-                    if ((sheet.FeeTypeId == 5 && !feeDetail.IncludeInFeeEstimate) ||
-                        sheet.FeeTypeId == 4)
+                    if ((fee.FeeTypeId == 5 && !feeDetail.IncludeInFeeEstimate) ||
+                        fee.FeeTypeId == 4)
                     {
                         continue;
                     }
