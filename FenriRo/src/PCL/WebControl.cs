@@ -185,15 +185,15 @@ namespace FenriRo.PCL
 
         private static byte[] GetMultipartFormData(Dictionary<string, object> postParameters, string boundary) {
             using (Stream formDataStream = new MemoryStream()) {
-                bool needsCLRF = false;
+                bool needsCRLF = false;
 
                 foreach (var param in postParameters) {
                     // Add a CRLF to separate multiple parameters.
                     // Skip it on the first parameter, add it to subsequent parameters.
-                    if (needsCLRF)
+                    if (needsCRLF)
                         formDataStream.Write(encoding.GetBytes("\r\n"), 0, encoding.GetByteCount("\r\n"));
 
-                    needsCLRF = true;
+                    needsCRLF = true;
 
                     // Any value that is not a FileParameter is written through string.Format, so
                     // it goes in as its ToString text; a null value becomes an empty field.
