@@ -27,18 +27,18 @@ namespace FenriRo.Models
             ChildFeeDetail childFeeDetail = item as ChildFeeDetail;
             FeeDetail feeDetail = item as FeeDetail;
             if (Fees != null && item != null)
-                foreach (var i in Fees)
+                foreach (var fee in Fees)
                     if (feeDetail != null)
                     {
-                        if (i.Details.Remove(feeDetail))
+                        if (fee.Details.Remove(feeDetail))
                         {
                             return true;
                         }
                     }
                     else if (childFeeDetail != null)
                     {
-                        foreach (var i1 in i.Details)
-                            if (i1.FeeDetails != null && i1.FeeDetails.Remove(childFeeDetail))
+                        foreach (var detail in fee.Details)
+                            if (detail.FeeDetails != null && detail.FeeDetails.Remove(childFeeDetail))
                             {
                                 return true;
                             }
@@ -57,12 +57,12 @@ namespace FenriRo.Models
             ChildFeeDetail childFeeDetail = item as ChildFeeDetail;
             FeeDetail feeDetail = item as FeeDetail;
             if (Fees != null && item != null)
-                foreach (var i in Fees)
-                    if (i.FeeTypeId == item.FeeType)
+                foreach (var fee in Fees)
+                    if (fee.FeeTypeId == item.FeeType)
                     {
                         if (feeDetail != null)
                         {
-                            i.Details.Add(feeDetail);
+                            fee.Details.Add(feeDetail);
                             return true;
                         }
                         else if (childFeeDetail != null)
