@@ -75,25 +75,25 @@ namespace FenriRo
         {
             get
             {
-                var str = "";
+                var address = "";
                 if (!string.IsNullOrEmpty(ConsumerStreetAddress))
                 {
-                    str += ConsumerStreetAddress + ", ";
+                    address += ConsumerStreetAddress + ", ";
                 }
 
                 if (!string.IsNullOrEmpty(ConsumerCity))
                 {
-                    str += ConsumerCity + ", ";
+                    address += ConsumerCity + ", ";
                 }
 
                 if (!string.IsNullOrEmpty(ConsumerState))
                 {
-                    str += ConsumerState + " ";
+                    address += ConsumerState + " ";
                 }
 
-                str += ConsumerZipCode;
+                address += ConsumerZipCode;
 
-                return str;
+                return address;
             }
         }
 
@@ -104,18 +104,18 @@ namespace FenriRo
         {
             get
             {
-                var str = "Borrower";
+                var role = "Borrower";
                 if (SearchNeeds != null && SearchNeeds.Contains("buyer"))
                 {
-                    str = "Buyer";
+                    role = "Buyer";
                 }
                 // Checked after "buyer", so a value containing both words yields "Seller".
                 if (SearchNeeds != null && SearchNeeds.Contains("seller"))
                 {
-                    str = "Seller";
+                    role = "Seller";
                 }
 
-                return str;
+                return role;
             }
         }
 
