@@ -58,25 +58,25 @@ namespace FenriRo.Models
  
             // The total has to be read before the backing amounts are overwritten below, because
             // it is built from their current values.
-            decimal Amt_To_Spilt = BuyerAmount + SellerAmount;
-            decimal tmpBuyerPercent = _BuyerPercent;
-            if (tmpBuyerPercent != 0)
+            decimal amountToSplit = BuyerAmount + SellerAmount;
+            decimal buyerShare = _BuyerPercent;
+            if (buyerShare != 0)
             {
-                tmpBuyerPercent /= 100;
+                buyerShare /= 100;
             }
-            _BuyerAmount = tmpBuyerPercent * Amt_To_Spilt;
+            _BuyerAmount = buyerShare * amountToSplit;
 
             // The seller percent is always 100 minus the buyer percent, so a buyer percent above
             // 100 leaves the seller with a negative share.
-            _SellerPercent = 100 - (tmpBuyerPercent * 100);
+            _SellerPercent = 100 - (buyerShare * 100);
             // reverse it back to store 
 
-            decimal tmpSellerPercent = _SellerPercent;
-            if (tmpSellerPercent != 0)
+            decimal sellerShare = _SellerPercent;
+            if (sellerShare != 0)
             {
-                tmpSellerPercent /= 100;
+                sellerShare /= 100;
             }
-            _SellerAmount = tmpSellerPercent * Amt_To_Spilt;
+            _SellerAmount = sellerShare * amountToSplit;
 
             if (SearchResultFeeChildren != null && SearchResultFeeChildren.Count > 0)
             {
