@@ -28,13 +28,13 @@ namespace FenriRo
 		public static bool NeedsUpdate()
 		{
 			lock (locker) {
-				var m = db.Table<VersionModel> ().FirstOrDefault ();
+				var stored = db.Table<VersionModel> ().FirstOrDefault ();
 				// An empty table means no newer version was ever recorded.
-				if (m == null) //vesion info not present means no update needed
+				if (stored == null) //version info not present means no update needed
 					return false;
 				else {
 					// Strictly greater: a stored version equal to the running one does not prompt.
-					if (m.Version > WebConstants.AppVersion) {
+					if (stored.Version > WebConstants.AppVersion) {
 						return true;
 					} else {
 						return false;
