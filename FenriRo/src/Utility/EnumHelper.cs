@@ -10,9 +10,9 @@ namespace FenriRo.Utility
         /// unbox throws InvalidCastException for enums not backed by int. Aliased members give
         /// duplicate values.
         /// </summary>
-        public static List<PickerModel> EnumToPickerModelList<t>() 
+        public static List<PickerModel> EnumToPickerModelList<T>() 
         {
-            var type = typeof(t);
+            var type = typeof(T);
             if (type.IsEnum)
             {
                 List<PickerModel> values = new List<PickerModel>();
@@ -21,7 +21,7 @@ namespace FenriRo.Utility
 
                 return values;
             }
-            else throw new InvalidOperationException("Type of " + typeof(t).Name + " is not an enum.");
+            else throw new InvalidOperationException("Type of " + typeof(T).Name + " is not an enum.");
         }
     }
 }
