@@ -186,7 +186,7 @@ namespace FenriRo
         /// <summary>
         /// Filter options whose Id is the list position, starting at 0; all start unselected.
         /// </summary>
-        public static List<FilterCellViewModel> GetOwnerShipTypes()
+        public static List<FilterCellViewModel> GetOwnershipTypes()
         {
             return new List<FilterCellViewModel>
             {
