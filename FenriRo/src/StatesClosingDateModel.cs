@@ -5,14 +5,14 @@ namespace FenriRo
     /// </summary>
     public class StatesClosingDateModel
     {
-        #region [ -- Constuctor(s) -- ]
+        #region [ -- Constructor(s) -- ]
 
         public StatesClosingDateModel()
         {
             ShouldDisplay = false;
         }
 
-        #endregion [ -- Constuctor(s) -- ]
+        #endregion [ -- Constructor(s) -- ]
 
         #region [ -- Properties -- ]
 

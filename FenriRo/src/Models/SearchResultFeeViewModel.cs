@@ -170,7 +170,7 @@ namespace FenriRo.Models
         public List<SearchResultFeeDetailViewModel> SearchResultFeeChildren { get; set; }
 
         /// <summary>
-        /// Knowing this will give me a reference on where to put these items in the laytoue
+        /// Knowing this will give me a reference on where to put these items in the layout
         /// </summary>
         public int ProductID { get; set; }
 
