@@ -22,9 +22,9 @@ namespace FenriRo.Business
                     Key = objectKey
                 };
 
-                var result = GetS3Client(accessKey, secretKey).GetObjectAsync(request).GetAwaiter();
+                var awaiter = GetS3Client(accessKey, secretKey).GetObjectAsync(request).GetAwaiter();
 
-                using (StreamReader reader = new StreamReader(result.GetResult().ResponseStream))
+                using (StreamReader reader = new StreamReader(awaiter.GetResult().ResponseStream))
                 {
                     return reader.ReadToEnd();
                 }
