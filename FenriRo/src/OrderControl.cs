@@ -16,11 +16,11 @@ namespace FenriRo
 
         }
 
-        public static async Task<JsonPayload<CompanyUserModel>> StartOrder(Guid SearchId, int CompanyId, int FeeScheduleId)
+        public static async Task<JsonPayload<CompanyUserModel>> StartOrder(Guid searchId, int companyId, int feeScheduleId)
         {
-            // The format arguments follow the URL template, not the parameter order: FeeScheduleId
-            // fills {1} and CompanyId fills {2}.
-            return await WebControl.GetAsync<CompanyUserModel>(string.Format(WebConstants.StartOrder, SearchId, FeeScheduleId, CompanyId), null);
+            // The format arguments follow the URL template, not the parameter order: feeScheduleId
+            // fills {1} and companyId fills {2}.
+            return await WebControl.GetAsync<CompanyUserModel>(string.Format(WebConstants.StartOrder, searchId, feeScheduleId, companyId), null);
         }
 
 
@@ -30,16 +30,16 @@ namespace FenriRo
         }
 
 
-        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate(Guid SearchId, FenriRoVendorFeeDetail feeDetail)
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate(Guid searchId, FenriRoVendorFeeDetail feeDetail)
         {
             return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV1), feeDetail, true, null);
         }
 
-        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate1(Guid SearchId, FenriRoVendorFeeDetail feeDetail)
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate1(Guid token, FenriRoVendorFeeDetail feeDetail)
         {
-            // Unlike SaveFeeEstimate, this endpoint puts SearchId in the URL and is sent to
-            // RealAPI.
-            return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV2, SearchId), feeDetail, true, WebConstants.RealAPI);
+            // Unlike SaveFeeEstimate, this endpoint puts the vendor's token in the URL and is sent
+            // to RealAPI.
+            return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV2, token), feeDetail, true, WebConstants.RealAPI);
         }
 
         public static async Task<AddressJsonPayLoad> ValidateAddress(string street, string city, string state, string zip)
@@ -52,8 +52,7 @@ namespace FenriRo
             // is not thrown. It comes back as an errored model marked "Invalid address".
             try
             {
-                var returnResult = await client.GetStringAsync(url);
-                model = JsonConvert.DeserializeObject<AddressJsonPayLoad>(returnResult);
+                model = JsonConvert.DeserializeObject<AddressJsonPayLoad>(await client.GetStringAsync(url));
 
             } catch
             {
