@@ -11,7 +11,7 @@ namespace FenriRo
         /// These fields are static, so every page reads and writes the same instances. Each list
         /// starts empty rather than null.
         /// </summary>
-        public static List<FenriRo.Models.ErnstResponseViewModel> ReturnedErsntQuestions = new List<FenriRo.Models.ErnstResponseViewModel>();
+        public static List<FenriRo.Models.ErnstResponseViewModel> ReturnedErnstQuestions = new List<FenriRo.Models.ErnstResponseViewModel>();
 
         public static List<FenriRo.Models.SearchNeedModel> searchNeeds = new List<FenriRo.Models.SearchNeedModel>();
         public static List<FenriRo.Models.LanguageModel> languages = new List<FenriRo.Models.LanguageModel>();

@@ -348,7 +348,7 @@ namespace FenriRo
             vendorFeeDetail.SearchModel = App.searchModel;
             _propertyInfoPageModel.FenriRoVendorFeeDetail = vendorFeeDetail;
             App.vendor = vendorFeeDetail;
-            App.ReturnedErsntQuestions = vendorFeeDetail.ErnstQuestions;
+            App.ReturnedErnstQuestions = vendorFeeDetail.ErnstQuestions;
 
             // Assumes the fee detail always has a Misc fee; with none, FirstOrDefault returns null
             // and reading Details throws.
@@ -439,7 +439,7 @@ namespace FenriRo
 
             await _baseLoadingPage.StopLoadingPage();
 
-            var saveResult = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+            var saveResult = await OrderControl.SaveFeeEstimateV2(App.vendor.Vendor.Token, App.vendor);
 
             // After saving, the fee detail is fetched again, and the results page's model gets the
             // saved version if the call succeeds.

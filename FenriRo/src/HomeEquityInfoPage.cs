@@ -335,7 +335,7 @@ namespace FenriRo
 			vendorDetails.SearchModel = App.searchModel;
 			_propertyInfoPageModel.FenriRoVendorFeeDetail = vendorDetails;
 			App.vendor = vendorDetails;
-			App.ReturnedErsntQuestions = vendorDetails.ErnstQuestions;
+			App.ReturnedErnstQuestions = vendorDetails.ErnstQuestions;
 
 			var feeItems = vendorDetails.Fees.Where(f => f.FeeTypeId == 3).FirstOrDefault().Details; ;
 			// no longer saving user input fees
@@ -356,7 +356,7 @@ namespace FenriRo
 			// the results page is already showing.
 			await _baseLoadingPage.StopLoadingPage();
 
-			bool saved = (await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor)).Errored == false;
+			bool saved = (await OrderControl.SaveFeeEstimateV2(App.vendor.Vendor.Token, App.vendor)).Errored == false;
 
 			// call api get agents and relevant fees
 			JsonPayload<FenriRoVendorFeeDetail> reloadedDetailsPayload = (await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token));

@@ -35,7 +35,7 @@ namespace FenriRo
             return await WebControl.PostAsync<FenriRoVendorFeeDetail>(string.Format(WebConstants.SaveFeeEstimateV1), feeDetail, true, null);
         }
 
-        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimate1(Guid token, FenriRoVendorFeeDetail feeDetail)
+        public static async Task<JsonPayload<FenriRoVendorFeeDetail>> SaveFeeEstimateV2(Guid token, FenriRoVendorFeeDetail feeDetail)
         {
             // Unlike SaveFeeEstimate, this endpoint puts the vendor's token in the URL and is sent
             // to RealAPI.

@@ -452,7 +452,7 @@ namespace FenriRo
             fees.SearchModel = App.searchModel;
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fees;
             App.vendor = fees;
-            App.ReturnedErsntQuestions = fees.ErnstQuestions;
+            App.ReturnedErnstQuestions = fees.ErnstQuestions;
 
             //set Title insurance settings
             var titleInsurance = _propertyInfoPageModel.FenriRoVendorFeeDetail.Fees
@@ -478,7 +478,7 @@ namespace FenriRo
             // Saves the estimate under the vendor token, then reloads the fee detail so App.vendor
             // and the page model reflect the saved state. If the reload errors, the pre-save
             // detail stays in place.
-            var feeEstimateResult = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+            var feeEstimateResult = await OrderControl.SaveFeeEstimateV2(App.vendor.Vendor.Token, App.vendor);
 
             JsonPayload<FenriRoVendorFeeDetail> reloadedPayload = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);
 

@@ -275,7 +275,7 @@ namespace FenriRo
             fenriRoVendorFeeDetail.SearchModel = App.searchModel;
             _propertyInfoPageModel.FenriRoVendorFeeDetail = fenriRoVendorFeeDetail;
             App.vendor = fenriRoVendorFeeDetail;
-            App.ReturnedErsntQuestions = fenriRoVendorFeeDetail.ErnstQuestions;
+            App.ReturnedErnstQuestions = fenriRoVendorFeeDetail.ErnstQuestions;
 
             //Calc seller fees
             var additionalFees =
@@ -427,7 +427,7 @@ namespace FenriRo
             await _baseLoadingPage.StopLoadingPage();
             // The estimate is saved after the results page has been pushed. The fee detail is then
             // fetched again and replaces App.vendor, but only when that fetch succeeds.
-            await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+            await OrderControl.SaveFeeEstimateV2(App.vendor.Vendor.Token, App.vendor);
 
             //Get new fee detail to use
             var savedFeeDetailJson = await CompanyControl.GetFeeDetailsV1(App.vendor.Vendor.Token);

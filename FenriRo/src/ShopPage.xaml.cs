@@ -69,7 +69,7 @@ namespace FenriRo
             // Totals are recalculated before saving, so the stored estimate and the refreshed
             // chart use current amounts.
             PCL.Helper.CalcTotals(App.vendor, out _, out _, out _);
-            await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+            await OrderControl.SaveFeeEstimateV2(App.vendor.Vendor.Token, App.vendor);
             _refreshGraph?.Invoke();
 
             await _baseLoadingPage.StopLoadingPage();

@@ -198,9 +198,9 @@ namespace FenriRo.Pages
             var assumptionsLayout = new StackLayout();
             // The assumptions section is built only when questions were returned. Otherwise an
             // empty StackLayout is added, so the order of the later children does not change.
-            if (App.ReturnedErsntQuestions != null && App.ReturnedErsntQuestions.Count > 0)
+            if (App.ReturnedErnstQuestions != null && App.ReturnedErnstQuestions.Count > 0)
             {
-                assumptionsLayout = CreateSectionLayout("Assumptions:", CreateAssumptionsGrid(App.ReturnedErsntQuestions));
+                assumptionsLayout = CreateSectionLayout("Assumptions:", CreateAssumptionsGrid(App.ReturnedErnstQuestions));
             }
 
             TCLabel doublecheckLabel = new TCLabel

@@ -210,7 +210,7 @@ namespace FenriRo.Pages
                 PCL.Helper.CalcTotals(App.vendor, out buyerTotal, out sellerTotal, out borrowerTotal);
 
                 //Save the fee estimate result
-                var result = await OrderControl.SaveFeeEstimate1(App.vendor.Vendor.Token, App.vendor);
+                var result = await OrderControl.SaveFeeEstimateV2(App.vendor.Vendor.Token, App.vendor);
                 var errored = result.Errored || result.Payload == null;
 
 
